@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DiaryEntryInstance: MonoBehaviour {
+
+	[SerializeField] Text documentName;
+	public Text DocumentName {
+		get {
+			return documentName;
+		}
+	}
+
+	[SerializeField] GameObject contentPrefab;
+
+	public void Init(DiaryEntry entry) {
+		documentName.text = entry.DocumentName;
+		foreach (DiaryContentsEntry contents in entry.ContentsEntries) {
+			// Only active contents are drawn, so a document can show its title with no body.
+			if (contents.Active) {
+				GameObject obj = Instantiate(contentPrefab, transform);
+				DiaryContentsInstance temp = obj.GetComponent<DiaryContentsInstance>();
+				temp.Init(contents);
+			}
+		}
+	}
+}

@@ -1,0 +1,127 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Fungus;
+
+[Fungus.CommandInfo("Flow",
+				 "Puzzle Hack Bits",
+				 "Hack bits puzzle minigame.")]
+[AddComponentMenu("")]
+public class HackBitsPuzzle : Command
+{
+	#region FIELDS
+	[SerializeField]
+	private Mode mode;
+	[SerializeField]
+	private AudioClip music;
+	[SerializeField]
+	private Block clearBlock;
+	#endregion
+	#region FUNGUS METHODS
+	public enum Mode
+	{
+		Wait,
+		Continue,
+		Stop,
+		ImmediateContinue
+	}
+	/// <summary>
+	/// ImmediateContinue lets the parent go on as soon as the puzzle music starts, before the
+	/// puzzle begins.
+	/// </summary>
+	public override void OnEnter()
+	{
+		System.Action onStarted = () => { };
+		System.Action onComplete = () => { };
+		System.Action OnImmediate = () => { };
+		if (mode == Mode.Wait)
+		{
+			onStarted = Continue;
+		}
+		if (mode == Mode.Stop)
+		{
+			onComplete = () => { StopParentBlock(); };
+		}
+		if (mode == Mode.Continue)
+		{
+			onComplete = Continue;
+		}
+		if (mode == Mode.ImmediateContinue)
+		{
+			OnImmediate = Continue;
+		}
+		StartCoroutine(Execute(OnImmediate, onComplete, onStarted));
+	}
+	private IEnumerator Execute(System.Action immediate, System.Action after, System.Action callback)
+	{
+		// Volumes are stored in list order, so they can be restored by index after the puzzle.
+		List<float> volumes = new List<float>();
+		foreach (DryAudio.PlayingAudio pli in DryAudio.Instance.PlayingAudioList)
+		{
+			volumes.Add(pli.Source.volume);
+			DryAudio.Instance.SetVolume(pli.Clip, 0, 1f);
+		}
+		// This waits slightly longer than the 1 second fade-out before the puzzle music starts.
+		yield return new WaitForSeconds(1.1f);
+		DryAudio.Instance.PlayMusic(music, 0, 0, true);
+		DryAudio.Instance.SetVolume(music, 1, 1.5f);
+		immediate();
+		// Runs a 4 by 4 puzzle. The callback gets the resulting block, or null, and callback still
+		// fires when it is null, so Wait mode always releases the parent.
+		yield return StartCoroutine(HackNumbersGrid.Instance.StartBitsPuzzle(4, 4, clearBlock, delegate(Block x)
+		{
+			if(x != null)
+			{
+				x.GetFlowchart().ExecuteBlock(x, 0, callback);
+			}
+			else
+			{
+				callback();
+			}
+			after();
+		}));
+		DryAudio.Instance.SetVolume(music, 0, 0.8f);
+		yield return new WaitForSeconds(0.8f);
+		DryAudio.Instance.Stop(music);
+		int i = 0;
+		// This restores volumes by position, which assumes PlayingAudioList keeps the same order
+		// and count as it had before the puzzle.
+		foreach (DryAudio.PlayingAudio pli in DryAudio.Instance.PlayingAudioList)
+		{
+			DryAudio.Instance.SetVolume(pli.Clip, volumes[i], 1f);
+			i++;
+		}
+		yield return new WaitForSeconds(1f);
+	}
+	public override string GetSummary()
+	{
+		string toRet = "Hack bits puzzle";
+		// ImmediateContinue adds no mode text to the summary.
+		switch (mode)
+		{
+			case Mode.Wait:
+				toRet += " in wait mode";
+				break;
+			case Mode.Continue:
+				toRet += " in continue mode";
+				break;
+			case Mode.Stop:
+				toRet += " in stop mode";
+				break;
+		}
+		return toRet;
+	}
+	public override void GetConnectedBlocks(ref List<Block> connectedBlocks)
+	{
+		if (clearBlock != null)
+		{
+			connectedBlocks.Add(clearBlock);
+		}
+	}
+	public override Color GetButtonColor()
+	{
+		return new Color32(220, 150, 250, 255);
+	}
+	#endregion
+}

@@ -1,0 +1,35 @@
+using Fungus;
+using UnityEngine;
+
+public class VariableDiaryContentsEntry: DiaryContentsEntry {
+			
+	[SerializeField, Multiline] string alternativeContents;
+	[SerializeField] Decision alternativeTrigger;
+	public override string Contents {
+		get { 
+			// The choice is read on every access, so the shown text follows the decision as soon
+			// as it is made.
+			return alternativeTrigger.Made ? alternativeContents : contents;
+		}
+	}
+
+	public override string GetDescription() {
+		return string.Empty;
+	}
+	public override string GetStandardText() {
+		// Both texts travel as one string split by "/", so a slash inside either text breaks the
+		// round trip.
+		return contents + "/" + alternativeContents;
+	}
+	public override string GetStringId() {
+		return "DIARY.CONTENTS.VARIABLE.ENTRY." + name + "." + ID;
+	}
+	public override void SetStandardText(string standardText) {
+		string[] test = standardText.Split(new char[] { '/' });
+		// Any other number of parts leaves both texts unchanged.
+		if (test.Length == 2) {
+			contents = test[0];
+			alternativeContents = test[1];
+		}
+	}
+}
