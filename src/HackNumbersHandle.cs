@@ -1,11 +1,7 @@
 using System;
-using GameLogic;
 using UnityEngine;
 using DG.Tweening;
-using TMPro;
-using UI;
 using UnityEngine.UI;
-using Utils;
 using Random = UnityEngine.Random;
 
 public class HackNumbersHandle : MonoBehaviour

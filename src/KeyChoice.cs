@@ -1,4 +1,3 @@
-using RalriDor;
 using Fungus;
 using System;
 using System.Collections;

@@ -1,12 +1,9 @@
-using RalriDor;
 using Fungus;
 using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using TMPro;
 using DG.Tweening;
-using static DryDraggableNode;
 
 [CommandInfo("Stage",
              "Handlers Options",
