@@ -69,7 +69,7 @@ public class Biographies : DryWindow
 
         // Shows the empty viewer after the window opens, if nothing has been displayed yet.
         if (BiographySpawner.Current == null)
-            yield return StartCoroutine(BiographySpawner.Show());
+            yield return StartCoroutine(BiographySpawner.Show(null));
     }
 
     /// <summary>
@@ -95,7 +95,7 @@ public class Biographies : DryWindow
         yield return StartCoroutine(base.Show(onComplete));
 
         if (BiographySpawner.Current == null)
-            yield return StartCoroutine(BiographySpawner.Show());
+            yield return StartCoroutine(BiographySpawner.Show(null));
     }
     #endregion
 }

@@ -208,7 +208,7 @@ public class DryAudio : MonoBehaviour {
 
     
 
-    public void PlaySound(AudioClip clip, float volume) {
+    public void PlaySound(AudioClip clip, float volume = 1f) {
         soundsSource.PlayOneShot(clip, volume );
     }
 

@@ -22,6 +22,7 @@ public class DryLocalization : MonoBehaviour
 	{
 		get { return language; } 
 		set { language = value; 
+			foreach (Fungus.Localization fungus in FindObjectsOfType<Fungus.Localization>()) fungus.SetActiveLanguage(GetIdForActiveLanguage());
 			// Every assignment is written to PlayerPrefs straight away, including the one made in
 			// Awake.
 			PlayerPrefs.SetInt("language", (int)language); }

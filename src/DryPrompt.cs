@@ -111,8 +111,9 @@ public class DryPrompt : MonoBehaviour
     /// Left maps to the yes button and right to the no button. The choice is found by comparing
     /// delegates, so if both actions are equal, either close flag closes the prompt.
     /// </summary>
-    public IEnumerator ExecuteActivation(string prompt, Action leftAction, Action rightAction, bool leftThenClose, bool rightThenClose, Action onComplete = null)
+    public IEnumerator ExecuteActivation(string prompt, Action leftAction, Action rightAction = null, bool leftThenClose = true, bool rightThenClose = true, Action onComplete = null)
     {
+        rightAction = rightAction ?? (() => { });
         selectedAction = null;
         yesAction = leftAction;
         noAction = rightAction;

@@ -117,7 +117,7 @@ public class InventoryCategories : MonoBehaviour
 
             s.Restart();
 
-            StartCoroutine(category.Toggle());
+            StartCoroutine(category.Toggle(null));
 
             yield return StartCoroutine(OpenWindow(category.Window));
         }
@@ -131,7 +131,7 @@ public class InventoryCategories : MonoBehaviour
             // The tab toggles and the slide starts only after the window has been fading for 0.6
             // s.
             yield return new WaitForSeconds(0.6f);
-            StartCoroutine(category.Toggle());
+            StartCoroutine(category.Toggle(null));
 
             s.Restart();
 

@@ -111,7 +111,7 @@ public class InvestigationHandler : Handler
         // the notCompleteBlock runs first and the menu opens when it finishes.
         if (completed || notCompleteBlock == null)
         {
-            obj.StartCoroutine(obj.Hide());
+            obj.StartCoroutine(obj.Hide(true));
             obj.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
         }
         else

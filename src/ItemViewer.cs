@@ -81,7 +81,7 @@ public class ItemViewer : MonoBehaviour, IShowable, ILocalizable {
         canvasGroup.alpha = 0;
     }
 
-    public IEnumerator Show(Action onComplete) {
+    public IEnumerator Show(Action onComplete = null) {
         show.Play();
 
         yield return show.WaitForCompletion();
@@ -91,7 +91,7 @@ public class ItemViewer : MonoBehaviour, IShowable, ILocalizable {
         }
     }
 
-    public IEnumerator Hide(Action onComplete) {
+    public IEnumerator Hide(Action onComplete = null) {
         // Stops a show still running so that it does not fight the hide tween.
         show.Kill(false);
 
