@@ -12,6 +12,7 @@ public class AnimatedPortraitController : PortraitController
     /// The dry stage.
     /// </summary>
     protected DryStage dryStage;
+    protected bool canContinue = true;
 
 
     /// <summary>

@@ -37,7 +37,7 @@ namespace DG.Tweening
 
         // Playhead state (used on the root tween; nested tweens are placed by their sequence).
         internal bool active = true;
-        internal bool playing = true;      // DOTween's autoPlay: runs from the next update unless paused
+        internal bool playing;             // autoPlay off, as the game sets DOTween: a tween waits for Play, Restart or PlayForward
         internal bool backwards;
         internal bool completed;
         internal bool fresh = true;        // at 0 and not moved forward yet: callbacks at 0 are still due

@@ -120,12 +120,44 @@ namespace UnityEngine
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate) && !(value is IDictionary))
             {
-                object copy = RuntimeHelpers.GetUninitializedObject(type);
+                object copy = New(type);
                 CopyFields(value, copy, map);
                 result = copy;
                 return true;
             }
             return false;
+        }
+
+        static object New(Type type)
+        {
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+        }
+
+        // Unity's serializer never leaves a serialized string, list, array, event or [Serializable]
+        // class null: a new component or asset gets empty ones.
+        internal static void FillDefaults(object target, int depth = 0)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(target) != null) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                    Type type = f.FieldType;
+                    if (type == typeof(string)) f.SetValue(target, "");
+                    else if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(type));
+                    else if (typeof(UnityEventBase).IsAssignableFrom(type) && !type.IsAbstract) f.SetValue(target, Activator.CreateInstance(type, true));
+                    else if (depth < 7 && type.IsClass && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+                             && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType)
+                    {
+                        object value = New(type);
+                        FillDefaults(value, depth + 1);
+                        f.SetValue(target, value);
+                    }
+                }
+            }
         }
 
         // Rebinds a listener whose target lies in the cloned tree; listeners bound to anything else

@@ -99,6 +99,10 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
+        public ScriptableObject()
+        {
+            Cloner.FillDefaults(this);
+        }
     }
 
     public sealed class GameObject : Object
@@ -159,6 +163,7 @@ namespace UnityEngine
                         AddComponent(needed);
             if (typeof(Transform).IsAssignableFrom(type)) return rectTransform;
             var component = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillDefaults(component);
             component.owner = this;
             components.Add(component);
             if (activeInHierarchy) Engine.Activate(component);
