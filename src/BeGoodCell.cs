@@ -21,7 +21,9 @@ public class BeGoodCell : MonoBehaviour
         Down = 2,
         LeftDown = 3,
         LeftUp = 4,
-        Up = 5
+        Up = 5,
+        // Aliases for the names BeAGoodCitizen's grid wiring uses; same values, same geometry.
+        RightTop = RightUp, RightBottom = RightDown, LeftBottom = Down, RightMiddle = LeftDown, Middle = LeftUp, LeftTop = Up
     }
 
     [SerializeField]

@@ -9,7 +9,7 @@ using UnityEngine;
 /// Screen where each subject is matched with a set of concepts; finishes once every subject's icon
 /// states equal its expected list.
 /// </summary>
-public class ConceptPairings : MonoBehaviour
+public class PairingsReconstruction : MonoBehaviour
 {
     [SerializeField]
     private AudioClip correctSound;
@@ -44,6 +44,13 @@ public class ConceptPairings : MonoBehaviour
     private CanvasGroup canvasGroup;
     private int focusedConcept = -1;
     private int selectedSubject = -1;
+
+    /// <summary>
+    /// Set only while the five-argument StartReconstruction runs; null means the descriptions go to
+    /// the two Writers.
+    /// </summary>
+    private DryInspect descriptionInspector;
+    private Dictionary<int, List<bool>> solution;
 
     private void Awake()
     {
@@ -101,6 +108,11 @@ public class ConceptPairings : MonoBehaviour
         if (focusedConcept != index)
         {
             focusedConcept = index;
+            if (descriptionInspector != null)
+            {
+                descriptionInspector.Say(concepts[index].Description);
+                return;
+            }
             conceptWriter.Stop();
             conceptWriter.StopAllCoroutines();
             conceptWriter.StartCoroutine(conceptWriter.Write(concepts[index].Description, true, false, true, null, null));
@@ -131,6 +143,11 @@ public class ConceptPairings : MonoBehaviour
                 {
                     subjects[i].Deselect();
                 }
+            }
+            if (descriptionInspector != null)
+            {
+                descriptionInspector.Say(subjects[index].Description);
+                return;
             }
             subjectWriter.Stop();
             subjectWriter.StopAllCoroutines();
@@ -180,6 +197,10 @@ public class ConceptPairings : MonoBehaviour
         pairings[0] = new List<bool> { true, true, true, false, false };
         pairings[1] = new List<bool> { false, true, false, true, true };
         pairings[2] = new List<bool> { true, true, true, false, true };
+        if (solution != null)
+        {
+            pairings = new Dictionary<int, List<bool>>(solution);
+        }
 
         show.Restart(true);
         yield return show.WaitForCompletion();
@@ -204,6 +225,43 @@ public class ConceptPairings : MonoBehaviour
         yield return hide.WaitForCompletion();
 
         pairings.Clear();
+
+        if (onComplete != null)
+        {
+            onComplete();
+        }
+    }
+
+    /// <summary>
+    /// Runs the reconstruction above with the given data; a null argument keeps the serialized
+    /// subjects and concepts or the built-in solution. Descriptions go to descriptionInspector when
+    /// one is given, and it is stopped at the end.
+    /// </summary>
+    public IEnumerator StartReconstruction(List<PairingsSubject> subjects, List<PairingsConcept> concepts, Dictionary<int, List<bool>> solution, DryInspect descriptionInspector, System.Action onComplete)
+    {
+        if (subjects != null)
+        {
+            this.subjects = subjects;
+        }
+        if (concepts != null)
+        {
+            this.concepts = concepts;
+        }
+        this.solution = solution;
+        this.descriptionInspector = descriptionInspector;
+
+        // Forgets the previous selection so the first subject and concept are described again.
+        selectedSubject = -1;
+        focusedConcept = -1;
+
+        yield return StartReconstruction(null);
+
+        if (descriptionInspector != null)
+        {
+            descriptionInspector.Stop();
+        }
+        this.descriptionInspector = null;
+        this.solution = null;
 
         if (onComplete != null)
         {
