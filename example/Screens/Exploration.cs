@@ -1,4 +1,6 @@
+using Fungus;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Screens
 {
@@ -17,5 +19,16 @@ public static partial class Screens
     public static CityMap CityMap(Transform canvas)
     {
         return Build.Make<CityMap>("City Map", canvas);
+    }
+
+    /// <summary>
+    /// The caption panel that describes what the player looks at.
+    /// </summary>
+    public static DryInspect Inspect(Transform canvas)
+    {
+        DryInspect inspect = Build.Make<DryInspect>("Inspect", canvas);
+        Text caption = Build.Child("Caption", inspect.transform).AddComponent<Text>();
+        Host.Set(inspect, "writer", caption.gameObject.AddComponent<Writer>());
+        return inspect;
     }
 }

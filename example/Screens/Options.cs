@@ -11,6 +11,7 @@ public static partial class Screens
         OptionsMenu options = Build.Make<OptionsMenu>("Options", canvas);
         Host.Set(options, "showSaveButton", showSaveButton);
         Host.Set(options, "settings", Build.Make<SettingsMenu>("Settings", options.transform));
+        SaveSlots(options);
         return options;
     }
 }
