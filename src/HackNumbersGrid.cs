@@ -283,7 +283,7 @@ public class HackNumbersGrid : MonoBehaviour
 
     void NumbersCompleteCheck()
     {
-        for (int i = 0; i < grid.GetLength(0) - 1; i++) {
+        for (int i = 0; i < grid.GetLength(0); i++) {
             if (current[i].Number != expected[i].Number) {
                 return;
             }
