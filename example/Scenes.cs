@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Fungus;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -40,6 +41,7 @@ public static class Scenes
         LogosIntro intro = Build.Make<LogosIntro>("Logos Intro", Canvas("Intro Canvas"));
         intro.gameObject.AddComponent<AudioSource>();
         Host.Set(intro, "loader", loader);
+        Screens.Get<CanvasGroup>(intro, "blackScreenGroup").alpha = 0;
     }
 
     public static Transform Canvas(string name)
@@ -56,6 +58,7 @@ public static class Scenes
     /// </summary>
     static DryLoading Services()
     {
+        Build.Mixer = new AudioMixer();
         GameObject hoverLabel = Build.Prefab("HoverLabel");
         Build.Child("Label", hoverLabel.transform).AddComponent<Text>();
 
@@ -114,10 +117,19 @@ public static class Scenes
         GameObject newGame = Build.Child("New Game", canvas);
         newGame.AddComponent<Button>();
         Host.Set(newGame.AddComponent<LoadSceneButton>(), "scene", Game);
+        Screens.Caption(newGame.transform, "TITLE.NEW.GAME");
 
         OptionsMenu options = Screens.Options(canvas, false);
-        Build.On(canvas, "Options", () => options.StartCoroutine(options.Show()));
-        Build.On(canvas, "Quit", canvas.gameObject.AddComponent<Utilities>().ApplicationQuit);
-        Screens.Prompt(canvas);
+        Screens.Caption(Build.On(canvas, "Options", () => options.StartCoroutine(options.Show())).transform, "TITLE.OPTIONS");
+        Screens.Caption(Build.On(Screens.Get<RectTransform>(options, "window"), "Back", () => options.StartCoroutine(options.Hide())).transform, "TITLE.BACK");
+        Screens.Caption(Build.On(canvas, "Quit", canvas.gameObject.AddComponent<Utilities>().ApplicationQuit).transform, "TITLE.QUIT");
+
+        // The prompt that confirms a new language answers through its two buttons.
+        DryPrompt prompt = Screens.Prompt(canvas);
+        if (Screens.Get<RectTransform>(prompt, "yesButton").GetComponent<Button>() == null)
+        {
+            Build.On(Screens.Get<RectTransform>(prompt, "yesButton"), prompt.OnYesButton);
+            Build.On(Screens.Get<RectTransform>(prompt, "noButton"), prompt.OnNoButton);
+        }
     }
 }
