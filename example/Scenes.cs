@@ -58,6 +58,7 @@ public static class Scenes
     /// </summary>
     static DryLoading Services()
     {
+        // A new run of the game starts with the mixer's own levels.
         Build.Mixer = new AudioMixer();
         GameObject hoverLabel = Build.Prefab("HoverLabel");
         Build.Child("Label", hoverLabel.transform).AddComponent<Text>();
