@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Fungus;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -90,13 +91,22 @@ public class InvestigationTests : GameTest
         Host.Set(handler, "completeBlock", complete);
         Host.Set(handler, "notCompleteBlock", notComplete);
         CanvasGroup menu = Find<DryMenu>().GetComponent<CanvasGroup>();
+        AnimatedCharacter julie = new GameObject("Julie").AddComponent<AnimatedCharacter>();
+        GameObject portrait = Build.Prefab<StageCharacter>("Julie Portrait").gameObject;
+        Build.Child("Skeleton", portrait.transform).AddComponent<SkeletonAnimation>();
+        Host.Set(julie, "characterPrefab", portrait);
+        DryState.ActiveChart.Stage.RunAnimatedPortraitCommand(new AnimatedPortrait.AnimatedPortraitOptions(true) { character = julie, display = DisplayType.Show }, () => { });
+        Assert.True(julie.State.onScreen);
 
         Click("searchButton");
+        Assert.NotEmpty(Hotspots(investigation));
+        Assert.False(julie.State.onScreen);
         Fire(Hotspots(investigation)[0], EventTriggerType.PointerClick);
         Assert.Equal(2, Hotspots(investigation).Count);
         Click("Close Investigation");
         RunUntil(() => menu.interactable);
         Assert.Equal(1, Runs(notComplete));
+        Assert.True(julie.State.onScreen);
 
         Click("searchButton");
         Fire(Hotspots(investigation)[1], EventTriggerType.PointerClick);
