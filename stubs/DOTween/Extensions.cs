@@ -52,14 +52,15 @@ namespace DG.Tweening
             return t;
         }
 
+        // Like DOTween, a null tween is ignored.
         public static void PlayForward(this Tween t)
         {
-            t.Play(true);
+            if (t != null) t.Play(true);
         }
 
         public static void PlayBackwards(this Tween t)
         {
-            t.Play(false);
+            if (t != null) t.Play(false);
         }
 
         public static void Kill(this Tween t, bool complete = false)

@@ -132,6 +132,17 @@ namespace Fungus
 
         public bool IsExecuting() { return executing; }
 
+        // As in Fungus, a block gives its commands their parent and index when it wakes.
+        void Awake()
+        {
+            for (int i = 0; i < commandList.Count; i++)
+                if (commandList[i] != null)
+                {
+                    commandList[i].ParentBlock = this;
+                    commandList[i].CommandIndex = i;
+                }
+        }
+
         public virtual Flowchart GetFlowchart()
         {
             return GetComponent<Flowchart>();
