@@ -31,6 +31,7 @@ public static class GameScene
         locations.LocationsList.Add(new Locations.LocationInfo { location = square, destinationChart = chart, visitable = true, position = Build.Child("Square Marker", canvas).transform as RectTransform });
         state.gameObject.AddComponent<Decisions>();
         state.gameObject.AddComponent<Diary>();
+        state.gameObject.AddComponent<DryMusic>();
 
         Screens.All(canvas, proxy);
     }
@@ -40,6 +41,8 @@ public static class GameScene
     /// </summary>
     public static Location Place(string name, string shownName)
     {
+        // An asset outlives scene loads: the scene built again finds the one registered before.
+        if (Resources.Load("Locations/" + name) is Location known) return known;
         var location = new Location { name = name };
         Host.Set(location, "locationName", shownName);
         Host.RegisterResource("Locations/" + name, location);
