@@ -48,8 +48,8 @@ public static class GameScene
 
     /// <summary>
     /// A chart with its stage (portrait canvas, positions, background layer, the animated portrait
-    /// controller), its handlers, its background with its area flowchart, its item reactions and
-    /// dialog options, and a say dialog.
+    /// controller), its handlers, its background with its area flowchart, its item reactions (by
+    /// default back to the menu) and dialog options, and a say dialog.
     /// </summary>
     public static DryChart Chart(string name, Transform canvas, Location location)
     {
@@ -61,7 +61,11 @@ public static class GameScene
         Host.Set(stage, "portraitCanvas", portraits.AddComponent<Canvas>());
         var positions = new List<RectTransform>();
         foreach (string position in new[] { "Left", "Middle", "Right" })
-            positions.Add((RectTransform)Build.Child(position, portraits.transform).transform);
+        {
+            var rect = (RectTransform)Build.Child(position, portraits.transform).transform;
+            rect.anchoredPosition = new Vector2(400 * (positions.Count - 1), 0);
+            positions.Add(rect);
+        }
         Host.Set(stage, "positions", positions);
         Host.Set(stage, "defaultPosition", positions[1]);
         Host.Set(stage, "backgroundLayer", Build.Child(name + " Background Layer", canvas).transform);
@@ -82,9 +86,28 @@ public static class GameScene
         Background background = Background(name + " Background", location.LocationName);
         chart.SetBackgroundReference(background);
         chart.ItemReactions = Build.Child(name + " Item Reactions", go.transform).AddComponent<ItemReactions>();
+        chart.ItemReactions.DefaultReaction.Block = Block(chart, "No Reaction");
+        Add<MenuOptions>(chart.ItemReactions.DefaultReaction.Block);
         chart.DialogOptions = Build.Child(name + " Dialog Options", go.transform).AddComponent<DialogOptions>();
         Host.Set(chart, "defaultDryDialog", Screens.Dialog(canvas, name + " Dialog"));
         return chart;
+    }
+
+    /// <summary>
+    /// An animated character with its portrait prefab (a StageCharacter over a SkeletonAnimation),
+    /// its art facing left.
+    /// </summary>
+    public static AnimatedCharacter Character(string name, string defaultAnimation)
+    {
+        GameObject prefab = Build.Prefab(name + " Portrait");
+        prefab.AddComponent<StageCharacter>();
+        prefab.AddComponent<SkeletonAnimation>();
+        AnimatedCharacter character = Build.Child(name, null).AddComponent<AnimatedCharacter>();
+        Host.Set(character, "nameText", name);
+        Host.Set(character, "defaultAnimation", defaultAnimation);
+        Host.Set(character, "portraitsFace", FacingDirection.Left);
+        Host.Set(character, "characterPrefab", prefab);
+        return character;
     }
 
     static T Handler<T>(GameObject handlers, string chart) where T : Handler

@@ -65,24 +65,24 @@ public static partial class Screens
         Host.Set(menu, "optionsMenu", options);
         Host.Set(menu, "logMenu", log);
         Host.Set(menu, "diaryMenu", diary);
-        MenuButton(menu, "inventoryButton", menu.OnInventoryButton);
-        MenuButton(menu, "searchButton", menu.OnSearchButton);
-        MenuButton(menu, "dialogButton", menu.OnDialogsButton);
-        MenuButton(menu, "mapButton", menu.OnMapButton);
-        MenuButton(menu, "optionsButton", menu.OnOptionsButton);
-        MenuButton(menu, "logButton", menu.OnLogButton);
-        MenuButton(menu, "diaryButton", menu.OnDiaryButton);
-        MenuButton(menu, "beAGoodCitizienButton", menu.OnBeAGoodCitizenButton);
+        MenuButton(menu, "inventoryButton", "INVENTORY", menu.OnInventoryButton);
+        MenuButton(menu, "searchButton", "SEARCH", menu.OnSearchButton);
+        MenuButton(menu, "dialogButton", "DIALOGS", menu.OnDialogsButton);
+        MenuButton(menu, "mapButton", "MAP", menu.OnMapButton);
+        MenuButton(menu, "optionsButton", "OPTIONS", menu.OnOptionsButton);
+        MenuButton(menu, "logButton", "LOG", menu.OnLogButton);
+        MenuButton(menu, "diaryButton", "DIARY", menu.OnDiaryButton);
+        MenuButton(menu, "beAGoodCitizienButton", "BEAGOODCITIZEN", menu.OnBeAGoodCitizenButton);
         return menu;
     }
 
-    static void MenuButton(DryMenu menu, string field, UnityEngine.Events.UnityAction onClick)
+    static void MenuButton(DryMenu menu, string field, string id, UnityEngine.Events.UnityAction onClick)
     {
         var rect = Get<RectTransform>(menu, field);
         Build.On(rect, onClick);
         DryMenuButton button = rect.gameObject.AddComponent<DryMenuButton>();
-        Host.Set(button, "enabledLabel", Label(rect, "Enabled Label", "MENU." + field.ToUpperInvariant()));
-        Host.Set(button, "disabledLabel", Label(rect, "Disabled Label", "MENU." + field.ToUpperInvariant() + ".DISABLED"));
+        Host.Set(button, "enabledLabel", Label(rect, "Enabled Label", "MENU." + id));
+        Host.Set(button, "disabledLabel", Label(rect, "Disabled Label", "MENU." + id + ".DISABLED"));
     }
 
     /// <summary>

@@ -1,0 +1,142 @@
+using System.Linq;
+using Fungus;
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A command that counts its runs: a block seen to run.
+/// </summary>
+public class Mark : Command
+{
+    public int Runs;
+
+    public override void OnEnter()
+    {
+        Runs++;
+        Continue();
+    }
+}
+
+public class ChartTests : GameTest
+{
+    static bool Portrait(AnimatedCharacter character, DisplayType display, string position = null, bool wait = false, bool move = false)
+    {
+        bool done = false;
+        var options = new AnimatedPortrait.AnimatedPortraitOptions(true)
+        {
+            character = character, display = display, waitUntilFinished = wait, move = move,
+            toPosition = position == null ? null : DryState.Stage.GetPosition(position)
+        };
+        DryState.Stage.RunAnimatedPortraitCommand(options, () => done = true);
+        return done;
+    }
+
+    [Fact]
+    public void StartChartPlaysTheMusicShowsTheStageAndRunsTheStartingBlockOnce()
+    {
+        Scenes.Start(Scenes.Game);
+        DryChart chart = DryState.ActiveChart;
+        var music = new AudioClip { name = "Theme" };
+        chart.PlayingMusic = music;
+        chart.MusicVolume = 0.6f;
+        AnimatedCharacter julie = GameScene.Character("Julie", "idle");
+        julie.State.animation = "wave";
+        julie.State.position = DryState.Stage.GetPosition("Right");
+        chart.Stage.AnimatedCharactersOnStage.Add(julie);
+        DryState.Instance.StartingBlock = GameScene.Block(chart, "Resume");
+        Mark resume = GameScene.Add<Mark>(DryState.Instance.StartingBlock);
+
+        DryState.StartChart();
+        Host.Run(1.2f);
+
+        DryAudio.PlayingAudio playing = DryAudio.Instance.PlayingAudioList.Single(p => p.Clip == music);
+        Assert.Equal(0.6f, playing.Source.volume, 2);
+        StageCharacter shown = julie.State.character;
+        Assert.Same(chart.Stage.PortraitCanvas.transform, shown.transform.parent);
+        Assert.Equal(DryState.Stage.GetPosition("Right").position, shown.transform.position);
+        Assert.Equal(("wave", 1f), (shown.AnimationName, shown.Skeleton.skeleton.A));
+        Assert.Equal(1, resume.Runs);
+        Assert.Equal("Resume", chart.Checkpoint.BlockName);
+        Assert.Null(DryState.Instance.StartingBlock);
+    }
+
+    [Fact]
+    public void SwitchingChartsKeepsEachChartsPortraitsAndRebuildsItsBackground()
+    {
+        Scenes.Start(Scenes.Game);
+        DryChart first = DryState.ActiveChart;
+        AnimatedCharacter julie = GameScene.Character("Julie", "idle");
+        Portrait(julie, DisplayType.Show, "Left");
+        SkeletonAnimation background = first.BackgroundObject;
+        DryChart second = GameScene.Chart("Dock", Build.Child("Dock Canvas", null).transform, GameScene.Place("Dock", "Dock"));
+
+        DryState.ActiveChart = second;
+        Host.Frame();
+        julie.State.animation = "run";
+        julie.State.position = null;
+
+        Assert.True(background == null && first.BackgroundObject == null);
+        Assert.False(first.Stage.PortraitCanvas.gameObject.activeSelf);
+        Assert.NotNull(second.BackgroundObject);
+
+        DryState.ActiveChart = first;
+
+        Assert.Equal(("idle", "Left"), (julie.State.animation, julie.State.position.name));
+        Assert.True(first.Stage.PortraitCanvas.gameObject.activeSelf && first.Active && !second.Active);
+        SkeletonAnimation rebuilt = first.BackgroundObject;
+        Assert.Equal("idle", rebuilt.AnimationName);
+        first.Background = first.Background;
+        Assert.Same(rebuilt, first.BackgroundObject);
+    }
+
+    [Fact]
+    public void PortraitsFadeInMoveFlipAndHideAfterTheirFade()
+    {
+        Scenes.Start(Scenes.Game);
+        AnimatedCharacter julie = GameScene.Character("Julie", "idle");
+
+        Assert.False(Portrait(julie, DisplayType.Show, "Left", wait: true));
+        StageCharacter shown = julie.State.character;
+        Host.Run(0.25f);
+        Assert.InRange(shown.Skeleton.skeleton.A, 0.1f, 0.95f);
+        Host.Run(0.3f);
+        Assert.Equal(1f, shown.Skeleton.skeleton.A);
+
+        julie.State.facing = FacingDirection.Right;
+        Portrait(julie, DisplayType.Show, "Right", move: true);
+        Host.Run(0.5f);
+        Assert.InRange(shown.transform.position.x, -399f, 399f);
+        Host.Run(0.6f);
+        Assert.Equal(DryState.Stage.GetPosition("Right").position, shown.transform.position);
+        Assert.Equal(-1f, shown.transform.localScale.x);
+
+        Assert.False(Portrait(julie, DisplayType.Hide, wait: true));
+        Assert.Empty(DryState.Stage.AnimatedCharactersOnStage);
+        Host.Run(0.6f);
+        Assert.True(shown == null && !julie.State.onScreen);
+        Assert.True(Portrait(julie, DisplayType.Hide, wait: true));
+    }
+
+    [Fact]
+    public void ReplaceTakesThePlaceOfTheOldPortraitAndDimmingTintsIt()
+    {
+        Scenes.Start(Scenes.Game);
+        AnimatedCharacter julie = GameScene.Character("Julie", "idle"), ben = GameScene.Character("Ben", "talk");
+        Portrait(julie, DisplayType.Show, "Left");
+        Host.Run(0.6f);
+        StageCharacter old = julie.State.character;
+        var replace = new AnimatedPortrait.AnimatedPortraitOptions(true) { character = ben, replacedCharacter = julie, display = DisplayType.Replace };
+
+        DryState.Stage.RunAnimatedPortraitCommand(replace, () => { });
+        Host.Run(1.1f);
+
+        Assert.True(old == null && !julie.State.onScreen);
+        Assert.Equal("Left", ben.State.position.name);
+        Assert.Equal(new[] { ben }, DryState.Stage.AnimatedCharactersOnStage);
+
+        Find<AnimatedPortraitController>().SetDimmed(ben, true);
+        Host.Run(0.6f);
+        Assert.Equal((1f, 0.5f), (ben.State.character.Dim, ben.State.character.Skeleton.skeleton.R));
+    }
+}
