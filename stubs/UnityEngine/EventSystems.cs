@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.EventSystems: the current EventSystem and its selection, the input module's
-// button names, event data, EventTrigger's entries and the pointer handler interfaces. No raycasts are
-// made: a click is whatever the host invokes (a Button's onClick, an EventTrigger entry's callback).
+// Stand-in for UnityEngine.EventSystems: the current EventSystem and its selection (which raises the
+// EventTriggers' Select and Deselect entries), the input module's button names, event data,
+// EventTrigger's entries and the pointer handler interfaces. No raycasts are made: a click is whatever
+// the host invokes (a Button's onClick, an EventTrigger entry's callback, a selection).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -24,9 +25,13 @@ namespace UnityEngine.EventSystems
             set { currentSystem = value; }
         }
 
+        // As in Unity, the old selection's EventTriggers hear Deselect and the new one's Select.
         public void SetSelectedGameObject(GameObject selected)
         {
+            if (selected == this.selected) return;
+            EventTrigger.Raise(this.selected, EventTriggerType.Deselect, new BaseEventData(this));
             this.selected = selected;
+            EventTrigger.Raise(selected, EventTriggerType.Select, new BaseEventData(this));
         }
 
         void OnEnable()
@@ -120,6 +125,15 @@ namespace UnityEngine.EventSystems
                 return m_Delegates;
             }
             set { m_Delegates = value; }
+        }
+
+        internal static void Raise(GameObject target, EventTriggerType type, BaseEventData data)
+        {
+            if (target == null) return;
+            foreach (EventTrigger trigger in target.GetComponents<EventTrigger>())
+                if (trigger.enabled && trigger.gameObject.activeInHierarchy)
+                    foreach (Entry entry in trigger.triggers.ToArray())
+                        if (entry.eventID == type) entry.callback.Invoke(data);
         }
     }
 

@@ -4,14 +4,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-    static DryMenu ShownMenu()
-    {
-        Scenes.Start(Scenes.Game);
-        DryMenu menu = Find<DryMenu>();
-        RunUntil(() => Shown(menu));
-        return menu;
-    }
-
     static bool Shown(Component window)
     {
         return window.GetComponent<CanvasGroup>().interactable;
@@ -25,7 +17,7 @@ public class MenuTests : GameTest
     [Fact]
     public void TheButtonsOpenTheirWindowsAndAWindowThatCannotOpenStaysShut()
     {
-        DryMenu menu = ShownMenu();
+        DryMenu menu = InventoryTests.ShownMenu();
         Assert.True(Enabled("inventoryButton") && Enabled("logButton"));
         Assert.False(Enabled("searchButton") || Enabled("mapButton"));
         Assert.Null(Build.Button("beAGoodCitizienButton"));
@@ -50,7 +42,7 @@ public class MenuTests : GameTest
     [InlineData(false)]
     public void TheHandlersBlockRunsFirstAndItsFlagSaysWhetherTheWindowOpens(bool open)
     {
-        DryMenu menu = ShownMenu();
+        DryMenu menu = InventoryTests.ShownMenu();
         MenuHandler handler = DryState.ActiveChart.MenuHandler;
         Block block = GameScene.Block(DryState.ActiveChart, "Before Inventory");
         Mark mark = GameScene.Add<Mark>(block);
@@ -70,7 +62,7 @@ public class MenuTests : GameTest
     [Fact]
     public void TheMinigameButtonAppearsOnceAvailableAndEachShowingRunsTheShownBlock()
     {
-        DryMenu menu = ShownMenu();
+        InventoryTests.ShownMenu();
         DryChart chart = DryState.ActiveChart;
         Block shown = GameScene.Block(chart, "Menu Shown");
         Mark mark = GameScene.Add<Mark>(shown);
