@@ -44,8 +44,7 @@ public class ChartTests : GameTest
         julie.State.animation = "wave";
         julie.State.position = DryState.Stage.GetPosition("Right");
         chart.Stage.AnimatedCharactersOnStage.Add(julie);
-        DryState.Instance.StartingBlock = GameScene.Block(chart, "Resume");
-        Mark resume = GameScene.Add<Mark>(DryState.Instance.StartingBlock);
+        DryState.Instance.StartingBlock = InventoryTests.Marked("Resume", out Mark resume);
 
         DryState.StartChart();
         Host.Run(1.2f);

@@ -44,9 +44,7 @@ public class MenuTests : GameTest
     {
         DryMenu menu = InventoryTests.ShownMenu();
         MenuHandler handler = DryState.ActiveChart.MenuHandler;
-        Block block = GameScene.Block(DryState.ActiveChart, "Before Inventory");
-        Mark mark = GameScene.Add<Mark>(block);
-        Host.Set(handler, "inventoryBlock", block);
+        Host.Set(handler, "inventoryBlock", InventoryTests.Marked("Before Inventory", out Mark mark));
         Host.Set(handler, "openInventory", open);
 
         Click("inventoryButton");
@@ -64,9 +62,7 @@ public class MenuTests : GameTest
     {
         InventoryTests.ShownMenu();
         DryChart chart = DryState.ActiveChart;
-        Block shown = GameScene.Block(chart, "Menu Shown");
-        Mark mark = GameScene.Add<Mark>(shown);
-        Host.Set(chart.MenuHandler, "menuShownBlock", shown);
+        Host.Set(chart.MenuHandler, "menuShownBlock", InventoryTests.Marked("Menu Shown", out Mark mark));
         Block unlock = GameScene.Block(chart, "Unlock");
         InventoryControl control = GameScene.Add<InventoryControl>(unlock);
         Host.Set(control, "changeBeAGoodCitizenAvailability", true);

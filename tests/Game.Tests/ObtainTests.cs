@@ -6,14 +6,13 @@ public class ObtainTests : GameTest
 {
     static Mark Obtain(ObtainObject.Type type, string field, Object target, ObjectPreview.Mode mode = ObjectPreview.Mode.Obtain)
     {
-        DryChart chart = DryState.ActiveChart;
-        Block block = GameScene.Block(chart, "Obtain " + target.name);
+        Block block = GameScene.Block(DryState.ActiveChart, "Obtain " + target.name);
         ObtainObject obtain = GameScene.Add<ObtainObject>(block);
         Host.Set(obtain, "type", type);
         Host.Set(obtain, "mode", mode);
         Host.Set(obtain, field, target);
         Mark after = GameScene.Add<Mark>(block);
-        chart.ExecuteBlock(block);
+        block.GetFlowchart().ExecuteBlock(block);
         Host.Run(1.5f);
         return after;
     }
