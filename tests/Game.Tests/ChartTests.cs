@@ -118,21 +118,24 @@ public class ChartTests : GameTest
     }
 
     [Fact]
-    public void ReplaceTakesThePlaceOfTheOldPortraitAndDimmingTintsIt()
+    public void MoveToFrontReplaceAndDimAct()
     {
         Scenes.Start(Scenes.Game);
-        AnimatedCharacter julie = GameScene.Character("Julie", "idle"), ben = GameScene.Character("Ben", "talk");
+        AnimatedCharacter julie = GameScene.Character("Julie", "idle"), ben = GameScene.Character("Ben", "talk"), ada = GameScene.Character("Ada", "idle");
         Portrait(julie, DisplayType.Show, "Left");
+        Portrait(ben, DisplayType.Show, "Right");
         Host.Run(0.6f);
         StageCharacter old = julie.State.character;
-        var replace = new AnimatedPortrait.AnimatedPortraitOptions(true) { character = ben, replacedCharacter = julie, display = DisplayType.Replace };
+        Portrait(julie, DisplayType.MoveToFront);
+        Assert.Same(old.transform, old.transform.parent.GetChild(old.transform.parent.childCount - 1));
+        var replace = new AnimatedPortrait.AnimatedPortraitOptions(true) { character = ada, replacedCharacter = julie, display = DisplayType.Replace };
 
         DryState.Stage.RunAnimatedPortraitCommand(replace, () => { });
         Host.Run(1.1f);
 
         Assert.True(old == null && !julie.State.onScreen);
-        Assert.Equal("Left", ben.State.position.name);
-        Assert.Equal(new[] { ben }, DryState.Stage.AnimatedCharactersOnStage);
+        Assert.Equal("Left", ada.State.position.name);
+        Assert.Equal(new[] { ben, ada }, DryState.Stage.AnimatedCharactersOnStage);
 
         Find<AnimatedPortraitController>().SetDimmed(ben, true);
         Host.Run(0.6f);
