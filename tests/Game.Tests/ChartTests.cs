@@ -7,17 +7,6 @@ using Xunit;
 /// <summary>
 /// A command that counts its runs: a block seen to run.
 /// </summary>
-public class Mark : Command
-{
-    public int Runs;
-
-    public override void OnEnter()
-    {
-        Runs++;
-        Continue();
-    }
-}
-
 public class ChartTests : GameTest
 {
     static bool Portrait(AnimatedCharacter character, DisplayType display, string position = null, bool wait = false, bool move = false)

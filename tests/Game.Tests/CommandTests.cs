@@ -5,20 +5,6 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// A command that only counts its runs: the mark a test puts in the blocks a command should start.
-/// </summary>
-public class Mark : Command
-{
-    public int Runs;
-
-    public override void OnEnter()
-    {
-        Runs++;
-        Continue();
-    }
-}
-
-/// <summary>
 /// The game scene as the player finds it, its chart, and blocks run on it as a flowchart would.
 /// </summary>
 public abstract class CommandTest : GameTest

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Fungus;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -56,5 +57,19 @@ public abstract class GameTest : IDisposable
         T found = Build.Find<T>();
         Assert.True(found != null, "no " + typeof(T).Name + " in the scene");
         return found;
+    }
+}
+
+/// <summary>
+/// A command that only counts its runs: the mark a test puts in the blocks a command should start.
+/// </summary>
+public class Mark : Command
+{
+    public int Runs;
+
+    public override void OnEnter()
+    {
+        Runs++;
+        Continue();
     }
 }

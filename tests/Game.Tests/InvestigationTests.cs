@@ -7,12 +7,6 @@ using Xunit;
 
 public class InvestigationTests : GameTest
 {
-    public class Mark : Command
-    {
-        public int Runs;
-        public override void OnEnter() { Runs++; Continue(); }
-    }
-
     public static Block Marked(Flowchart chart, string name)
     {
         Block block = GameScene.Block(chart, name);
