@@ -31,6 +31,8 @@ namespace Fungus
         static Localization()
         {
             Engine.Resetting += () => current = null;
+            // As Fungus does, a newly loaded scene is put in the active language.
+            Engine.SceneLoaded += () => { if (current != null) current.Translate(); };
         }
 
         public virtual string ActiveLanguage { get { return activeLanguage; } }
@@ -59,10 +61,16 @@ namespace Fungus
             Load();
             if (languageCode == activeLanguage && !forceUpdateSceneText) return;
             activeLanguage = languageCode;
+            Translate();
+        }
+
+        void Translate()
+        {
+            Load();
             foreach (MonoBehaviour behaviour in FindObjectsOfType<MonoBehaviour>())
             {
                 if (!(behaviour is ILocalizable localizable)) continue;
-                string text = Lookup(localizable.GetStringId(), languageCode);
+                string text = Lookup(localizable.GetStringId(), activeLanguage);
                 if (text != null) localizable.SetStandardText(text);
             }
         }

@@ -23,6 +23,8 @@ namespace UnityEngine
         // Tween engines hook in here; they run after the Update messages, as a component's Update would.
         internal static event Action Tick;
         internal static event Action Resetting;
+        // After a scene's objects got Awake and OnEnable, as SceneManager.sceneLoaded.
+        internal static event Action SceneLoaded;
 
         internal static readonly Dictionary<int, Action> Scenes = new Dictionary<int, Action>();
         internal static readonly List<KeyValuePair<string, Object>> Resources = new List<KeyValuePair<string, Object>>();
@@ -333,6 +335,7 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.parent == null && !go.isAsset && go.scene != DontDestroyScene) DestroyNow(go);
             ActiveSceneIndex = index;
             Build(builder);
+            SceneLoaded?.Invoke();
         }
 
         internal static void Build(Action builder)
