@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Screens
 {
@@ -13,8 +14,49 @@ public static partial class Screens
         return prompt;
     }
 
+    /// <summary>
+    /// The choice menu: a label button per choice, and the handler it tells the pick when nothing
+    /// (a Fork) has put its own.
+    /// </summary>
     public static DryChoice Choice(Transform canvas)
     {
-        return Build.Make<DryChoice>("Choice", canvas);
+        DryChoice choice = Build.Make<DryChoice>("Choice", canvas);
+        GameObject label = Build.Prefab("Choice Label");
+        label.AddComponent<Button>();
+        Build.Child("Label", label.transform).AddComponent<Text>();
+        Host.Set(choice, "choiceLabelPrefab", label);
+        choice.Handler = choice.gameObject.AddComponent<ChoiceHandler>();
+        return choice;
+    }
+
+    /// <summary>
+    /// The decisions panel: a setter per pair of exclusive decisions (a button on each side) and
+    /// the start button. Nothing in the scripts shows it yet, so no scene holds it.
+    /// </summary>
+    public static DecisionsSelector DecisionsPanel(Transform canvas, params Decision[] pairs)
+    {
+        DecisionsSelector selector = Build.Make<DecisionsSelector>("Decisions Selector", canvas);
+        Transform container = Get<RectTransform>(selector, "selectorsContainer");
+        for (int i = 0; i + 1 < pairs.Length; i += 2)
+        {
+            DecisionSetter setter = Build.Make<DecisionSetter>(pairs[i].name + " Setter", container);
+            Host.Set(setter, "leftDecision", pairs[i]);
+            Host.Set(setter, "rightDecision", pairs[i + 1]);
+            DecisionButton(setter, "leftText", pairs[i], setter.OnLeftDecisionSelected);
+            DecisionButton(setter, "rightText", pairs[i + 1], setter.OnRightDecisionSelected);
+        }
+        Build.On(selector, "Start Button", selector.OnStartPressed);
+        return selector;
+    }
+
+    /// <summary>
+    /// One side of a setter: its text, clicked as a button named after the decision.
+    /// </summary>
+    static void DecisionButton(DecisionSetter setter, string field, Decision decision, UnityEngine.Events.UnityAction onClick)
+    {
+        RectTransform text = Get<RectTransform>(setter, field);
+        text.gameObject.AddComponent<Text>();
+        text.gameObject.name = decision.name;
+        Build.On(text, onClick);
     }
 }
