@@ -61,9 +61,9 @@ public class GoodCitizenTests : PuzzleTest
     {
         Block unlock = GameScene.Block(Chart, "Unlock");
         Command<InventoryControl>(unlock, ("changeBeAGoodCitizenAvailability", true), ("beAGoodCitizenAvailability", true));
-        GameScene.Add<Playground>(unlock);
-        Chart.ExecuteBlock(unlock);
-        RunUntil(() => !unlock.IsExecuting());
+        Command<Playground>(unlock);
+        Execute(unlock);
+        RunUntil(() => Done);
 
         game = Find<DryMenu>().BeAGoodCitizenGame;
         loop = Screens.Get<Block>(game, "gameLoopBlock").GetComponent<BeAGoodCitizenPuzzle>();

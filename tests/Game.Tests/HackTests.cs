@@ -7,15 +7,14 @@ public class HackTests : PuzzleTest
 {
     readonly AudioClip theme = new AudioClip { name = "Theme" }, hackMusic = new AudioClip { name = "Hack" };
     HackNumbersGrid grid;
+    Fungus.Block clear;
 
     void Open<T>() where T : Fungus.Command
     {
         DryAudio.Instance.PlayMusic(theme, 0, 0.8f, true);
         grid = HackNumbersGrid.Instance;
-        Fungus.Block play = GameScene.Block(Chart, "Hack");
-        Command<T>(play, ("music", hackMusic), ("clearBlock", Marks("Clear", "clear")));
-        GameScene.Add<Mark>(play).tag = "after";
-        Chart.ExecuteBlock(play);
+        clear = Marked("Clear");
+        Play<T>(("music", hackMusic), ("clearBlock", clear));
         WaitShown(grid);
         Assert.Equal(0f, Volume(theme));
         Assert.NotEqual(-1f, Volume(hackMusic));
@@ -37,8 +36,8 @@ public class HackTests : PuzzleTest
 
     void ClearsAndRestoresTheMusic()
     {
-        RunUntil(() => Marked("after"));
-        Assert.Equal(new[] { "clear", "after" }, Mark.Seen);
+        RunUntil(() => Done);
+        Assert.Equal(1, Runs(clear));
         RunUntil(() => Volume(theme) == 0.8f);
         Assert.Equal(-1f, Volume(hackMusic));
     }
@@ -91,7 +90,7 @@ public class HackTests : PuzzleTest
 
         int left = SolveNumbers(true);
         Host.Run(6f);
-        Assert.Empty(Mark.Seen);
+        Assert.Equal(0, Runs(clear));
         Apply(Handles("hHandles")[3], left);
         ClearsAndRestoresTheMusic();
     }

@@ -6,15 +6,6 @@ using Xunit;
 
 public class ReconstructionTests : PuzzleTest
 {
-    Block Play<T>(params (string, object)[] fields) where T : Command
-    {
-        Block play = GameScene.Block(Chart, "Reconstruct");
-        Command<T>(play, fields);
-        GameScene.Add<Mark>(play).tag = "after";
-        Chart.ExecuteBlock(play);
-        return play;
-    }
-
     static string Caption()
     {
         Host.Run(1f);
@@ -30,7 +21,7 @@ public class ReconstructionTests : PuzzleTest
     [Fact]
     public void PairingsDescribeThroughTheInspectorAndGoOnOnceTheThreePatternsMatch()
     {
-        Play<PairingsReconstructionPuzzle>();
+        Mark after = Play<PairingsReconstructionPuzzle>();
         PairingsReconstruction pairings = Find<PairingsReconstruction>();
         WaitShown(pairings);
         Assert.Equal("Concept 1", Caption());
@@ -44,9 +35,10 @@ public class ReconstructionTests : PuzzleTest
         Pair(2, 2, 4, 5);
         Pair(3, 1, 2, 3, 4, 5);
         Host.Run(5f);
-        Assert.Empty(Mark.Seen);
+        Assert.Equal(0, after.Runs);
         Click("Concept 4");
-        RunUntil(() => Marked("after"));
+        RunUntil(() => Done);
+        Assert.Equal(1, after.Runs);
         Assert.Equal(0f, pairings.GetComponent<CanvasGroup>().alpha);
         Assert.Equal(0f, Screens.Get<CanvasGroup>(Find<DryInspect>(), "canvasGroup").alpha);
     }
@@ -59,7 +51,7 @@ public class ReconstructionTests : PuzzleTest
         WaitShown(signal);
         Assert.Equal("Level 4", Screens.Get<Text>(signal, "levelText").text);
         GoodCitizenTests.SolveHexes(signal);
-        RunUntil(() => Marked("after"));
+        RunUntil(() => Done);
         Assert.Equal(0, Screens.Get<RectTransform>(signal, "cellsContainer").childCount);
     }
 
@@ -68,13 +60,13 @@ public class ReconstructionTests : PuzzleTest
     {
         var signal = new Reconstruction { name = "Signal" };
         Host.Set(signal, "level", 2);
-        Block play = Play<Reconstruct>(("reconstruction", (object)signal));
-        Assert.Equal("Start Signal", play.CommandList[0].GetSummary());
+        Play<Reconstruct>(("reconstruction", (object)signal));
+        Assert.Equal("Start Signal", Find<Reconstruct>().GetSummary());
         RebuildSignal puzzle = Find<RebuildSignal>();
         WaitShown(puzzle);
         Assert.Equal("Level 2", Screens.Get<Text>(puzzle, "levelText").text);
         GoodCitizenTests.SolveHexes(puzzle);
-        RunUntil(() => Marked("after"));
-        Assert.Equal("No reconstrucion selected", GameScene.Add<Reconstruct>(play).GetSummary());
+        RunUntil(() => Done);
+        Assert.Equal("No reconstrucion selected", GameScene.Add<Reconstruct>(Marked("Empty")).GetSummary());
     }
 }

@@ -1,57 +1,33 @@
-using System.Collections.Generic;
 using Fungus;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The game scene with blocks built on its chart, and the puzzles' buttons pressed as the player would.
+/// The game scene, a puzzle's command run in a block that ends with a mark, and the puzzle's buttons.
 /// </summary>
-public abstract class PuzzleTest : GameTest
+public abstract class PuzzleTest : CommandTest
 {
-    /// <summary>
-    /// A command that notes its tag when its block reaches it.
-    /// </summary>
-    public class Mark : Command
-    {
-        public static readonly List<string> Seen = new List<string>();
-        public string tag;
-
-        public override void OnEnter()
-        {
-            Seen.Add(tag);
-            Continue();
-        }
-    }
-
-    protected readonly DryChart Chart;
-
     protected PuzzleTest()
     {
-        Mark.Seen.Clear();
-        Scenes.Start(Scenes.Game);
-        Chart = DryState.ActiveChart;
+        StartGame();
     }
 
     /// <summary>
-    /// A block of marks; Marked(tag) tells whether it has run.
+    /// Runs a block of the command with those fields; its mark runs once the command goes on.
     /// </summary>
-    protected Block Marks(string name, params string[] tags)
+    protected Mark Play<T>(params (string, object)[] fields) where T : Command
     {
-        Block block = GameScene.Block(Chart, name);
-        foreach (string tag in tags) GameScene.Add<Mark>(block).tag = tag;
-        return block;
+        Block block = GameScene.Block(Chart, typeof(T).Name);
+        Command<T>(block, fields);
+        Mark after = GameScene.Add<Mark>(block);
+        Execute(block);
+        return after;
     }
 
-    protected static T Command<T>(Block block, params (string field, object value)[] fields) where T : Command
-    {
-        T command = GameScene.Add<T>(block);
-        foreach (var (field, value) in fields) Host.Set(command, field, value);
-        return command;
-    }
+    protected Block Marked(string name) => Marked(name, out Mark _);
 
-
-    protected static bool Marked(string tag) => Mark.Seen.Contains(tag);
+    protected static int Runs(Block block) => ((Mark)block.CommandList[0]).Runs;
 
     protected static void Press(Component button) => button.GetComponent<Button>().onClick.Invoke();
 
@@ -61,16 +37,14 @@ public abstract class PuzzleTest : GameTest
 public class StrongboxTests : PuzzleTest
 {
     DryStrongbox box;
-    Block play;
+    Block clear, exit;
+    Mark after;
 
     void Open(StrongboxPuzzle.Mode mode)
     {
         box = Find<DryStrongbox>();
-        play = GameScene.Block(Chart, "Safe");
-        Command<StrongboxPuzzle>(play, ("mode", mode), ("correctSequence", "2580"),
-            ("clearBlock", Marks("Clear", "clear")), ("exitBlock", Marks("Exit", "exit")));
-        GameScene.Add<Mark>(play).tag = "after";
-        Chart.ExecuteBlock(play);
+        (clear, exit) = (Marked("Clear"), Marked("Exit"));
+        after = Play<StrongboxPuzzle>(("mode", mode), ("correctSequence", "2580"), ("clearBlock", clear), ("exitBlock", exit));
         WaitShown(box);
     }
 
@@ -79,16 +53,18 @@ public class StrongboxTests : PuzzleTest
         foreach (char digit in digits) Click("Strongbox " + digit);
     }
 
+    string Typed => Screens.Get<Text>(box, "numberText").text;
+
     [Fact]
     public void TheRightCodeRunsTheClearBlockThenTheCommandGoesOn()
     {
         Open(StrongboxPuzzle.Mode.Wait);
         Type("258");
-        Assert.Equal("258", Screens.Get<Text>(box, "numberText").text);
+        Assert.Equal("258", Typed);
 
         Type("0");
-        RunUntil(() => Marked("after"));
-        Assert.Equal(new[] { "clear", "after" }, Mark.Seen);
+        RunUntil(() => Done);
+        Assert.Equal((1, 0, 1), (Runs(clear), Runs(exit), after.Runs));
         Assert.Equal(0f, box.GetComponent<CanvasGroup>().alpha);
     }
 
@@ -97,12 +73,12 @@ public class StrongboxTests : PuzzleTest
     {
         Open(StrongboxPuzzle.Mode.Wait);
         Type("1234");
-        RunUntil(() => Screens.Get<Text>(box, "numberText").text == "");
-        Assert.Empty(Mark.Seen);
+        RunUntil(() => Typed == "");
+        Assert.Equal(0, Runs(clear));
 
         Type("2580");
-        RunUntil(() => Marked("after"));
-        Assert.Equal(new[] { "clear", "after" }, Mark.Seen);
+        RunUntil(() => Done);
+        Assert.Equal(1, Runs(clear));
     }
 
     [Fact]
@@ -111,8 +87,7 @@ public class StrongboxTests : PuzzleTest
         Open(StrongboxPuzzle.Mode.Stop);
         Type("25");
         Press(Screens.Get<RectTransform>(box, "closeButton"));
-        RunUntil(() => Marked("exit") && !play.IsExecuting());
-        Host.Run(1f);
-        Assert.Equal(new[] { "exit" }, Mark.Seen);
+        RunUntil(() => Done);
+        Assert.Equal((0, 1, 0), (Runs(clear), Runs(exit), after.Runs));
     }
 }
