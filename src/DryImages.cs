@@ -128,9 +128,8 @@ public class DryImages : MonoBehaviour
 		RectTransform rect = obj.GetComponent<RectTransform>();
 
 		var s = DOTween.Sequence();
-		// Unlike Show this does not halve the values: x = 0.5 moves the image to 960, the same
-		// place Show puts x = 1.
-		s.Append(rect.DOLocalMove(new Vector3(1920 * x, 1080 * y), duration));
+		// In Show's units: x = 1 moves the image to 960, the right edge.
+		s.Append(rect.DOLocalMove(new Vector3((1920 * x) / 2, (1080 * y) / 2), duration));
 		s.Play();
 
 		// The coroutine waits for the tween to finish, so onComplete runs only after the move

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using Fungus;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A game scene, and blocks of commands run on its chart as a flowchart author places them.
+/// </summary>
+public abstract class CommandTest : GameTest
+{
+    protected readonly DryChart Chart;
+
+    protected CommandTest()
+    {
+        Scenes.Start(Scenes.Game);
+        Chart = DryState.ActiveChart;
+    }
+
+    protected Block NewBlock(string name = "Test")
+    {
+        return GameScene.Block(Chart, name);
+    }
+
+    /// <summary>
+    /// A command at the end of the block, its serialized fields set from name/value pairs.
+    /// </summary>
+    protected static T Add<T>(Block block, params object[] fields) where T : Command
+    {
+        T command = GameScene.Add<T>(block);
+        for (int i = 0; i < fields.Length; i += 2) Host.Set(command, (string)fields[i], fields[i + 1]);
+        return command;
+    }
+
+    /// <summary>
+    /// Runs the block on the chart; the result tells whether the block has ended.
+    /// </summary>
+    protected Func<bool> Run(Block block)
+    {
+        bool ended = false;
+        Chart.ExecuteBlock(block, 0, () => ended = true);
+        return () => ended;
+    }
+
+    protected static T Asset<T>(string name) where T : ScriptableObject, new()
+    {
+        return new T { name = name };
+    }
+}
+
+public class ControlCommandTests : CommandTest
+{
+    [Fact]
+    public void HandlersOptionsSwapsTheActiveChartsHandlersAndKeepsTheUnset()
+    {
+        var menu = Chart.gameObject.AddComponent<MenuHandler>();
+        var inventory = Chart.gameObject.AddComponent<InventoryHandler>();
+        Host.Set(inventory, "handlerName", "Fork Inventory");
+        CityMapHandler map = Chart.CityMapHandler;
+        Block block = NewBlock();
+        Add<HandlersOptions>(block, "menuHandler", menu, "inventoryHandler", inventory);
+
+        Assert.True(Run(block)());
+        Assert.Same(menu, Chart.MenuHandler);
+        Assert.Same(inventory, Chart.InventoryHandler);
+        Assert.Same(map, Chart.CityMapHandler);
+        var saved = new DryChartData();
+        saved.Save(Chart);
+        Assert.Equal("Fork Inventory", saved.inventoryHandler);
+    }
+
+    [Fact]
+    public void InterestAreasControlChangesOnlyFlaggedValuesOfTheBackgroundsAreas()
+    {
+        Background background = Chart.Background;
+        var area = background.gameObject.AddComponent<InspectableArea>();
+        var stranger = Chart.gameObject.AddComponent<InspectableArea>();
+        background.InspectableAreas.Add(area);
+        Block target = NewBlock("Area");
+        var place = (RectTransform)new GameObject("Spot").transform;
+        Block block = NewBlock();
+        Add<InterestAreasControl>(block, "background", background, "areaEntries", new List<InterestAreasControl.InspectableAreaEntry>
+        {
+            new InterestAreasControl.InspectableAreaEntry { area = area, changeBlock = true, block = target, active = false, changeInvestigated = true, investigated = true, changePosition = true, position = place },
+            new InterestAreasControl.InspectableAreaEntry { area = stranger, changeActive = true, active = false },
+        });
+
+        Assert.True(Run(block)());
+        Assert.Same(target, area.Block);
+        Assert.True(area.Active);
+        Assert.True(area.Investigated);
+        Assert.Same(place, area.Position);
+        Assert.True(stranger.Active);
+    }
+
+    [Fact]
+    public void InventoryControlClearsAddsWithoutDuplicatesThenRemoves()
+    {
+        Item key = Asset<Item>("Key"), knife = Asset<Item>("Knife"), old = Asset<Item>("Old");
+        Document letter = Asset<Document>("Letter");
+        Biography bio = Asset<Biography>("Bio");
+        Inventory.Instance.Items.Add(old);
+        Inventory.Instance.Documents.Add(letter);
+        Block block = NewBlock();
+        Add<InventoryControl>(block, "removeAllItems", true, "itemsToAdd", new List<Item> { key, key, knife }, "itemsToRemove", new List<Item> { knife },
+            "documentsToAdd", new List<Document> { letter }, "documentsToRemove", new List<Document>(),
+            "biographiesToAdd", new List<Biography> { bio }, "biographiesToRemove", new List<Biography>(),
+            "changeBeAGoodCitizenAvailability", true, "beAGoodCitizenAvailability", true);
+
+        Assert.True(Run(block)());
+        Assert.Equal(new[] { key }, Inventory.Instance.Items);
+        Assert.Equal(new[] { letter }, Inventory.Instance.Documents);
+        Assert.Equal(new[] { bio }, Inventory.Instance.Biographies);
+        Assert.True(Inventory.Instance.BeAGoodCitizenAvailable);
+    }
+
+    [Fact]
+    public void ItemReactionsControlSetsTheDefaultAndTheListedItemsBlocks()
+    {
+        Item key = Asset<Item>("Key"), stranger = Asset<Item>("Stranger");
+        var reaction = new ItemReactions.ItemReaction();
+        Host.Set(reaction, "item", key);
+        ItemReactions reactions = Chart.ItemReactions;
+        reactions.Reactions.Add(reaction);
+        Block onKey = NewBlock("On Key"), fallback = NewBlock("Fallback");
+        Block block = NewBlock();
+        Add<ItemReactionsControl>(block, "itemReactions", reactions, "changeDefaultReaction", true, "defaultReaction", fallback,
+            "reactions", new List<ItemReactionsControl.ItemReactionEntry>
+            {
+                new ItemReactionsControl.ItemReactionEntry { item = stranger, block = onKey },
+                new ItemReactionsControl.ItemReactionEntry { item = key, block = onKey },
+            });
+
+        Assert.True(Run(block)());
+        Assert.Same(onKey, reactions.GetFor(key, true));
+        Assert.Same(fallback, reactions.GetFor(stranger, true));
+        Assert.Single(reactions.Reactions);
+    }
+
+    [Fact]
+    public void LocationsControlDisablesAllThenOpensTheListedOnes()
+    {
+        Location square = Locations.Instance.LocationsList[0].location;
+        Location port = GameScene.Place("Port", "Port"), stranger = GameScene.Place("Far", "Far");
+        var portInfo = new Locations.LocationInfo { location = port, destinationChart = Chart, visitable = true };
+        Locations.Instance.LocationsList.Add(portInfo);
+        Block block = NewBlock();
+        Add<LocationsControl>(block, "disableAll", true, "locations", new List<LocationsControl.LocationEntry>
+        {
+            new LocationsControl.LocationEntry { location = square, destinationChart = Chart, visitable = true },
+            new LocationsControl.LocationEntry { location = stranger, destinationChart = Chart, visitable = true },
+        });
+
+        Assert.True(Run(block)());
+        Locations.LocationInfo squareInfo = Locations.Instance.GetFor(square);
+        Assert.True(squareInfo.visitable);
+        Assert.Same(Chart, squareInfo.destinationChart);
+        Assert.False(portInfo.visitable);
+        Assert.Null(portInfo.destinationChart);
+        Assert.Null(Locations.Instance.GetFor(stranger));
+    }
+}
