@@ -14,7 +14,8 @@ public class StageCommandTests : CommandTest
 
     protected static Transform Child(Transform parent, string name)
     {
-        return parent.Cast<Transform>().FirstOrDefault(c => c != null && c.name == name);
+        var all = parent != null ? parent.Cast<Transform>() : UnityEngine.Object.FindObjectsOfType<Transform>();
+        return all.FirstOrDefault(c => c != null && c.name == name);
     }
 
     [Fact]
@@ -122,5 +123,126 @@ public class StageCommandTests : CommandTest
 
         Assert.True(Run(block)());
         Assert.Equal("Scende la notte", Child(DryText.Instance.transform, "t").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void StageOptionsSetsLocationReactionsAndDialogOptionsOnTheActiveChartOnly()
+    {
+        Location port = GameScene.Place("Port", "Port");
+        var reactions = Chart.gameObject.AddComponent<ItemReactions>();
+        var options = Chart.gameObject.AddComponent<DialogOptions>();
+        Block block = NewBlock();
+        Add<StageOptions>(block, "type", StageOptions.Type.Location, "location", port);
+        Add<StageOptions>(block, "type", StageOptions.Type.ItemReactions, "itemReactions", reactions);
+        Add<StageOptions>(block, "type", StageOptions.Type.DialogOptions, "dialogOptions", options);
+
+        Assert.True(Run(block)());
+        Assert.Same(port, Chart.Location);
+        Assert.Same(reactions, Chart.ItemReactions);
+        Assert.Same(options, Chart.DialogOptions);
+
+        Chart.Location = null;
+        DryState.ActiveChart = null;
+        Assert.True(Run(block)());
+        Assert.Null(Chart.Location);
+    }
+
+    [Fact]
+    public void StageOptionsChangesTheBackgroundThenItsVersion()
+    {
+        Background night = GameScene.Background("Night", "Square");
+        Host.Set(night, "version", "night");
+        Block block = NewBlock();
+        Add<StageOptions>(block, "type", StageOptions.Type.Background, "background", night, "duration", 1f, "waitUntilFinished", true);
+        Add<StageOptions>(block, "type", StageOptions.Type.Background, "backgroundType", StageOptions.BackgroundType.Image, "background", night, "version", "rain", "duration", 1f);
+        Func<bool> ended = Run(block);
+        Host.Run(0.4f);
+        Assert.NotSame(night, Chart.Background);
+        Host.Run(0.5f);
+        Assert.False(ended());
+
+        Host.Run(0.2f);
+        Assert.Same(night, Chart.Background);
+        Assert.Equal("night", Chart.BackgroundObject.AnimationName);
+        Assert.True(ended());
+        Host.Run(1f);
+        Assert.Equal("rain", Chart.BackgroundObject.AnimationName);
+        Assert.Equal("rain", night.Version);
+    }
+
+    [Fact]
+    public void StageOptionsDistortionStartsAndStopsTheBackgroundGlitch()
+    {
+        GlitchImage glitch = DryCamera.Instance.BackgroundGlitch;
+        Block block = NewBlock();
+        Add<StageOptions>(block, "type", StageOptions.Type.Background, "backgroundType", StageOptions.BackgroundType.Effect, "duration", 0.5f, "waitUntilFinished", true);
+        Func<bool> ended = Run(block);
+        Host.Frame();
+        Assert.True(glitch.enabled);
+        Assert.False(ended());
+        Host.Run(0.6f);
+        Assert.True(ended());
+
+        Block stop = NewBlock("Stop");
+        Add<StageOptions>(stop, "type", StageOptions.Type.Background, "backgroundType", StageOptions.BackgroundType.Effect, "effectMode", StageOptions.EffectMode.Stop, "duration", 0.5f);
+        Assert.True(Run(stop)());
+        Host.Run(0.6f);
+        Assert.False(glitch.enabled);
+    }
+
+    [Fact]
+    public void StateOptionsChangeChartStartsTheOtherChartAtItsCheckpoint()
+    {
+        Location port = GameScene.Place("Port", "Port");
+        DryChart office = GameScene.Chart("Office", Child(null, "Game Canvas"), port);
+        office.Checkpoint = GameScene.Block(office, "Start");
+        Add<StageOptions>(office.Checkpoint, "type", StageOptions.Type.Location, "location", GameScene.Place("Desk", "Desk"));
+        Block block = NewBlock();
+        Add<StateOptions>(block, "chart", office);
+
+        Assert.True(Run(block)());
+        Host.Frame();
+        Assert.Same(office, DryState.ActiveChart);
+        Assert.False(Chart.Active);
+        Assert.Equal("Desk", office.Location.name);
+    }
+
+    [Fact]
+    public void StateOptionsChangeSceneFadesTheMusicThenStartsTheAlternative()
+    {
+        Host.RegisterScene(Scenes.Game, () =>
+        {
+            GameScene.Create();
+            DryChart chart = Build.Find<DryChart>();
+            Block alternative = GameScene.Block(chart, "Alternative");
+            Add<StageOptions>(alternative, "type", StageOptions.Type.Location, "location", GameScene.Place("Dock", "Dock"));
+            Host.Set(Build.Find<DryState>(), "alternativeBlock", alternative);
+            Host.Set(Build.Find<DryState>(), "alternativeChart", chart);
+        });
+        var music = new AudioClip { name = "Theme" };
+        DryAudio.Instance.PlayMusic(music, 0f, 1f, true);
+        AudioSource source = DryAudio.Instance.PlayingAudioList[0].Source;
+        Block block = NewBlock();
+        Add<StateOptions>(block, "type", StateOptions.Type.ChangeScene, "scene", Scenes.Game, "alternative", true, "musicFadeOut", true, "fadeOutDuration", 1f);
+
+        Assert.True(Run(block)());
+        Host.Run(0.5f);
+        Assert.InRange(source.volume, 0.1f, 0.9f);
+        Host.Run(0.6f);
+        Assert.Empty(DryAudio.Instance.PlayingAudioList);
+        RunUntil(() => DryState.ActiveChart != null && DryState.ActiveChart != Chart && DryState.ActiveChart.Location.name == "Dock");
+    }
+
+    [Fact]
+    public void StateOptionsAlternativeToASceneWithoutStateOnlyLoadsIt()
+    {
+        Block block = NewBlock();
+        Add<StateOptions>(block, "type", StateOptions.Type.ChangeScene, "scene", Scenes.Title, "alternative", true);
+        int logged = Host.Log.Count;
+        Run(block);
+        RunUntil(() => Build.Find<LoadSceneButton>() != null);
+        Host.Run(2f);
+        Assert.False(DryState.IsAvailable);
+        Assert.DoesNotContain(Host.Log.Skip(logged), line => line.Contains("DryLoading"));
     }
 }
