@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Fungus;
+using UnityEngine;
+using Xunit;
+
+public class ForkTests : CommandTest
+{
+    /// <summary>
+    /// A block that moves the chart to a place of its name (Ran tells the last), then lasts the seconds.
+    /// </summary>
+    Block Branch(string name, float seconds = 0f)
+    {
+        Block block = NewBlock(name);
+        Add<StageOptions>(block, "type", StageOptions.Type.Location, "location", GameScene.Place(name, name));
+        if (seconds > 0f) Add<ImageOptions>(block, "type", ImageOptions.Type.BlackScreen, "duration", seconds);
+        return block;
+    }
+
+    string Ran { get { return Chart.Location.name; } }
+
+    /// <summary>
+    /// A block with the fork, then a command that marks After.
+    /// </summary>
+    Func<bool> RunFork(Fork.Type type, Fork.Mode mode, params object[] fields)
+    {
+        Inventory.Instance.BeAGoodCitizenAvailable = false;
+        Block block = NewBlock("Fork " + type + mode + Environment.TickCount64);
+        Add<Fork>(block, new object[] { "type", type, "mode", mode }.Concat(fields).ToArray());
+        Add<InventoryControl>(block, "changeBeAGoodCitizenAvailability", true, "beAGoodCitizenAvailability", true);
+        return Run(block);
+    }
+
+    static bool After { get { return Inventory.Instance.BeAGoodCitizenAvailable; } }
+
+    [Fact]
+    public void DecisionsRunTheFirstMatchingEntryThatHasABlock()
+    {
+        Decision made = Asset<Decision>("Made"), open = Asset<Decision>("Open");
+        made.Made = true;
+        Block a = Branch("A"), b = Branch("B");
+        var entries = new List<Fork.DecisionBlock>
+        {
+            new Fork.DecisionBlock { decision = open, hasToBeMade = true, block = a },
+            new Fork.DecisionBlock { decision = made, hasToBeMade = true },
+            new Fork.DecisionBlock { decision = made, hasToBeMade = true, block = b },
+            new Fork.DecisionBlock { decision = open, block = a },
+        };
+
+        Assert.True(RunFork(Fork.Type.Decisions, Fork.Mode.Continue, "decisions", entries)());
+        Assert.Equal("B", Ran);
+        Assert.True(After);
+    }
+
+    [Fact]
+    public void WaitHoldsTheBlockUntilTheChosenOneEndsContinueGoesOnStopEnds()
+    {
+        Block slow = Branch("Slow", 0.5f);
+        Func<bool> ended = RunFork(Fork.Type.HasItems, Fork.Mode.Wait, "exitBlock", slow);
+        Host.Run(0.25f);
+        Assert.Equal("Slow", Ran);
+        Assert.False(After);
+        Host.Run(0.35f);
+        Assert.True(ended());
+        Assert.True(After);
+
+        Assert.True(RunFork(Fork.Type.HasItems, Fork.Mode.Continue, "exitBlock", slow)());
+        Assert.True(After);
+        Host.Run(0.6f);
+
+        Assert.True(RunFork(Fork.Type.HasItems, Fork.Mode.Stop, "exitBlock", slow)());
+        Assert.False(After);
+    }
+
+    [Fact]
+    public void ConditionsRunTheExitBlockWhenTheyHoldElseTheDefault()
+    {
+        Item key = Asset<Item>("Key");
+        Block yes = Branch("Yes"), no = Branch("No");
+        DryData.Instance.NewGamePlus = true;
+        DryData.Instance.GamePlusGame = false;
+        DryData.Instance.BeAGoodCitizen = true;
+
+        var picks = new List<string>();
+        foreach (Fork.Type type in new[] { Fork.Type.HasItems, Fork.Type.NewGamePlus, Fork.Type.BeAGoodCitizen, Fork.Type.GamePlusGame })
+        {
+            Assert.True(RunFork(type, Fork.Mode.Continue, "exitBlock", yes, "defaultBlock", no, "itemsToHave", new List<Item> { key })());
+            picks.Add(Ran);
+        }
+        Assert.Equal(new[] { "No", "Yes", "Yes", "No" }, picks);
+        Inventory.Instance.Items.Add(key);
+        RunFork(Fork.Type.HasItems, Fork.Mode.Continue, "exitBlock", yes, "defaultBlock", no, "itemsToHave", new List<Item> { key });
+        Assert.Equal("Yes", Ran);
+    }
+
+    [Fact]
+    public void UseItemRunsThePickedItemsBlockOrTheDefaultOrTheExit()
+    {
+        Item key = Asset<Item>("Key"), coin = Asset<Item>("Coin");
+        Inventory.Instance.Items.AddRange(new[] { key, coin });
+        DryInventory inventory = Find<DryInventory>();
+        InventoryHandler handler = Chart.InventoryHandler;
+        object[] fields = { "itemReactions", new List<Fork.ItemBlock> { new Fork.ItemBlock { item = key, block = Branch("Door") } },
+                            "defaultBlock", Branch("Nothing"), "exitBlock", Branch("Leave") };
+        var picks = new List<string>();
+        foreach (Action pick in new Action[] { () => inventory.OnItemUseButton(key), () => inventory.OnItemUseButton(coin), inventory.OnExitButton })
+        {
+            Func<bool> ended = RunFork(Fork.Type.UseItem, Fork.Mode.Wait, fields);
+            Host.Run(1f);
+            Assert.False(ended());
+            pick();
+            RunUntil(ended);
+            picks.Add(Ran);
+            Assert.Same(handler, Chart.InventoryHandler);
+        }
+        Assert.Equal(new[] { "Door", "Nothing", "Leave" }, picks);
+    }
+
+    [Fact]
+    public void UseBiographyRunsThePickedBiographysBlock()
+    {
+        Biography anna = Asset<Biography>("Anna");
+        Inventory.Instance.Biographies.Add(anna);
+        Func<bool> ended = RunFork(Fork.Type.UseBiography, Fork.Mode.Continue, "defaultBlock", Branch("Nothing"),
+            "biosReactions", new List<Fork.BiographyBlock> { new Fork.BiographyBlock { biography = anna, block = Branch("Anna") } });
+        Host.Run(1f);
+        Assert.False(After);
+
+        Find<DryInventory>().OnBiographyUseButton(anna);
+        RunUntil(() => After);
+        Assert.Equal("Anna", Ran);
+    }
+
+    [Fact]
+    public void ChoiceRunsThePickedChoicesBlockAndGivesTheMenuItsHandlerBack()
+    {
+        Choice stay = Asset<Choice>("Stay"), go = Asset<Choice>("Go");
+        DryChoice menu = Find<DryChoice>();
+        ChoiceHandler handler = menu.Handler;
+        Func<bool> ended = RunFork(Fork.Type.Choice, Fork.Mode.Wait, "choices", new List<Fork.ChoiceBlock>
+        {
+            new Fork.ChoiceBlock { choice = stay, block = Branch("Stay") },
+            new Fork.ChoiceBlock { choice = go, block = Branch("Go") },
+        });
+        Host.Run(1f);
+        Assert.False(ended());
+
+        menu.OnChoiceSelected(go);
+        RunUntil(ended);
+        Assert.Equal("Go", Ran);
+        Assert.Same(handler, menu.Handler);
+    }
+
+    [Fact]
+    public void InterestAreasShowTheForksBackgroundAndRunThePickedAreasBlockBack()
+    {
+        Background square = Chart.Background, desk = GameScene.Background("Desk", "Desk");
+        InspectableArea drawer = desk.gameObject.AddComponent<InspectableArea>();
+        drawer.Position = (RectTransform)Build.Child("Drawer", desk.transform).transform;
+        desk.InspectableAreas.Add(drawer);
+        InvestigationHandler handler = Chart.InvestigationHandler;
+        Func<bool> ended = RunFork(Fork.Type.InterestAreas, Fork.Mode.Wait, "background", desk, "defaultBlock", Branch("Nothing"),
+            "areasReactions", new List<Fork.InspectableAreaBlock> { new Fork.InspectableAreaBlock { area = drawer, block = Branch("Drawer") } });
+        Host.Run(2f);
+        Assert.Same(desk, Chart.Background);
+
+        Find<Investigation>().OnAreaSelected(drawer);
+        RunUntil(ended);
+        Assert.Equal("Drawer", Ran);
+        Assert.Same(square, Chart.Background);
+        Assert.Same(handler, Chart.InvestigationHandler);
+    }
+
+    [Fact]
+    public void SequenceRunsTheNextBlockEachTimeAndKeepsItsPlaceThroughASave()
+    {
+        Host.RegisterScene(Scenes.Game, () =>
+        {
+            GameScene.Create();
+            DryChart chart = Build.Find<DryChart>();
+            var steps = new List<Block>();
+            foreach (string name in new[] { "One", "Two", "Three" })
+            {
+                steps.Add(GameScene.Block(chart, name));
+                Add<StageOptions>(steps[steps.Count - 1], "type", StageOptions.Type.Location, "location", GameScene.Place(name, name));
+            }
+            Add<Fork>(GameScene.Block(chart, "Sequence"), "type", Fork.Type.Sequence, "mode", Fork.Mode.Continue, "blocksSequence", steps);
+        });
+        Func<string> next = () =>
+        {
+            Block sequence = DryState.ActiveChart.FindBlock("Sequence");
+            sequence.GetFlowchart().ExecuteBlock(sequence);
+            return DryState.ActiveChart.Location.name;
+        };
+        DryLoading.Instance.LoadScene(Scenes.Game);
+        RunUntil(() => DryState.ActiveChart != null && DryState.ActiveChart.FindBlock("Sequence") != null);
+        Host.Run(2f);
+        Assert.Equal("One", next());
+        Assert.Equal("Two", next());
+        DrySaveData save = DryData.Instance.SaveFromAppToData();
+        Assert.Equal("Three", next());
+        Assert.Equal("Three", next());
+
+        DryLoading.Instance.LoadScene(Scenes.Game);
+        RunUntil(() => DryState.ActiveChart != null && DryState.ActiveChart.Location.name == "Square");
+        Host.Run(2f);
+        for (int i = 0; i < save.ids.Length; i++)
+            if (DryData.Saveables.ContainsKey(save.ids[i])) DryData.Saveables[save.ids[i]].Load(save.dataBags[i]);
+        Assert.Equal("Three", next());
+    }
+}
