@@ -130,13 +130,6 @@ namespace Fungus
 
         internal Command ActiveCommand { get; private set; }
 
-        // Each command of the list knows its block from the start, as the editor sets it in Fungus.
-        void Awake()
-        {
-            foreach (Command command in commandList)
-                if (command != null) command.ParentBlock = this;
-        }
-
         public bool IsExecuting() { return executing; }
 
         // As in Fungus, a block gives its commands their parent and index when it wakes.
