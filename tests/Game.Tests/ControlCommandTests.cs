@@ -5,16 +5,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A game scene, and blocks of commands run on its chart as a flowchart author places them.
+/// The game scene started; blocks made on its chart and run, and the assets their commands name.
 /// </summary>
-public abstract class CommandTest : GameTest
+public abstract class StartedCommandTest : CommandTest
 {
-    protected readonly DryChart Chart;
-
-    protected CommandTest()
+    protected StartedCommandTest()
     {
-        Scenes.Start(Scenes.Game);
-        Chart = DryState.ActiveChart;
+        StartGame();
     }
 
     protected Block NewBlock(string name = "Test")
@@ -23,23 +20,12 @@ public abstract class CommandTest : GameTest
     }
 
     /// <summary>
-    /// A command at the end of the block, its serialized fields set from name/value pairs.
-    /// </summary>
-    protected static T Add<T>(Block block, params object[] fields) where T : Command
-    {
-        T command = GameScene.Add<T>(block);
-        for (int i = 0; i < fields.Length; i += 2) Host.Set(command, (string)fields[i], fields[i + 1]);
-        return command;
-    }
-
-    /// <summary>
-    /// Runs the block on the chart; the result tells whether the block has ended.
+    /// Runs the block on the chart; the result tells whether the last block run has ended.
     /// </summary>
     protected Func<bool> Run(Block block)
     {
-        bool ended = false;
-        Chart.ExecuteBlock(block, 0, () => ended = true);
-        return () => ended;
+        Execute(block);
+        return () => Done;
     }
 
     protected static T Asset<T>(string name) where T : ScriptableObject, new()
@@ -48,7 +34,7 @@ public abstract class CommandTest : GameTest
     }
 }
 
-public class ControlCommandTests : CommandTest
+public class ControlCommandTests : StartedCommandTest
 {
     [Fact]
     public void HandlersOptionsSwapsTheActiveChartsHandlersAndKeepsTheUnset()
@@ -58,7 +44,7 @@ public class ControlCommandTests : CommandTest
         Host.Set(inventory, "handlerName", "Fork Inventory");
         CityMapHandler map = Chart.CityMapHandler;
         Block block = NewBlock();
-        Add<HandlersOptions>(block, "menuHandler", menu, "inventoryHandler", inventory);
+        Command<HandlersOptions>(block, ("menuHandler", menu), ("inventoryHandler", inventory));
 
         Assert.True(Run(block)());
         Assert.Same(menu, Chart.MenuHandler);
@@ -79,11 +65,11 @@ public class ControlCommandTests : CommandTest
         Block target = NewBlock("Area");
         var place = (RectTransform)new GameObject("Spot").transform;
         Block block = NewBlock();
-        Add<InterestAreasControl>(block, "background", background, "areaEntries", new List<InterestAreasControl.InspectableAreaEntry>
+        Command<InterestAreasControl>(block, ("background", background), ("areaEntries", new List<InterestAreasControl.InspectableAreaEntry>
         {
             new InterestAreasControl.InspectableAreaEntry { area = area, changeBlock = true, block = target, active = false, changeInvestigated = true, investigated = true, changePosition = true, position = place },
             new InterestAreasControl.InspectableAreaEntry { area = stranger, changeActive = true, active = false },
-        });
+        }));
 
         Assert.True(Run(block)());
         Assert.Same(target, area.Block);
@@ -102,10 +88,7 @@ public class ControlCommandTests : CommandTest
         Inventory.Instance.Items.Add(old);
         Inventory.Instance.Documents.Add(letter);
         Block block = NewBlock();
-        Add<InventoryControl>(block, "removeAllItems", true, "itemsToAdd", new List<Item> { key, key, knife }, "itemsToRemove", new List<Item> { knife },
-            "documentsToAdd", new List<Document> { letter }, "documentsToRemove", new List<Document>(),
-            "biographiesToAdd", new List<Biography> { bio }, "biographiesToRemove", new List<Biography>(),
-            "changeBeAGoodCitizenAvailability", true, "beAGoodCitizenAvailability", true);
+        Command<InventoryControl>(block, ("removeAllItems", true), ("itemsToAdd", new List<Item> { key, key, knife }), ("itemsToRemove", new List<Item> { knife }), ("documentsToAdd", new List<Document> { letter }), ("documentsToRemove", new List<Document>()), ("biographiesToAdd", new List<Biography> { bio }), ("biographiesToRemove", new List<Biography>()), ("changeBeAGoodCitizenAvailability", true), ("beAGoodCitizenAvailability", true));
 
         Assert.True(Run(block)());
         Assert.Equal(new[] { key }, Inventory.Instance.Items);
@@ -124,12 +107,11 @@ public class ControlCommandTests : CommandTest
         reactions.Reactions.Add(reaction);
         Block onKey = NewBlock("On Key"), fallback = NewBlock("Fallback");
         Block block = NewBlock();
-        Add<ItemReactionsControl>(block, "itemReactions", reactions, "changeDefaultReaction", true, "defaultReaction", fallback,
-            "reactions", new List<ItemReactionsControl.ItemReactionEntry>
+        Command<ItemReactionsControl>(block, ("itemReactions", reactions), ("changeDefaultReaction", true), ("defaultReaction", fallback), ("reactions", new List<ItemReactionsControl.ItemReactionEntry>
             {
                 new ItemReactionsControl.ItemReactionEntry { item = stranger, block = onKey },
                 new ItemReactionsControl.ItemReactionEntry { item = key, block = onKey },
-            });
+            }));
 
         Assert.True(Run(block)());
         Assert.Same(onKey, reactions.GetFor(key, true));
@@ -145,11 +127,11 @@ public class ControlCommandTests : CommandTest
         var portInfo = new Locations.LocationInfo { location = port, destinationChart = Chart, visitable = true };
         Locations.Instance.LocationsList.Add(portInfo);
         Block block = NewBlock();
-        Add<LocationsControl>(block, "disableAll", true, "locations", new List<LocationsControl.LocationEntry>
+        Command<LocationsControl>(block, ("disableAll", true), ("locations", new List<LocationsControl.LocationEntry>
         {
             new LocationsControl.LocationEntry { location = square, destinationChart = Chart, visitable = true },
             new LocationsControl.LocationEntry { location = stranger, destinationChart = Chart, visitable = true },
-        });
+        }));
 
         Assert.True(Run(block)());
         Locations.LocationInfo squareInfo = Locations.Instance.GetFor(square);

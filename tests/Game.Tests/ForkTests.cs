@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Fungus;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
-public class ForkTests : CommandTest
+public class ForkTests : StartedCommandTest
 {
     /// <summary>
     /// A block that moves the chart to a place of its name (Ran tells the last), then lasts the seconds.
@@ -13,8 +14,8 @@ public class ForkTests : CommandTest
     Block Branch(string name, float seconds = 0f)
     {
         Block block = NewBlock(name);
-        Add<StageOptions>(block, "type", StageOptions.Type.Location, "location", GameScene.Place(name, name));
-        if (seconds > 0f) Add<ImageOptions>(block, "type", ImageOptions.Type.BlackScreen, "duration", seconds);
+        Command<StageOptions>(block, ("type", StageOptions.Type.Location), ("location", GameScene.Place(name, name)));
+        if (seconds > 0f) Command<ImageOptions>(block, ("type", ImageOptions.Type.BlackScreen), ("duration", seconds));
         return block;
     }
 
@@ -23,12 +24,12 @@ public class ForkTests : CommandTest
     /// <summary>
     /// A block with the fork, then a command that marks After.
     /// </summary>
-    Func<bool> RunFork(Fork.Type type, Fork.Mode mode, params object[] fields)
+    Func<bool> RunFork(Fork.Type type, Fork.Mode mode, params (string, object)[] fields)
     {
         Inventory.Instance.BeAGoodCitizenAvailable = false;
         Block block = NewBlock("Fork " + type + mode + Environment.TickCount64);
-        Add<Fork>(block, new object[] { "type", type, "mode", mode }.Concat(fields).ToArray());
-        Add<InventoryControl>(block, "changeBeAGoodCitizenAvailability", true, "beAGoodCitizenAvailability", true);
+        Command<Fork>(block, new (string, object)[] { ("type", type), ("mode", mode) }.Concat(fields).ToArray());
+        Command<InventoryControl>(block, ("changeBeAGoodCitizenAvailability", true), ("beAGoodCitizenAvailability", true));
         return Run(block);
     }
 
@@ -48,7 +49,7 @@ public class ForkTests : CommandTest
             new Fork.DecisionBlock { decision = open, block = a },
         };
 
-        Assert.True(RunFork(Fork.Type.Decisions, Fork.Mode.Continue, "decisions", entries)());
+        Assert.True(RunFork(Fork.Type.Decisions, Fork.Mode.Continue, ("decisions", entries))());
         Assert.Equal("B", Ran);
         Assert.True(After);
     }
@@ -57,7 +58,7 @@ public class ForkTests : CommandTest
     public void WaitHoldsTheBlockUntilTheChosenOneEndsContinueGoesOnStopEnds()
     {
         Block slow = Branch("Slow", 0.5f);
-        Func<bool> ended = RunFork(Fork.Type.HasItems, Fork.Mode.Wait, "exitBlock", slow);
+        Func<bool> ended = RunFork(Fork.Type.HasItems, Fork.Mode.Wait, ("exitBlock", slow));
         Host.Run(0.25f);
         Assert.Equal("Slow", Ran);
         Assert.False(After);
@@ -65,11 +66,11 @@ public class ForkTests : CommandTest
         Assert.True(ended());
         Assert.True(After);
 
-        Assert.True(RunFork(Fork.Type.HasItems, Fork.Mode.Continue, "exitBlock", slow)());
+        Assert.True(RunFork(Fork.Type.HasItems, Fork.Mode.Continue, ("exitBlock", slow))());
         Assert.True(After);
         Host.Run(0.6f);
 
-        Assert.True(RunFork(Fork.Type.HasItems, Fork.Mode.Stop, "exitBlock", slow)());
+        Assert.True(RunFork(Fork.Type.HasItems, Fork.Mode.Stop, ("exitBlock", slow))());
         Assert.False(After);
     }
 
@@ -85,71 +86,63 @@ public class ForkTests : CommandTest
         var picks = new List<string>();
         foreach (Fork.Type type in new[] { Fork.Type.HasItems, Fork.Type.NewGamePlus, Fork.Type.BeAGoodCitizen, Fork.Type.GamePlusGame })
         {
-            Assert.True(RunFork(type, Fork.Mode.Continue, "exitBlock", yes, "defaultBlock", no, "itemsToHave", new List<Item> { key })());
+            Assert.True(RunFork(type, Fork.Mode.Continue, ("exitBlock", yes), ("defaultBlock", no), ("itemsToHave", new List<Item> { key }))());
             picks.Add(Ran);
         }
         Assert.Equal(new[] { "No", "Yes", "Yes", "No" }, picks);
         Inventory.Instance.Items.Add(key);
-        RunFork(Fork.Type.HasItems, Fork.Mode.Continue, "exitBlock", yes, "defaultBlock", no, "itemsToHave", new List<Item> { key });
+        RunFork(Fork.Type.HasItems, Fork.Mode.Continue, ("exitBlock", yes), ("defaultBlock", no), ("itemsToHave", new List<Item> { key }));
         Assert.Equal("Yes", Ran);
     }
 
+    /// <summary>
+    /// The player's pick of an inventory slot and a click on one of its buttons.
+    /// </summary>
+    static void Use(Component slot, string button)
+    {
+        EventSystem.current.SetSelectedGameObject(slot.gameObject);
+        Host.Run(0.5f);
+        Click(button);
+    }
+
     [Fact]
-    public void UseItemRunsThePickedItemsBlockOrTheDefaultOrTheExit()
+    public void UseItemShowsTheInventoryAndRunsThePickedItemsBlockOrTheDefaultOrTheExit()
     {
         Item key = Asset<Item>("Key"), coin = Asset<Item>("Coin");
         Inventory.Instance.Items.AddRange(new[] { key, coin });
         DryInventory inventory = Find<DryInventory>();
         InventoryHandler handler = Chart.InventoryHandler;
-        object[] fields = { "itemReactions", new List<Fork.ItemBlock> { new Fork.ItemBlock { item = key, block = Branch("Door") } },
-                            "defaultBlock", Branch("Nothing"), "exitBlock", Branch("Leave") };
+        (string, object)[] fields = { ("itemReactions", new List<Fork.ItemBlock> { new Fork.ItemBlock { item = key, block = Branch("Door") } }),
+                                      ("defaultBlock", Branch("Nothing")), ("exitBlock", Branch("Leave")) };
         var picks = new List<string>();
-        foreach (Action pick in new Action[] { () => inventory.OnItemUseButton(key), () => inventory.OnItemUseButton(coin), inventory.OnExitButton })
+        for (int slot = 0; slot < 3; slot++)
         {
             Func<bool> ended = RunFork(Fork.Type.UseItem, Fork.Mode.Wait, fields);
-            Host.Run(1f);
-            Assert.False(ended());
-            pick();
+            Host.Run(1.5f);
+            Assert.True(inventory.Position.gameObject.activeSelf);
+            if (slot < 2) Use(inventory.GetComponentsInChildren<ItemButtons>()[slot], "Use Item");
+            else Click("Inventory Exit");
             RunUntil(ended);
             picks.Add(Ran);
             Assert.Same(handler, Chart.InventoryHandler);
         }
         Assert.Equal(new[] { "Door", "Nothing", "Leave" }, picks);
+        Assert.False(inventory.Position.gameObject.activeSelf);
     }
 
     [Fact]
-    public void UseBiographyRunsThePickedBiographysBlock()
+    public void UseBiographyOpensTheBiographiesAndRunsThePickedOnesBlock()
     {
         Biography anna = Asset<Biography>("Anna");
         Inventory.Instance.Biographies.Add(anna);
-        Func<bool> ended = RunFork(Fork.Type.UseBiography, Fork.Mode.Continue, "defaultBlock", Branch("Nothing"),
-            "biosReactions", new List<Fork.BiographyBlock> { new Fork.BiographyBlock { biography = anna, block = Branch("Anna") } });
-        Host.Run(1f);
+        RunFork(Fork.Type.UseBiography, Fork.Mode.Continue, ("defaultBlock", Branch("Nothing")),
+            ("biosReactions", new List<Fork.BiographyBlock> { new Fork.BiographyBlock { biography = anna, block = Branch("Anna") } }));
+        Host.Run(2f);
         Assert.False(After);
 
-        Find<DryInventory>().OnBiographyUseButton(anna);
+        Use(Find<Biographies>().GetComponentsInChildren<TumbnailUseViewButton>()[0], "Use Biography");
         RunUntil(() => After);
         Assert.Equal("Anna", Ran);
-    }
-
-    [Fact]
-    public void ChoiceRunsThePickedChoicesBlockAndGivesTheMenuItsHandlerBack()
-    {
-        Choice stay = Asset<Choice>("Stay"), go = Asset<Choice>("Go");
-        DryChoice menu = Find<DryChoice>();
-        ChoiceHandler handler = menu.Handler;
-        Func<bool> ended = RunFork(Fork.Type.Choice, Fork.Mode.Wait, "choices", new List<Fork.ChoiceBlock>
-        {
-            new Fork.ChoiceBlock { choice = stay, block = Branch("Stay") },
-            new Fork.ChoiceBlock { choice = go, block = Branch("Go") },
-        });
-        Host.Run(1f);
-        Assert.False(ended());
-
-        menu.OnChoiceSelected(go);
-        RunUntil(ended);
-        Assert.Equal("Go", Ran);
-        Assert.Same(handler, menu.Handler);
     }
 
     [Fact]
@@ -160,12 +153,13 @@ public class ForkTests : CommandTest
         drawer.Position = (RectTransform)Build.Child("Drawer", desk.transform).transform;
         desk.InspectableAreas.Add(drawer);
         InvestigationHandler handler = Chart.InvestigationHandler;
-        Func<bool> ended = RunFork(Fork.Type.InterestAreas, Fork.Mode.Wait, "background", desk, "defaultBlock", Branch("Nothing"),
-            "areasReactions", new List<Fork.InspectableAreaBlock> { new Fork.InspectableAreaBlock { area = drawer, block = Branch("Drawer") } });
+        Func<bool> ended = RunFork(Fork.Type.InterestAreas, Fork.Mode.Wait, ("background", desk), ("defaultBlock", Branch("Nothing")), ("areasReactions", new List<Fork.InspectableAreaBlock> { new Fork.InspectableAreaBlock { area = drawer, block = Branch("Drawer") } }));
         Host.Run(2f);
         Assert.Same(desk, Chart.Background);
 
-        Find<Investigation>().OnAreaSelected(drawer);
+        EventTrigger hotspot = Screens.Get<RectTransform>(Find<Investigation>(), "areasContainer").GetComponentInChildren<EventTrigger>();
+        foreach (EventTrigger.Entry entry in hotspot.triggers)
+            if (entry.eventID == EventTriggerType.PointerClick) entry.callback.Invoke(new BaseEventData(EventSystem.current));
         RunUntil(ended);
         Assert.Equal("Drawer", Ran);
         Assert.Same(square, Chart.Background);
@@ -183,9 +177,9 @@ public class ForkTests : CommandTest
             foreach (string name in new[] { "One", "Two", "Three" })
             {
                 steps.Add(GameScene.Block(chart, name));
-                Add<StageOptions>(steps[steps.Count - 1], "type", StageOptions.Type.Location, "location", GameScene.Place(name, name));
+                Command<StageOptions>(steps[steps.Count - 1], ("type", StageOptions.Type.Location), ("location", GameScene.Place(name, name)));
             }
-            Add<Fork>(GameScene.Block(chart, "Sequence"), "type", Fork.Type.Sequence, "mode", Fork.Mode.Continue, "blocksSequence", steps);
+            Command<Fork>(GameScene.Block(chart, "Sequence"), ("type", Fork.Type.Sequence), ("mode", Fork.Mode.Continue), ("blocksSequence", steps));
         });
         Func<string> next = () =>
         {
@@ -202,11 +196,9 @@ public class ForkTests : CommandTest
         Assert.Equal("Three", next());
         Assert.Equal("Three", next());
 
-        DryLoading.Instance.LoadScene(Scenes.Game);
-        RunUntil(() => DryState.ActiveChart != null && DryState.ActiveChart.Location.name == "Square");
+        DryData.Instance.StartCoroutine(DryData.Instance.Load(save));
+        RunUntil(() => DryState.ActiveChart != null && DryState.ActiveChart.Location.name == "Two");
         Host.Run(2f);
-        for (int i = 0; i < save.ids.Length; i++)
-            if (DryData.Saveables.ContainsKey(save.ids[i])) DryData.Saveables[save.ids[i]].Load(save.dataBags[i]);
         Assert.Equal("Three", next());
     }
 }

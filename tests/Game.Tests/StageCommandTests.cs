@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class StageCommandTests : CommandTest
+public class StageCommandTests : StartedCommandTest
 {
     static Transform Layer(string name)
     {
@@ -23,8 +23,7 @@ public class StageCommandTests : CommandTest
     {
         Sprite sprite = Build.BlankSprite("Map");
         Block block = NewBlock();
-        Add<ImageOptions>(block, "id", "map", "newImage", true, "image", sprite, "layer", DryImages.Layer.Layer3, "startPosition", new Vector2(0.3f, -0.2f),
-            "startAlpha", 0f, "move", true, "position", new Vector2(0.3f, 0.2f), "changeAlpha", true, "alpha", 1f, "duration", 1f);
+        Command<ImageOptions>(block, ("id", "map"), ("newImage", true), ("image", sprite), ("layer", DryImages.Layer.Layer3), ("startPosition", new Vector2(0.3f, -0.2f)), ("startAlpha", 0f), ("move", true), ("position", new Vector2(0.3f, 0.2f)), ("changeAlpha", true), ("alpha", 1f), ("duration", 1f));
         Func<bool> ended = Run(block);
         Host.Frame();
 
@@ -43,8 +42,8 @@ public class StageCommandTests : CommandTest
     public void ImageOptionsPresetsShowAnItemAndHideItWithoutWaitingWhenAsked()
     {
         Block block = NewBlock();
-        Add<ImageOptions>(block, "id", "key", "image", Build.BlankSprite("Key")).PresetOptions = ImageOptions.Preset.ShowItem;
-        ImageOptions hide = Add<ImageOptions>(block, "id", "key");
+        Command<ImageOptions>(block, ("id", "key"), ("image", Build.BlankSprite("Key"))).PresetOptions = ImageOptions.Preset.ShowItem;
+        ImageOptions hide = Command<ImageOptions>(block, ("id", "key"));
         hide.PresetOptions = ImageOptions.Preset.HideItem;
         Host.Set(hide, "waitUntilFinished", false);
         Func<bool> ended = Run(block);
@@ -61,7 +60,7 @@ public class StageCommandTests : CommandTest
     public void ImageOptionsInterferenceShakesWithASoundAndGoesAway()
     {
         Block block = NewBlock();
-        Add<ImageOptions>(block, "type", ImageOptions.Type.Interference, "layer", DryImages.Layer.Layer0);
+        Command<ImageOptions>(block, ("type", ImageOptions.Type.Interference), ("layer", DryImages.Layer.Layer0));
         Assert.True(Run(block)());
         Host.Frame();
 
@@ -75,8 +74,8 @@ public class StageCommandTests : CommandTest
     public void ImageOptionsBlackScreenReusesItsScreenAndDropsItAtZero()
     {
         Block block = NewBlock();
-        Add<ImageOptions>(block, "type", ImageOptions.Type.BlackScreen, "layer", DryImages.Layer.Layer3, "alpha", 0.5f, "duration", 0.5f);
-        Add<ImageOptions>(block, "type", ImageOptions.Type.BlackScreen, "layer", DryImages.Layer.Layer3, "alpha", 1f, "duration", 0.5f);
+        Command<ImageOptions>(block, ("type", ImageOptions.Type.BlackScreen), ("layer", DryImages.Layer.Layer3), ("alpha", 0.5f), ("duration", 0.5f));
+        Command<ImageOptions>(block, ("type", ImageOptions.Type.BlackScreen), ("layer", DryImages.Layer.Layer3), ("alpha", 1f), ("duration", 0.5f));
         Func<bool> ended = Run(block);
         Host.Run(0.55f);
         Transform black = Child(Layer("layer3"), "Black Screen");
@@ -86,7 +85,7 @@ public class StageCommandTests : CommandTest
         Assert.Same(black, Child(Layer("layer3"), "Black Screen"));
         Assert.Equal(1f, black.GetComponent<CanvasGroup>().alpha);
         Block clear = NewBlock("Clear");
-        Add<ImageOptions>(clear, "type", ImageOptions.Type.BlackScreen, "layer", DryImages.Layer.Layer3, "alpha", 0f, "duration", 0.5f);
+        Command<ImageOptions>(clear, ("type", ImageOptions.Type.BlackScreen), ("layer", DryImages.Layer.Layer3), ("alpha", 0f), ("duration", 0.5f));
         Run(clear);
         Host.Run(0.6f);
         Assert.Null(Child(Layer("layer3"), "Black Screen"));
@@ -96,8 +95,8 @@ public class StageCommandTests : CommandTest
     public void TextOptionsTypesATextThenMovesFadesAndRemovesIt()
     {
         Block block = NewBlock();
-        Add<TextOptions>(block, "id", "t", "newText", true, "type", DryText.Type.Caption, "mode", DryText.Mode.Typed, "text", "Night falls", "fontSize", 30, "startPosition", new Vector2(0f, 0.5f));
-        Add<TextOptions>(block, "id", "t", "move", true, "position", new Vector2(0.5f, 0.5f), "changeAlpha", true, "alpha", 0.2f, "duration", 0.5f);
+        Command<TextOptions>(block, ("id", "t"), ("newText", true), ("type", DryText.Type.Caption), ("mode", DryText.Mode.Typed), ("text", "Night falls"), ("fontSize", 30), ("startPosition", new Vector2(0f, 0.5f)));
+        Command<TextOptions>(block, ("id", "t"), ("move", true), ("position", new Vector2(0.5f, 0.5f)), ("changeAlpha", true), ("alpha", 0.2f), ("duration", 0.5f));
         Func<bool> ended = Run(block);
         Host.Run(0.05f);
         Text text = Child(Find<DryText>().transform, "t").GetComponent<Text>();
@@ -117,7 +116,7 @@ public class StageCommandTests : CommandTest
     public void TextOptionsShowsTheTranslationKeyedByChartAndItemId()
     {
         Block block = NewBlock();
-        Add<TextOptions>(block, "itemId", 7, "id", "t", "newText", true, "text", "Draft");
+        Command<TextOptions>(block, ("itemId", 7), ("id", "t"), ("newText", true), ("text", "Draft"));
         Host.Set(Find<Localization>(), "localizationFile", new TextAsset("Key,Description,Standard,it,en\nTEXT.Chart.7,,Night falls,Scende la notte,Night falls\n"));
         Find<DryLocalization>().ActiveLanguage = DryLocalization.Language.Italian;
 
@@ -132,9 +131,9 @@ public class StageCommandTests : CommandTest
         var reactions = Chart.gameObject.AddComponent<ItemReactions>();
         var options = Chart.gameObject.AddComponent<DialogOptions>();
         Block block = NewBlock();
-        Add<StageOptions>(block, "type", StageOptions.Type.Location, "location", port);
-        Add<StageOptions>(block, "type", StageOptions.Type.ItemReactions, "itemReactions", reactions);
-        Add<StageOptions>(block, "type", StageOptions.Type.DialogOptions, "dialogOptions", options);
+        Command<StageOptions>(block, ("type", StageOptions.Type.Location), ("location", port));
+        Command<StageOptions>(block, ("type", StageOptions.Type.ItemReactions), ("itemReactions", reactions));
+        Command<StageOptions>(block, ("type", StageOptions.Type.DialogOptions), ("dialogOptions", options));
 
         Assert.True(Run(block)());
         Assert.Same(port, Chart.Location);
@@ -153,8 +152,8 @@ public class StageCommandTests : CommandTest
         Background night = GameScene.Background("Night", "Square");
         Host.Set(night, "version", "night");
         Block block = NewBlock();
-        Add<StageOptions>(block, "type", StageOptions.Type.Background, "background", night, "duration", 1f, "waitUntilFinished", true);
-        Add<StageOptions>(block, "type", StageOptions.Type.Background, "backgroundType", StageOptions.BackgroundType.Image, "background", night, "version", "rain", "duration", 1f);
+        Command<StageOptions>(block, ("type", StageOptions.Type.Background), ("background", night), ("duration", 1f), ("waitUntilFinished", true));
+        Command<StageOptions>(block, ("type", StageOptions.Type.Background), ("backgroundType", StageOptions.BackgroundType.Image), ("background", night), ("version", "rain"), ("duration", 1f));
         Func<bool> ended = Run(block);
         Host.Run(0.4f);
         Assert.NotSame(night, Chart.Background);
@@ -175,7 +174,7 @@ public class StageCommandTests : CommandTest
     {
         GlitchImage glitch = DryCamera.Instance.BackgroundGlitch;
         Block block = NewBlock();
-        Add<StageOptions>(block, "type", StageOptions.Type.Background, "backgroundType", StageOptions.BackgroundType.Effect, "duration", 0.5f, "waitUntilFinished", true);
+        Command<StageOptions>(block, ("type", StageOptions.Type.Background), ("backgroundType", StageOptions.BackgroundType.Effect), ("duration", 0.5f), ("waitUntilFinished", true));
         Func<bool> ended = Run(block);
         Host.Frame();
         Assert.True(glitch.enabled);
@@ -184,7 +183,7 @@ public class StageCommandTests : CommandTest
         Assert.True(ended());
 
         Block stop = NewBlock("Stop");
-        Add<StageOptions>(stop, "type", StageOptions.Type.Background, "backgroundType", StageOptions.BackgroundType.Effect, "effectMode", StageOptions.EffectMode.Stop, "duration", 0.5f);
+        Command<StageOptions>(stop, ("type", StageOptions.Type.Background), ("backgroundType", StageOptions.BackgroundType.Effect), ("effectMode", StageOptions.EffectMode.Stop), ("duration", 0.5f));
         Assert.True(Run(stop)());
         Host.Run(0.6f);
         Assert.False(glitch.enabled);
@@ -196,9 +195,9 @@ public class StageCommandTests : CommandTest
         Location port = GameScene.Place("Port", "Port");
         DryChart office = GameScene.Chart("Office", Child(null, "Game Canvas"), port);
         office.Checkpoint = GameScene.Block(office, "Start");
-        Add<StageOptions>(office.Checkpoint, "type", StageOptions.Type.Location, "location", GameScene.Place("Desk", "Desk"));
+        Command<StageOptions>(office.Checkpoint, ("type", StageOptions.Type.Location), ("location", GameScene.Place("Desk", "Desk")));
         Block block = NewBlock();
-        Add<StateOptions>(block, "chart", office);
+        Command<StateOptions>(block, ("chart", office));
 
         Assert.True(Run(block)());
         Host.Frame();
@@ -215,7 +214,7 @@ public class StageCommandTests : CommandTest
             GameScene.Create();
             DryChart chart = Build.Find<DryChart>();
             Block alternative = GameScene.Block(chart, "Alternative");
-            Add<StageOptions>(alternative, "type", StageOptions.Type.Location, "location", GameScene.Place("Dock", "Dock"));
+            Command<StageOptions>(alternative, ("type", StageOptions.Type.Location), ("location", GameScene.Place("Dock", "Dock")));
             Host.Set(Build.Find<DryState>(), "alternativeBlock", alternative);
             Host.Set(Build.Find<DryState>(), "alternativeChart", chart);
         });
@@ -223,7 +222,7 @@ public class StageCommandTests : CommandTest
         DryAudio.Instance.PlayMusic(music, 0f, 1f, true);
         AudioSource source = DryAudio.Instance.PlayingAudioList[0].Source;
         Block block = NewBlock();
-        Add<StateOptions>(block, "type", StateOptions.Type.ChangeScene, "scene", Scenes.Game, "alternative", true, "musicFadeOut", true, "fadeOutDuration", 1f);
+        Command<StateOptions>(block, ("type", StateOptions.Type.ChangeScene), ("scene", Scenes.Game), ("alternative", true), ("musicFadeOut", true), ("fadeOutDuration", 1f));
 
         Assert.True(Run(block)());
         Host.Run(0.5f);
@@ -237,7 +236,7 @@ public class StageCommandTests : CommandTest
     public void StateOptionsAlternativeToASceneWithoutStateOnlyLoadsIt()
     {
         Block block = NewBlock();
-        Add<StateOptions>(block, "type", StateOptions.Type.ChangeScene, "scene", Scenes.Title, "alternative", true);
+        Command<StateOptions>(block, ("type", StateOptions.Type.ChangeScene), ("scene", Scenes.Title), ("alternative", true));
         int logged = Host.Log.Count;
         Run(block);
         RunUntil(() => Build.Find<LoadSceneButton>() != null);
