@@ -67,7 +67,8 @@ public class ControlCommandTests : StartedCommandTest
         Block block = NewBlock();
         Command<InterestAreasControl>(block, ("background", background), ("areaEntries", new List<InterestAreasControl.InspectableAreaEntry>
         {
-            new InterestAreasControl.InspectableAreaEntry { area = area, changeBlock = true, block = target, active = false, changeInvestigated = true, investigated = true, changePosition = true, position = place },
+            new InterestAreasControl.InspectableAreaEntry { area = area, changeBlock = true, block = target, active = false,
+                changeInvestigated = true, investigated = true, changePosition = true, position = place },
             new InterestAreasControl.InspectableAreaEntry { area = stranger, changeActive = true, active = false },
         }));
 
@@ -88,7 +89,9 @@ public class ControlCommandTests : StartedCommandTest
         Inventory.Instance.Items.Add(old);
         Inventory.Instance.Documents.Add(letter);
         Block block = NewBlock();
-        Command<InventoryControl>(block, ("removeAllItems", true), ("itemsToAdd", new List<Item> { key, key, knife }), ("itemsToRemove", new List<Item> { knife }), ("documentsToAdd", new List<Document> { letter }), ("documentsToRemove", new List<Document>()), ("biographiesToAdd", new List<Biography> { bio }), ("biographiesToRemove", new List<Biography>()), ("changeBeAGoodCitizenAvailability", true), ("beAGoodCitizenAvailability", true));
+        Command<InventoryControl>(block, ("removeAllItems", true), ("itemsToAdd", new List<Item> { key, key, knife }),
+            ("itemsToRemove", new List<Item> { knife }), ("documentsToAdd", new List<Document> { letter }),
+            ("biographiesToAdd", new List<Biography> { bio }), ("changeBeAGoodCitizenAvailability", true), ("beAGoodCitizenAvailability", true));
 
         Assert.True(Run(block)());
         Assert.Equal(new[] { key }, Inventory.Instance.Items);
@@ -107,7 +110,8 @@ public class ControlCommandTests : StartedCommandTest
         reactions.Reactions.Add(reaction);
         Block onKey = NewBlock("On Key"), fallback = NewBlock("Fallback");
         Block block = NewBlock();
-        Command<ItemReactionsControl>(block, ("itemReactions", reactions), ("changeDefaultReaction", true), ("defaultReaction", fallback), ("reactions", new List<ItemReactionsControl.ItemReactionEntry>
+        Command<ItemReactionsControl>(block, ("itemReactions", reactions), ("changeDefaultReaction", true), ("defaultReaction", fallback),
+            ("reactions", new List<ItemReactionsControl.ItemReactionEntry>
             {
                 new ItemReactionsControl.ItemReactionEntry { item = stranger, block = onKey },
                 new ItemReactionsControl.ItemReactionEntry { item = key, block = onKey },
@@ -122,23 +126,22 @@ public class ControlCommandTests : StartedCommandTest
     [Fact]
     public void LocationsControlDisablesAllThenOpensTheListedOnes()
     {
-        Location square = Locations.Instance.LocationsList[0].location;
+        Locations.LocationInfo square = Locations.Instance.LocationsList[0];
         Location port = GameScene.Place("Port", "Port"), stranger = GameScene.Place("Far", "Far");
-        var portInfo = new Locations.LocationInfo { location = port, destinationChart = Chart, visitable = true };
+        var portInfo = new Locations.LocationInfo { location = port };
         Locations.Instance.LocationsList.Add(portInfo);
         Block block = NewBlock();
         Command<LocationsControl>(block, ("disableAll", true), ("locations", new List<LocationsControl.LocationEntry>
         {
-            new LocationsControl.LocationEntry { location = square, destinationChart = Chart, visitable = true },
+            new LocationsControl.LocationEntry { location = port, destinationChart = Chart, visitable = true },
             new LocationsControl.LocationEntry { location = stranger, destinationChart = Chart, visitable = true },
         }));
 
         Assert.True(Run(block)());
-        Locations.LocationInfo squareInfo = Locations.Instance.GetFor(square);
-        Assert.True(squareInfo.visitable);
-        Assert.Same(Chart, squareInfo.destinationChart);
-        Assert.False(portInfo.visitable);
-        Assert.Null(portInfo.destinationChart);
+        Assert.False(square.visitable);
+        Assert.Null(square.destinationChart);
+        Assert.True(portInfo.visitable);
+        Assert.Same(Chart, portInfo.destinationChart);
         Assert.Null(Locations.Instance.GetFor(stranger));
     }
 }

@@ -27,7 +27,7 @@ public class ForkTests : StartedCommandTest
     Func<bool> RunFork(Fork.Type type, Fork.Mode mode, params (string, object)[] fields)
     {
         Inventory.Instance.BeAGoodCitizenAvailable = false;
-        Block block = NewBlock("Fork " + type + mode + Environment.TickCount64);
+        Block block = NewBlock("Fork");
         Command<Fork>(block, new (string, object)[] { ("type", type), ("mode", mode) }.Concat(fields).ToArray());
         Command<InventoryControl>(block, ("changeBeAGoodCitizenAvailability", true), ("beAGoodCitizenAvailability", true));
         return Run(block);
@@ -113,7 +113,7 @@ public class ForkTests : StartedCommandTest
         DryInventory inventory = Find<DryInventory>();
         InventoryHandler handler = Chart.InventoryHandler;
         (string, object)[] fields = { ("itemReactions", new List<Fork.ItemBlock> { new Fork.ItemBlock { item = key, block = Branch("Door") } }),
-                                      ("defaultBlock", Branch("Nothing")), ("exitBlock", Branch("Leave")) };
+            ("defaultBlock", Branch("Nothing")), ("exitBlock", Branch("Leave")) };
         var picks = new List<string>();
         for (int slot = 0; slot < 3; slot++)
         {
@@ -153,7 +153,8 @@ public class ForkTests : StartedCommandTest
         drawer.Position = (RectTransform)Build.Child("Drawer", desk.transform).transform;
         desk.InspectableAreas.Add(drawer);
         InvestigationHandler handler = Chart.InvestigationHandler;
-        Func<bool> ended = RunFork(Fork.Type.InterestAreas, Fork.Mode.Wait, ("background", desk), ("defaultBlock", Branch("Nothing")), ("areasReactions", new List<Fork.InspectableAreaBlock> { new Fork.InspectableAreaBlock { area = drawer, block = Branch("Drawer") } }));
+        Func<bool> ended = RunFork(Fork.Type.InterestAreas, Fork.Mode.Wait, ("background", desk), ("defaultBlock", Branch("Nothing")),
+            ("areasReactions", new List<Fork.InspectableAreaBlock> { new Fork.InspectableAreaBlock { area = drawer, block = Branch("Drawer") } }));
         Host.Run(2f);
         Assert.Same(desk, Chart.Background);
 
@@ -179,7 +180,7 @@ public class ForkTests : StartedCommandTest
                 steps.Add(GameScene.Block(chart, name));
                 Command<StageOptions>(steps[steps.Count - 1], ("type", StageOptions.Type.Location), ("location", GameScene.Place(name, name)));
             }
-            Command<Fork>(GameScene.Block(chart, "Sequence"), ("type", Fork.Type.Sequence), ("mode", Fork.Mode.Continue), ("blocksSequence", steps));
+            Command<Fork>(GameScene.Block(chart, "Sequence"), ("type", Fork.Type.Sequence), ("blocksSequence", steps));
         });
         Func<string> next = () =>
         {

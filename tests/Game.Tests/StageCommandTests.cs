@@ -12,10 +12,9 @@ public class StageCommandTests : StartedCommandTest
         return Child(Find<DryImages>().transform, name);
     }
 
-    protected static Transform Child(Transform parent, string name)
+    static Transform Child(Transform parent, string name)
     {
-        var all = parent != null ? parent.Cast<Transform>() : UnityEngine.Object.FindObjectsOfType<Transform>();
-        return all.FirstOrDefault(c => c != null && c.name == name);
+        return parent.Cast<Transform>().FirstOrDefault(c => c != null && c.name == name);
     }
 
     [Fact]
@@ -23,7 +22,9 @@ public class StageCommandTests : StartedCommandTest
     {
         Sprite sprite = Build.BlankSprite("Map");
         Block block = NewBlock();
-        Command<ImageOptions>(block, ("id", "map"), ("newImage", true), ("image", sprite), ("layer", DryImages.Layer.Layer3), ("startPosition", new Vector2(0.3f, -0.2f)), ("startAlpha", 0f), ("move", true), ("position", new Vector2(0.3f, 0.2f)), ("changeAlpha", true), ("alpha", 1f), ("duration", 1f));
+        Command<ImageOptions>(block, ("id", "map"), ("newImage", true), ("image", sprite), ("layer", DryImages.Layer.Layer3),
+            ("startPosition", new Vector2(0.3f, -0.2f)), ("startAlpha", 0f), ("move", true), ("position", new Vector2(0.3f, 0.2f)),
+            ("changeAlpha", true), ("alpha", 1f), ("duration", 1f));
         Func<bool> ended = Run(block);
         Host.Frame();
 
@@ -73,9 +74,11 @@ public class StageCommandTests : StartedCommandTest
     [Fact]
     public void ImageOptionsBlackScreenReusesItsScreenAndDropsItAtZero()
     {
+        Func<Block, float, ImageOptions> fade = (block, alpha) => Command<ImageOptions>(block, ("type", ImageOptions.Type.BlackScreen),
+            ("layer", DryImages.Layer.Layer3), ("alpha", alpha), ("duration", 0.5f));
         Block block = NewBlock();
-        Command<ImageOptions>(block, ("type", ImageOptions.Type.BlackScreen), ("layer", DryImages.Layer.Layer3), ("alpha", 0.5f), ("duration", 0.5f));
-        Command<ImageOptions>(block, ("type", ImageOptions.Type.BlackScreen), ("layer", DryImages.Layer.Layer3), ("alpha", 1f), ("duration", 0.5f));
+        fade(block, 0.5f);
+        fade(block, 1f);
         Func<bool> ended = Run(block);
         Host.Run(0.55f);
         Transform black = Child(Layer("layer3"), "Black Screen");
@@ -85,7 +88,7 @@ public class StageCommandTests : StartedCommandTest
         Assert.Same(black, Child(Layer("layer3"), "Black Screen"));
         Assert.Equal(1f, black.GetComponent<CanvasGroup>().alpha);
         Block clear = NewBlock("Clear");
-        Command<ImageOptions>(clear, ("type", ImageOptions.Type.BlackScreen), ("layer", DryImages.Layer.Layer3), ("alpha", 0f), ("duration", 0.5f));
+        fade(clear, 0f);
         Run(clear);
         Host.Run(0.6f);
         Assert.Null(Child(Layer("layer3"), "Black Screen"));
@@ -95,8 +98,10 @@ public class StageCommandTests : StartedCommandTest
     public void TextOptionsTypesATextThenMovesFadesAndRemovesIt()
     {
         Block block = NewBlock();
-        Command<TextOptions>(block, ("id", "t"), ("newText", true), ("type", DryText.Type.Caption), ("mode", DryText.Mode.Typed), ("text", "Night falls"), ("fontSize", 30), ("startPosition", new Vector2(0f, 0.5f)));
-        Command<TextOptions>(block, ("id", "t"), ("move", true), ("position", new Vector2(0.5f, 0.5f)), ("changeAlpha", true), ("alpha", 0.2f), ("duration", 0.5f));
+        Command<TextOptions>(block, ("id", "t"), ("newText", true), ("type", DryText.Type.Caption), ("mode", DryText.Mode.Typed),
+            ("text", "Night falls"), ("fontSize", 30), ("startPosition", new Vector2(0f, 0.5f)));
+        Command<TextOptions>(block, ("id", "t"), ("move", true), ("position", new Vector2(0.5f, 0.5f)), ("changeAlpha", true),
+            ("alpha", 0.2f), ("duration", 0.5f));
         Func<bool> ended = Run(block);
         Host.Run(0.05f);
         Text text = Child(Find<DryText>().transform, "t").GetComponent<Text>();
@@ -117,7 +122,8 @@ public class StageCommandTests : StartedCommandTest
     {
         Block block = NewBlock();
         Command<TextOptions>(block, ("itemId", 7), ("id", "t"), ("newText", true), ("text", "Draft"));
-        Host.Set(Find<Localization>(), "localizationFile", new TextAsset("Key,Description,Standard,it,en\nTEXT.Chart.7,,Night falls,Scende la notte,Night falls\n"));
+        Host.Set(Find<Localization>(), "localizationFile",
+            new TextAsset("Key,Description,Standard,it,en\nTEXT.Chart.7,,Night falls,Scende la notte,Night falls\n"));
         Find<DryLocalization>().ActiveLanguage = DryLocalization.Language.Italian;
 
         Assert.True(Run(block)());
@@ -125,7 +131,7 @@ public class StageCommandTests : StartedCommandTest
     }
 
     [Fact]
-    public void StageOptionsSetsLocationReactionsAndDialogOptionsOnTheActiveChartOnly()
+    public void StageOptionsSetsLocationReactionsAndDialogOptionsAndWithoutAChartJustGoesOn()
     {
         Location port = GameScene.Place("Port", "Port");
         var reactions = Chart.gameObject.AddComponent<ItemReactions>();
@@ -153,7 +159,8 @@ public class StageCommandTests : StartedCommandTest
         Host.Set(night, "version", "night");
         Block block = NewBlock();
         Command<StageOptions>(block, ("type", StageOptions.Type.Background), ("background", night), ("duration", 1f), ("waitUntilFinished", true));
-        Command<StageOptions>(block, ("type", StageOptions.Type.Background), ("backgroundType", StageOptions.BackgroundType.Image), ("background", night), ("version", "rain"), ("duration", 1f));
+        Command<StageOptions>(block, ("type", StageOptions.Type.Background), ("backgroundType", StageOptions.BackgroundType.Image),
+            ("background", night), ("version", "rain"), ("duration", 1f));
         Func<bool> ended = Run(block);
         Host.Run(0.4f);
         Assert.NotSame(night, Chart.Background);
@@ -173,8 +180,10 @@ public class StageCommandTests : StartedCommandTest
     public void StageOptionsDistortionStartsAndStopsTheBackgroundGlitch()
     {
         GlitchImage glitch = DryCamera.Instance.BackgroundGlitch;
+        Func<Block, StageOptions> effect = block => Command<StageOptions>(block, ("type", StageOptions.Type.Background),
+            ("backgroundType", StageOptions.BackgroundType.Effect), ("duration", 0.5f));
         Block block = NewBlock();
-        Command<StageOptions>(block, ("type", StageOptions.Type.Background), ("backgroundType", StageOptions.BackgroundType.Effect), ("duration", 0.5f), ("waitUntilFinished", true));
+        Host.Set(effect(block), "waitUntilFinished", true);
         Func<bool> ended = Run(block);
         Host.Frame();
         Assert.True(glitch.enabled);
@@ -183,7 +192,7 @@ public class StageCommandTests : StartedCommandTest
         Assert.True(ended());
 
         Block stop = NewBlock("Stop");
-        Command<StageOptions>(stop, ("type", StageOptions.Type.Background), ("backgroundType", StageOptions.BackgroundType.Effect), ("effectMode", StageOptions.EffectMode.Stop), ("duration", 0.5f));
+        Host.Set(effect(stop), "effectMode", StageOptions.EffectMode.Stop);
         Assert.True(Run(stop)());
         Host.Run(0.6f);
         Assert.False(glitch.enabled);
@@ -193,7 +202,7 @@ public class StageCommandTests : StartedCommandTest
     public void StateOptionsChangeChartStartsTheOtherChartAtItsCheckpoint()
     {
         Location port = GameScene.Place("Port", "Port");
-        DryChart office = GameScene.Chart("Office", Child(null, "Game Canvas"), port);
+        DryChart office = GameScene.Chart("Office", Find<DryImages>().transform.parent, port);
         office.Checkpoint = GameScene.Block(office, "Start");
         Command<StageOptions>(office.Checkpoint, ("type", StageOptions.Type.Location), ("location", GameScene.Place("Desk", "Desk")));
         Block block = NewBlock();
@@ -222,14 +231,15 @@ public class StageCommandTests : StartedCommandTest
         DryAudio.Instance.PlayMusic(music, 0f, 1f, true);
         AudioSource source = DryAudio.Instance.PlayingAudioList[0].Source;
         Block block = NewBlock();
-        Command<StateOptions>(block, ("type", StateOptions.Type.ChangeScene), ("scene", Scenes.Game), ("alternative", true), ("musicFadeOut", true), ("fadeOutDuration", 1f));
+        Command<StateOptions>(block, ("type", StateOptions.Type.ChangeScene), ("scene", Scenes.Game), ("alternative", true),
+            ("musicFadeOut", true), ("fadeOutDuration", 1f));
 
         Assert.True(Run(block)());
         Host.Run(0.5f);
         Assert.InRange(source.volume, 0.1f, 0.9f);
         Host.Run(0.6f);
         Assert.Empty(DryAudio.Instance.PlayingAudioList);
-        RunUntil(() => DryState.ActiveChart != null && DryState.ActiveChart != Chart && DryState.ActiveChart.Location.name == "Dock");
+        RunUntil(() => DryState.ActiveChart != null && DryState.ActiveChart.Location.name == "Dock");
     }
 
     [Fact]
