@@ -84,8 +84,10 @@ public static class Scenes
         Host.Set(proxy, "scope", DryProxy.Scope.Global);
 
         GameObject cameraObject = Build.Child("Camera", root.transform);
-        cameraObject.AddComponent<Camera>();
-        cameraObject.AddComponent<GlitchEffect>();
+        cameraObject.AddComponent<Camera>().orthographicSize = 540;
+        // The image effects stay off until an effect or a dialog turns them on.
+        cameraObject.AddComponent<GlitchEffect>().enabled = false;
+        cameraObject.AddComponent<BlackWhiteEffect>().enabled = false;
         ScreenOverlay overlay = cameraObject.AddComponent<ScreenOverlay>();
         DryCamera dryCamera = Build.Fill(cameraObject.AddComponent<DryCamera>());
         Host.Set(dryCamera, "gamma", overlay);

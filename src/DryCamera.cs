@@ -182,9 +182,9 @@ public class DryCamera : MonoBehaviour {
 		effects.Clear ();
 
 		foreach (NotificableSequence effect in temp) {
-			// Waiting on WaitForKill relies on the sequence killing itself; a sequence with no
-			// callback that reads the flag, such as the empty HeartBeat and Glitch continuous
-			// ones, is never killed by it.
+			// Waiting on WaitForKill relies on the sequence killing itself; the empty HeartBeat
+			// and Glitch continuous ones have nothing to play, so they complete and are
+			// auto-killed at their first update.
 			yield return effect.sequence.WaitForKill ();
 		}
 
@@ -278,8 +278,8 @@ public class DryCamera : MonoBehaviour {
 				.SetLoops(2, LoopType.Yoyo));
 
 			move.AppendCallback (() => {
-				// Elapsed counts time within the current loop only, so a duration above 2.8 s
-				// never satisfies this and the effect keeps running.
+				// Elapsed includes the loops already played, so the effect ends at the first
+				// cycle end at or past duration, back at its start position.
 				if(move.Elapsed () >= duration) {
 					move.Kill ();
 				}
@@ -355,8 +355,8 @@ public class DryCamera : MonoBehaviour {
 				.SetRelative (true)
 				.SetLoops(2, LoopType.Yoyo));
 
-			// Elapsed counts only the current 0.2 s loop, so a duration above 0.2 s never ends the
-			// sequence from here.
+			// Elapsed includes the loops already played, so the sequence ends at the first 0.2 s
+			// loop end at or past duration.
 			move.AppendCallback (() => {
 				if(move.Elapsed () >= duration) {
 					move.Kill ();
@@ -411,8 +411,9 @@ public class DryCamera : MonoBehaviour {
 				.SetLoops (2, LoopType.Yoyo));
 			
 			heartBeat.AppendCallback (() => {
-				// One loop takes 0.1 + 0.4 + 0.42 = 0.92 s and Elapsed counts within a single
-				// loop, so only a duration at or below about 0.5 s ends the effect here.
+				// One loop takes 0.1 + 0.4 + 0.42 = 0.92 s and Elapsed includes the loops already
+				// played, so the effect ends at the first beat whose check, 0.5 s in, is at or
+				// past duration.
 				if (heartBeat.Elapsed () >= duration) {
 					heartBeat.Kill ();
 				}

@@ -31,6 +31,7 @@ public static partial class Screens
         HackGrid(canvas);
         KeyDecision(canvas);
         GameOver(canvas);
+        Effects(canvas);
     }
 
     /// <summary>
