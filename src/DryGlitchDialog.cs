@@ -64,8 +64,8 @@ public class DryGlitchDialog : DryDialog
         s.AppendCallback(() =>
         {
             DryAudio.Instance.PlaySound(glitchSound, 1f);
-            DryCamera.Instance.Execute(DryCamera.Type.Shake,
-                (glitchLength >= 0f ? glitchLength : glitchSound.length));
+            StartCoroutine(DryCamera.Instance.Execute(DryCamera.Type.Shake,
+                (glitchLength >= 0f ? glitchLength : glitchSound.length)));
 
             // Glitch Effect
             effect.enabled = true;

@@ -204,10 +204,9 @@ public class DryScanDialog : DryDialog
         TextGenerator generator = new TextGenerator(storedText.Length);
         generator.Populate(storedText, storyText.GetGenerationSettings(storyText.gameObject.GetComponent<RectTransform>().rect.size));
 
-        var lines = storedText.Substring(0, charIndex).Split('\n').Length - 1;
-        // Uses four vertices per character, offset by the newlines before it. For example,
-        // charIndex 10 with one newline gives 10*4+4-4 = 40.
-        var vertexIndex = charIndex * 4 + lines * 4 - 4;
+        // Uses four vertices per character, tags and newlines included, and takes the quad of the
+        // character before charIndex. For example, charIndex 10 gives 10*4-4 = 36.
+        var vertexIndex = charIndex * 4 - 4;
 
         if (vertexIndex < generator.vertexCount)
         {
@@ -232,8 +231,7 @@ public class DryScanDialog : DryDialog
         TextGenerator generator = new TextGenerator(storedText.Length);
         generator.Populate(storedText, storyText.GetGenerationSettings(storyText.gameObject.GetComponent<RectTransform>().rect.size));
 
-        var lines = storedText.Substring(0, charIndex).Split('\n').Length - 1;
-        var vertexIndex = charIndex * 4 + lines * 4 - 4;
+        var vertexIndex = charIndex * 4 - 4;
 
         if (vertexIndex < generator.vertexCount)
         {
@@ -261,8 +259,7 @@ public class DryScanDialog : DryDialog
         TextGenerator generator = new TextGenerator(storedText.Length);
         generator.Populate(storedText, storyText.GetGenerationSettings(storyText.gameObject.GetComponent<RectTransform>().rect.size));
 
-        var lines = storedText.Substring(0, charIndex).Split('\n').Length - 1;
-        var vertexIndex = charIndex * 4 + lines * 4 - 4;
+        var vertexIndex = charIndex * 4 - 4;
 
         if (vertexIndex < generator.vertexCount)
         {
@@ -288,8 +285,7 @@ public class DryScanDialog : DryDialog
         TextGenerator generator = new TextGenerator(storedText.Length);
         generator.Populate(storedText, storyText.GetGenerationSettings(storyText.gameObject.GetComponent<RectTransform>().rect.size));
 
-        var lines = storedText.Substring(0, charIndex).Split('\n').Length - 1;
-        var vertexIndex = charIndex * 4 + lines * 4 - 4;
+        var vertexIndex = charIndex * 4 - 4;
 
         if (vertexIndex < generator.vertexCount)
         {
