@@ -13,6 +13,7 @@ using UnityEngine.UI;
 ///   press BUTTON  presses an input button (Submit, Cancel, Mouse0) in the next frame
 ///   wait SECONDS  runs that much simulated time
 ///   texts         prints the texts now shown
+///   buttons       prints the names of the buttons now shown
 ///   quit          stops
 /// From a terminal the frames run in real time while you type; from a script, time moves only by
 /// "wait", and after the script ends the game runs on until it quits or the seconds run out.
@@ -74,23 +75,28 @@ public static class Program
                 foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
                     if (text.text.Length > 0 && Shown(text.transform)) Console.WriteLine("[" + text.name + "] " + text.text);
                 break;
+            case "buttons":
+                foreach (Button shown in UnityEngine.Object.FindObjectsOfType<Button>())
+                    if (Shown(shown.transform, true)) Console.WriteLine("<" + shown.name + ">");
+                break;
             case "quit":
                 return false;
             case "":
                 break;
             default:
-                Console.WriteLine("Commands: click NAME, press BUTTON, wait SECONDS, texts, quit.");
+                Console.WriteLine("Commands: click NAME, press BUTTON, wait SECONDS, texts, buttons, quit.");
                 break;
         }
         return true;
     }
 
-    static bool Shown(Transform t)
+    // Shown: no group above it is transparent; clickable: none blocks input either.
+    static bool Shown(Transform t, bool clickable = false)
     {
         for (; t != null; t = t.parent)
         {
             CanvasGroup group = t.GetComponent<CanvasGroup>();
-            if (group != null && group.alpha <= 0.01f) return false;
+            if (group != null && (group.alpha <= 0.01f || clickable && !(group.interactable && group.blocksRaycasts))) return false;
         }
         return true;
     }
