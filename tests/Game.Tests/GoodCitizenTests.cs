@@ -11,7 +11,7 @@ public class GoodCitizenTests : PuzzleTest
     /// Turns every cell of the shown grid (clicking it, as the player) into an orientation where
     /// all links meet and every cell is linked to the source.
     /// </summary>
-    public static void SolveHexes(BeAGoodCitizen game)
+    internal static void SolveHexes(BeAGoodCitizen game)
     {
         List<BeGoodCell> cells = Screens.Get<BeGoodCell[,]>(game, "downCells").Cast<BeGoodCell>()
             .Concat(Screens.Get<BeGoodCell[,]>(game, "upCells").Cast<BeGoodCell>()).ToList();
