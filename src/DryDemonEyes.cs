@@ -181,9 +181,8 @@ public class DryDemonEyes : MonoBehaviour, IShowable, ISaveLoadable
 
     public void Load(DataBag data)
     {
-        // This sets the field directly and skips the setter, so the eye objects only change when
-        // EyesOpened is next set. If the key is missing, IndexOf gives -1 and the lookup throws.
-        eyesOpened = Convert.ToInt32(data.values[data.keys.IndexOf("remaining")]);
+        // If the key is missing, IndexOf gives -1 and the lookup throws.
+        EyesOpened = Convert.ToInt32(data.values[data.keys.IndexOf("remaining")]);
     }
     #endregion
 }

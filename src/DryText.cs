@@ -70,7 +70,7 @@ public class DryText : MonoBehaviour
 	/// <param name="id">Identifier</param>
 	/// <param name="type">Type</param>
 	/// <param name="mode">Mode</param>
-	/// <param name="alignment">Alignment (the Text stand-in has no alignment yet, so it is not applied)</param>
+	/// <param name="alignment">Alignment</param>
 	/// <param name="text">Text</param>
 	/// <param name="fontSize">Font size</param>
 	/// <param name="x">X, from -1 to 1</param>
@@ -87,6 +87,7 @@ public class DryText : MonoBehaviour
 		GameObject textObj = label.gameObject;
 		textObj.name = id;
 		label.fontSize = fontSize;
+		label.alignment = alignment;
 		label.text = string.Empty;
 		if (textObj.GetComponent<CanvasGroup>() == null)
 		{

@@ -35,7 +35,6 @@ public class VolumeOption : BaseOption
 
     public void SetValueText(float value)
     {
-        // Truncates: 0.555 shows as 55%.
-        valueText.text = (int)(value * 100) + "%";
+        valueText.text = Mathf.RoundToInt(value * 100) + "%";
     }
 }

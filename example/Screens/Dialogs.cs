@@ -4,11 +4,15 @@ using UnityEngine.UI;
 public static partial class Screens
 {
     /// <summary>
-    /// The yes/no prompt, its buttons wired to its answers.
+    /// The yes/no prompt, its text and buttons inside the container, the buttons wired to its answers.
     /// </summary>
     public static DryPrompt Prompt(Transform canvas)
     {
         DryPrompt prompt = Build.Make<DryPrompt>("Prompt", canvas);
+        Transform container = Get<CanvasGroup>(prompt, "container").transform;
+        foreach (string field in new[] { "activationText", "yesButton", "noButton" })
+            Get<RectTransform>(prompt, field).SetParent(container, false);
+        Get<Text>(prompt, "promptText").transform.SetParent(Get<RectTransform>(prompt, "activationText"), false);
         Build.On(Get<RectTransform>(prompt, "yesButton"), prompt.OnYesButton);
         Build.On(Get<RectTransform>(prompt, "noButton"), prompt.OnNoButton);
         return prompt;

@@ -79,12 +79,12 @@ public static partial class Screens
     }
 
     /// <summary>
-    /// The caption panel that describes what the player looks at.
+    /// The caption panel that describes what the player looks at, its text inside the group it fades.
     /// </summary>
     public static DryInspect Inspect(Transform canvas)
     {
         DryInspect inspect = Build.Make<DryInspect>("Inspect", canvas);
-        Text caption = Build.Child("Caption", inspect.transform).AddComponent<Text>();
+        Text caption = Build.Child("Caption", Get<CanvasGroup>(inspect, "canvasGroup").transform).AddComponent<Text>();
         Host.Set(inspect, "writer", caption.gameObject.AddComponent<Writer>());
         return inspect;
     }

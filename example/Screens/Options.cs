@@ -8,8 +8,8 @@ using UnityEngine.UI;
 public static partial class Screens
 {
     /// <summary>
-    /// The options window: the save slots (with the save button when showSaveButton) and the
-    /// settings.
+    /// The options window: the save slots and the settings; in a game (showSaveButton) also the save
+    /// button and the buttons back to the hub and out to the title.
     /// </summary>
     public static OptionsMenu Options(Transform canvas, bool showSaveButton)
     {
@@ -17,6 +17,13 @@ public static partial class Screens
         Host.Set(options, "showSaveButton", showSaveButton);
         Host.Set(options, "settings", Settings(options));
         SaveSlots(options);
+        Get<CanvasGroup>(options, "saveButton").gameObject.SetActive(showSaveButton);
+        if (showSaveButton)
+        {
+            RectTransform window = Get<RectTransform>(options, "window");
+            Caption(Build.On(window, "Close Options", options.OnExitButton).transform, "OPTIONS.CLOSE");
+            Caption(Build.On(window, "Exit Game", options.OnExitGameButton).transform, "OPTIONS.EXIT");
+        }
         return options;
     }
 
@@ -163,20 +170,5 @@ public static partial class Screens
     {
         component.gameObject.name = name;
         return component;
-    }
-}
-
-/// <summary>
-/// Fungus's Invoke Event command, as the language's confirm block uses it: calls what is wired to
-/// it, then goes on.
-/// </summary>
-public class InvokeEvent : Command
-{
-    public UnityEvent invoke;
-
-    public override void OnEnter()
-    {
-        invoke.Invoke();
-        Continue();
     }
 }

@@ -66,6 +66,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private string m_Text = "";
         [SerializeField] private int m_FontSize = 14;
+        [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
 
         [NonSerialized] private TextGenerator generator;
 
@@ -79,6 +80,12 @@ namespace UnityEngine.UI
         {
             get { return m_FontSize; }
             set { m_FontSize = value; }
+        }
+
+        public TextAnchor alignment
+        {
+            get { return m_Alignment; }
+            set { m_Alignment = value; }
         }
 
         // The longest line's width, unwrapped; rich-text tags take none.

@@ -49,6 +49,7 @@ public class CityMapTests : GameTest
         RunUntil(() => caption.text.EndsWith("."));
         Assert.Contains(caption.text, new[] { "Off we go.", "On the way." });
         RunUntil(() => Runs(there.Checkpoint) == 1);
+        Assert.Equal(0f, caption.transform.parent.GetComponent<CanvasGroup>().alpha);
         Assert.Same(there, DryState.ActiveChart);
         Assert.InRange(Host.Time - left, 8f, 12f);
     }

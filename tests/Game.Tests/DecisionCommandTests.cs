@@ -58,10 +58,12 @@ public class DecisionCommandTests : CommandTest
         Assert.Equal(0, after.Runs);
         RunUntil(() => container.interactable);
         Assert.Equal("Open the door?", Screens.Get<Text>(prompt, "promptText").text);
-        prompt.OnYesButton();
+        Assert.True(Tap(Screens.Get<RectTransform>(prompt, "yesButton").GetComponent<Button>()));
         Host.Frame();
-        Assert.False(container.interactable);
+        Assert.False(Tap(Screens.Get<RectTransform>(prompt, "noButton").GetComponent<Button>()));
         RunUntil(() => saidYes.Runs == 1);
+        Host.Run(1f);
+        Assert.Equal(0, saidNo.Runs);
 
         Block again = GameScene.Block(Chart, "Ask Again");
         Command<PromptDialog>(again, ("mode", CallMode.WaitUntilFinished), ("promptText", "Really?"), ("leftBlock", yes), ("rightBlock", no));

@@ -108,6 +108,12 @@ public class EffectsTests : GameTest
         Host.Frame();
         Assert.Equal((1, 1, "-oo", "2"), (damage.Runs, toNormal.Runs, eyes(), Saved("DemonEyes.Remaining").values[0]));
         Assert.Equal(new Block[] { null }, given);
+        DrySaveData save = DryData.Instance.SaveFromAppToData();
+        bool loaded = false;
+        DryData.Instance.StartCoroutine(DryData.Instance.Load(save, null, () => loaded = true));
+        RunUntil(() => loaded);
+        demon = DryDemonEyes.Instance;
+        Assert.Equal("-oo", eyes());
         demon.StartCoroutine(demon.Damage(allClosed, 5, given.Add));
         Host.Frame();
         Assert.Equal(("---", "0"), (eyes(), Saved("DemonEyes.Remaining").values[0]));

@@ -6,8 +6,8 @@ using Xunit;
 public class OptionsExitTests : GameTest
 {
     /// <summary>
-    /// The game at the hub, the options opened from the menu, then the call of their exit-to-menu
-    /// button, up to the prompt taking clicks.
+    /// The game at the hub, the options opened from the menu, then their exit-to-menu button, up to
+    /// the prompt taking clicks.
     /// </summary>
     static OptionsMenu AskToExit()
     {
@@ -16,7 +16,8 @@ public class OptionsExitTests : GameTest
         Click("optionsButton");
         RunUntil(() => !Find<DryMenu>().GetComponent<CanvasGroup>().interactable);
         OptionsMenu options = Find<OptionsMenu>();
-        options.OnExitGameButton();
+        RunUntil(() => options.GetComponent<CanvasGroup>().interactable);
+        Click("Exit Game");
         RunUntil(() => Screens.Get<CanvasGroup>(DryPrompt.Instance, "container").interactable);
         return options;
     }
@@ -40,7 +41,7 @@ public class OptionsExitTests : GameTest
         Assert.Equal(Scenes.Game, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(0f, Screens.Get<CanvasGroup>(DryPrompt.Instance, "container").alpha);
 
-        options.OnExitButton();
+        Click("Close Options");
         RunUntil(() => Find<DryMenu>().GetComponent<CanvasGroup>().interactable);
         Assert.False(options.GetComponent<CanvasGroup>().interactable);
     }
@@ -49,6 +50,7 @@ public class OptionsExitTests : GameTest
     public void QuitAsksTheApplicationToQuit()
     {
         Scenes.Start(Scenes.Title);
+        Assert.Null(Build.Button("saveButton"));
         Click("Quit");
         Assert.True(Host.QuitRequested);
     }

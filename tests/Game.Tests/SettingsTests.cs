@@ -38,19 +38,19 @@ public class SettingsTests : GameTest
         OpenSettings();
         Assert.Equal("100%", Named<Text>("Music Volume Value").text);
 
-        Named<Slider>("Music Volume Slider").value = 0.555f;
+        Named<Slider>("Music Volume Slider").value = 0.25f;
         Named<Slider>("SFX Volume Slider").value = 0f;
 
-        Assert.Equal(40f * Mathf.Log10(0.1f + 0.555f * 9.9f) - 40f, Decibels("MusicVolume"), 3);
+        Assert.Equal(40f * Mathf.Log10(0.1f + 0.25f * 9.9f) - 40f, Decibels("MusicVolume"), 3);
         Assert.Equal(-80f, Decibels("SFXVolume"), 3);
-        Assert.Equal(0.555f, PlayerPrefs.GetFloat("musicVolume"), 3);
+        Assert.Equal(0.25f, PlayerPrefs.GetFloat("musicVolume"), 3);
         Assert.Equal(0f, PlayerPrefs.GetFloat("sfxVolume", 1f));
-        Assert.Equal("55%", Named<Text>("Music Volume Value").text);
+        Assert.Equal("25%", Named<Text>("Music Volume Value").text);
         Assert.Equal("0%", Named<Text>("SFX Volume Value").text);
 
         Restart();
-        Assert.Equal(0.555f, Named<Slider>("Music Volume Slider").value, 3);
-        Assert.Equal("55%", Named<Text>("Music Volume Value").text);
+        Assert.Equal(0.25f, Named<Slider>("Music Volume Slider").value, 3);
+        Assert.Equal("25%", Named<Text>("Music Volume Value").text);
     }
 
     [Fact]
