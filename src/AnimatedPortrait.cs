@@ -3,10 +3,46 @@ using UnityEngine;
 using Fungus;
 
 /// <summary>
-/// Holds the options of an animated (Spine) portrait command, the twin of Fungus's PortraitOptions.
+/// Shows, moves, flips, replaces, moves to front or hides an animated (Spine) character on the
+/// active chart's stage: the twin of Fungus's Portrait command, with options the twin of Fungus's
+/// PortraitOptions.
 /// </summary>
-public class AnimatedPortrait
+[AddComponentMenu("")]
+[CommandInfo("Narrative",
+             "Animated Portrait",
+             "Controls an animated character on the stage.")]
+public class AnimatedPortrait : Command
 {
+    [SerializeField] private AnimatedCharacter character;
+    [SerializeField] private AnimatedCharacter replacedCharacter;
+    [SerializeField] private DisplayType display;
+    [SerializeField] private string animationName;
+    [SerializeField] private RectTransform fromPosition;
+    [SerializeField] private RectTransform toPosition;
+    [SerializeField] private FacingDirection facing;
+    [SerializeField] private bool useDefaultSettings = true;
+    [SerializeField] private float fadeDuration = 0.5f;
+    [SerializeField] private float moveDuration = 1f;
+    [SerializeField] private Vector2 shiftOffset;
+    [SerializeField] private bool move;
+    [SerializeField] private bool shiftIntoPlace;
+    [SerializeField] private PositionOffset offset;
+    [SerializeField] private bool waitUntilFinished;
+
+    public override void OnEnter()
+    {
+        // Fresh options each time, since the controller fills their empty fields in.
+        AnimatedPortraitOptions options = new AnimatedPortraitOptions(useDefaultSettings)
+        {
+            character = character, replacedCharacter = replacedCharacter, display = display,
+            animationName = animationName, fromPosition = fromPosition, toPosition = toPosition,
+            facing = facing, fadeDuration = fadeDuration, moveDuration = moveDuration,
+            shiftOffset = shiftOffset, move = move, shiftIntoPlace = shiftIntoPlace, offset = offset,
+            waitUntilFinished = waitUntilFinished
+        };
+        DryState.Stage.RunAnimatedPortraitCommand(options, Continue);
+    }
+
     /// <summary>
     /// What to do with an animated character on the stage. Empty fields are filled from the
     /// character's state and the stage by AnimatedPortraitController.CleanPortraitOptions.

@@ -6,7 +6,8 @@ using Fungus;
 
 /// <summary>
 /// The game's say dialog, the base of the special dialogs: it types a line through its writer,
-/// waits for the player when asked, adds the line to the log and fades itself in and out.
+/// waits for the player when asked, adds the line to the log, dims the characters who are not
+/// speaking and fades itself in and out.
 /// </summary>
 [RequireComponent(typeof(CanvasGroup))]
 public class DryDialog : SayDialog
@@ -52,6 +53,17 @@ public class DryDialog : SayDialog
     /// </summary>
     public virtual IEnumerator DoSay(string text, bool clearPrevious, bool waitForInput, bool instantComplete, string stringID, Action onComplete)
     {
+        // As Fungus's say dialog does, with the stage's dim option on the speaker is lit and the
+        // other characters on the stage are dimmed.
+        if (speakingCharacter != null && DryState.Stage.DimPortraits)
+        {
+            AnimatedPortraitController controller = DryState.Stage.GetComponentInChildren<AnimatedPortraitController>();
+            foreach (AnimatedCharacter character in DryState.Stage.AnimatedCharactersOnStage)
+            {
+                controller.SetDimmed(character, character != speakingCharacter);
+            }
+        }
+
         if (CanvasGroup.alpha < 1f)
         {
             StartCoroutine(ShowDialog(fadeDuration));

@@ -34,23 +34,27 @@ public static partial class Screens
     }
 
     /// <summary>
-    /// The decisions panel: a setter per pair of exclusive decisions (a button on each side) and
-    /// the start button. Nothing in the scripts shows it yet, so no scene holds it.
+    /// The decisions panel with its start button; DecisionPair adds its setters.
     /// </summary>
-    public static DecisionsSelector DecisionsPanel(Transform canvas, params Decision[] pairs)
+    public static DecisionsSelector DecisionsPanel(Transform canvas)
     {
         DecisionsSelector selector = Build.Make<DecisionsSelector>("Decisions Selector", canvas);
-        Transform container = Get<RectTransform>(selector, "selectorsContainer");
-        for (int i = 0; i + 1 < pairs.Length; i += 2)
-        {
-            DecisionSetter setter = Build.Make<DecisionSetter>(pairs[i].name + " Setter", container);
-            Host.Set(setter, "leftDecision", pairs[i]);
-            Host.Set(setter, "rightDecision", pairs[i + 1]);
-            DecisionButton(setter, "leftText", pairs[i], setter.OnLeftDecisionSelected);
-            DecisionButton(setter, "rightText", pairs[i + 1], setter.OnRightDecisionSelected);
-        }
         Build.On(selector, "Start Button", selector.OnStartPressed);
         return selector;
+    }
+
+    /// <summary>
+    /// A setter on the panel for a pair of exclusive decisions, a button on each side.
+    /// </summary>
+    public static DecisionSetter DecisionPair(DecisionsSelector selector, Decision left, Decision right)
+    {
+        Transform container = Get<RectTransform>(selector, "selectorsContainer");
+        DecisionSetter setter = Build.Make<DecisionSetter>(left.name + " Setter", container);
+        Host.Set(setter, "leftDecision", left);
+        Host.Set(setter, "rightDecision", right);
+        DecisionButton(setter, "leftText", left, setter.OnLeftDecisionSelected);
+        DecisionButton(setter, "rightText", right, setter.OnRightDecisionSelected);
+        return setter;
     }
 
     /// <summary>

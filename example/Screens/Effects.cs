@@ -7,14 +7,14 @@ using UnityEngine.UI;
 public static partial class Screens
 {
     /// <summary>
-    /// The scene's effects: its canvas bound to the shared camera, the glitching and scan dialogs,
-    /// the demon eyes and the first-person eyelids.
+    /// The scene's effects: its canvas bound to the shared camera, the glitching and scan dialogs
+    /// (the scan dialog registered with the proxy), the demon eyes and the first-person eyelids.
     /// </summary>
-    public static void Effects(Transform canvas)
+    public static void Effects(Transform canvas, DryProxy proxy)
     {
         Host.Set(canvas.gameObject.AddComponent<DryCameraSetter>(), "canvas", canvas.GetComponent<Canvas>());
         SpecialDialog<DryGlitchDialog>(canvas, "Glitch Dialog");
-        ScanDialog(canvas);
+        Register(proxy, ScanDialog(canvas));
         DemonEyes(canvas);
         Eyelids(canvas);
     }

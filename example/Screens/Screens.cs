@@ -24,14 +24,14 @@ public static partial class Screens
         DryMenu menu = Menu(canvas, inventory, good, investigation, dialogOptions, map, options, log, diary);
         Prompt(canvas);
         Register(proxy, menu, inventory, investigation, dialogOptions, Choice(canvas), Preview(canvas), Inspect(canvas),
-                 Tutorials(canvas), Pairings(canvas), RebuildSignal(canvas));
+                 Tutorials(canvas), Pairings(canvas), RebuildSignal(canvas), DecisionsPanel(canvas));
         Images(canvas);
         Text(canvas);
         Strongbox(canvas);
         HackGrid(canvas);
         KeyDecision(canvas);
         GameOver(canvas);
-        Effects(canvas);
+        Effects(canvas, proxy);
     }
 
     /// <summary>

@@ -91,9 +91,16 @@ namespace Fungus
         [SerializeField] protected RectTransform defaultPosition;
         [SerializeField] protected List<RectTransform> positions = new List<RectTransform>();
         [SerializeField] protected List<Character> charactersOnStage = new List<Character>();
+        [SerializeField] protected bool dimPortraits;
 
         public virtual List<Character> CharactersOnStage { get { return charactersOnStage; } }
         public virtual Canvas PortraitCanvas { get { return portraitCanvas; } }
+
+        public virtual bool DimPortraits
+        {
+            get { return dimPortraits; }
+            set { dimPortraits = value; }
+        }
 
         public virtual float FadeDuration
         {

@@ -1,13 +1,24 @@
+using Fungus;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-public class CameraTests : GameTest
+public class CameraTests : CommandTest
 {
-    static DryCamera Start()
+    DryCamera Start()
     {
-        Scenes.Start(Scenes.Game);
+        StartGame();
         return DryCamera.Instance;
+    }
+
+    /// <summary>
+    /// Runs a block with a Camera Options command, waiting for its effect; onEnd when the block ends.
+    /// </summary>
+    void Camera(CameraOptions.Mode mode, DryCamera.Type type = default, float seconds = 0, System.Action onEnd = null)
+    {
+        Block block = GameScene.Block(Chart, "Camera");
+        Command<CameraOptions>(block, ("mode", mode), ("type", type), ("duration", seconds));
+        Chart.ExecuteBlock(block, 0, onEnd);
     }
 
     static float Swing(Transform t, Vector3 from, float seconds)
@@ -32,7 +43,7 @@ public class CameraTests : GameTest
         int done = 0;
         foreach (var (type, seconds) in new[] { (DryCamera.Type.UpDown, 3f), (DryCamera.Type.Shake, 0.5f),
             (DryCamera.Type.HeartBeat, 1f), (DryCamera.Type.Glitch, 2.5f), (DryCamera.Type.BlackAndWhite, 1f) })
-            camera.StartCoroutine(camera.Execute(type, seconds, () => done++));
+            Camera(CameraOptions.Mode.Execute, type, seconds, () => done++);
 
         Host.Run(0.25f);
         Assert.True(view.orthographicSize < 520 && glitch.enabled && camera.transform.localPosition.x > home.x + 20);
@@ -56,23 +67,23 @@ public class CameraTests : GameTest
         Vector3 home = camera.transform.localPosition;
         float begun = Host.Time;
         foreach (DryCamera.Type type in System.Enum.GetValues(typeof(DryCamera.Type)))
-            camera.Begin(type);
+            Camera(CameraOptions.Mode.Begin, type);
 
         Assert.True(Swing(camera.transform, home, 4f) > 20);
         Assert.True(blackWhite.enabled && blackWhite.intensity == 1);
         bool stopped = false;
-        camera.StartCoroutine(camera.Stop(() => stopped = true));
+        Camera(CameraOptions.Mode.Stop, onEnd: () => stopped = true);
         Host.Frame();
         Host.Frame();
         Assert.False(blackWhite.enabled);
         Host.Run(0.3f);
-        camera.Begin(DryCamera.Type.Shake);
+        Camera(CameraOptions.Mode.Begin, DryCamera.Type.Shake);
         RunUntil(() => stopped);
         Assert.InRange(Host.Time - begun, 5.59f, 5.7f);
         Assert.True(Swing(camera.transform, camera.transform.localPosition, 0.3f) > 10);
 
         stopped = false;
-        camera.StartCoroutine(camera.Stop(() => stopped = true));
+        Camera(CameraOptions.Mode.Stop, onEnd: () => stopped = true);
         Host.Run(0.25f);
         Assert.True(stopped && home == camera.transform.localPosition);
     }

@@ -9,15 +9,18 @@ using Xunit;
 /// </summary>
 public class ChartTests : GameTest
 {
-    static bool Portrait(AnimatedCharacter character, DisplayType display, string position = null, bool wait = false, bool move = false)
+    /// <summary>
+    /// Runs a block with an Animated Portrait command; true when the block has already ended.
+    /// </summary>
+    static bool Portrait(AnimatedCharacter character, DisplayType display, string position = null, bool wait = false, bool move = false, AnimatedCharacter replaced = null)
     {
+        Block block = GameScene.Block(DryState.ActiveChart, "Portrait");
+        AnimatedPortrait command = GameScene.Add<AnimatedPortrait>(block);
+        foreach (var (field, value) in new (string, object)[] { ("character", character), ("display", display), ("waitUntilFinished", wait),
+            ("move", move), ("replacedCharacter", replaced), ("toPosition", position == null ? null : DryState.Stage.GetPosition(position)) })
+            Host.Set(command, field, value);
         bool done = false;
-        var options = new AnimatedPortrait.AnimatedPortraitOptions(true)
-        {
-            character = character, display = display, waitUntilFinished = wait, move = move,
-            toPosition = position == null ? null : DryState.Stage.GetPosition(position)
-        };
-        DryState.Stage.RunAnimatedPortraitCommand(options, () => done = true);
+        DryState.ActiveChart.ExecuteBlock(block, 0, () => done = true);
         return done;
     }
 
@@ -88,7 +91,7 @@ public class ChartTests : GameTest
         StageCharacter shown = julie.State.character;
         Host.Run(0.25f);
         Assert.InRange(shown.Skeleton.skeleton.A, 0.1f, 0.95f);
-        Host.Run(0.3f);
+        Host.Run(0.8f);
         Assert.Equal(1f, shown.Skeleton.skeleton.A);
 
         julie.State.facing = FacingDirection.Right;
@@ -117,17 +120,18 @@ public class ChartTests : GameTest
         StageCharacter old = julie.State.character;
         Portrait(julie, DisplayType.MoveToFront);
         Assert.Same(old.transform, old.transform.parent.GetChild(old.transform.parent.childCount - 1));
-        var replace = new AnimatedPortrait.AnimatedPortraitOptions(true) { character = ada, replacedCharacter = julie, display = DisplayType.Replace };
-
-        DryState.Stage.RunAnimatedPortraitCommand(replace, () => { });
+        Portrait(ada, DisplayType.Replace, replaced: julie);
         Host.Run(1.1f);
 
         Assert.True(old == null && !julie.State.onScreen);
         Assert.Equal("Left", ada.State.position.name);
         Assert.Equal(new[] { ben, ada }, DryState.Stage.AnimatedCharactersOnStage);
 
-        Find<AnimatedPortraitController>().SetDimmed(ben, true);
+        DryState.Stage.DimPortraits = true;
+        Block say = GameScene.Block(DryState.ActiveChart, "Say");
+        Host.Set(GameScene.Add<DrySay>(say), "character", ada);
+        DryState.ActiveChart.ExecuteBlock(say);
         Host.Run(0.6f);
-        Assert.Equal((1f, 0.5f), (ben.State.character.Dim, ben.State.character.Skeleton.skeleton.R));
+        Assert.Equal((1f, 0.5f, 0f), (ben.State.character.Dim, ben.State.character.Skeleton.skeleton.R, ada.State.character.Dim));
     }
 }

@@ -1,24 +1,26 @@
+using Fungus;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class DecisionTests : GameTest
+public class DecisionTests : CommandTest
 {
     [Fact]
     public void TheSelectorSetsExactlyOneOfEachPairAndContinuesOnStart()
     {
-        Scenes.Start(Scenes.Game);
+        StartGame();
         var help = new Decision { name = "Help", DecisionName = "Help him" };
         var refuse = new Decision { name = "Refuse", DecisionName = "Refuse", Made = true };
-        DecisionsSelector selector = Screens.DecisionsPanel(Find<DryMenu>().transform.parent, help, refuse);
-        DecisionSetter setter = selector.GetComponentInChildren<DecisionSetter>();
+        DecisionsSelector selector = Find<DecisionsSelector>();
+        DecisionSetter setter = Screens.DecisionPair(selector, help, refuse);
         Host.Set(setter, "rightDecisionSummary", "Turn him away");
         Host.Frame();
         Assert.True(help.Made && !refuse.Made);
         Assert.Equal(new[] { "Help him", "Turn him away" }, System.Array.ConvertAll(setter.GetComponentsInChildren<Text>(), t => t.text));
 
-        bool continued = false;
-        selector.ShowSelection(() => continued = true);
+        Block block = GameScene.Block(Chart, "Decide");
+        Command<DecisionsSelection>(block);
+        Execute(block);
         RunUntil(() => selector.GetComponent<CanvasGroup>().interactable);
         Click("Refuse");
         Assert.True(!help.Made && refuse.Made);
@@ -26,8 +28,9 @@ public class DecisionTests : GameTest
         Click("Help");
         Assert.True(help.Made && !refuse.Made);
 
+        Assert.False(Done);
         Click("Start Button");
-        RunUntil(() => continued);
+        RunUntil(() => Done);
         Assert.Equal(0f, selector.GetComponent<CanvasGroup>().alpha);
         Assert.False(setter.gameObject.activeInHierarchy);
     }

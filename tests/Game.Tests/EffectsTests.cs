@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class EffectsTests : GameTest
+public class EffectsTests : CommandTest
 {
     static AnimatedCharacter Staged()
     {
@@ -61,17 +61,23 @@ public class EffectsTests : GameTest
     }
 
     [Fact]
-    public void ScanDialogHighlightsEachSpanAndReturnsTheBlockOfTheClickedOne()
+    public void ScanDialogHighlightsEachSpanAndRunsTheBlockOfTheClickedOne()
     {
-        Scenes.Start(Scenes.Game);
+        StartGame();
         DryScanDialog dialog = Find<DryScanDialog>();
         var blocks = new List<DryScanDialog.SentenceBlock>();
+        var marks = new List<Mark>();
         foreach (string id in new[] { "door", "bell" })
-            blocks.Add(new DryScanDialog.SentenceBlock { id = id, block = GameScene.Block(DryState.ActiveChart, id) });
+        {
+            blocks.Add(new DryScanDialog.SentenceBlock { id = id, block = Marked(id, out Mark mark) });
+            marks.Add(mark);
+        }
         string words = string.Concat(Enumerable.Repeat("aaaaaaa ", 9));
-        Block chosen = null;
-        dialog.StartCoroutine(dialog.Execute("Hi\n" + words + "{dd=door}red doors{/dd} and {dd=bell}bell{/dd}.", blocks,
-            new List<Color32> { new Color32(255, 0, 0, 255) }, true, true, "SCAN", b => chosen = b));
+        Block scan = GameScene.Block(Chart, "Scan");
+        Command<DryScanSay>(scan, ("storyText", "Hi\n" + words + "{dd=door}red doors{/dd} and {dd=bell}bell{/dd}."), ("blocks", blocks),
+            ("colors", new List<Color32> { new Color32(255, 0, 0, 255) }));
+        Mark after = Command<Mark>(scan);
+        Execute(scan);
 
         Transform parent = Screens.Get<GameObject>(dialog, "highlightsParent").transform;
         RunUntil(() => parent.childCount == 2);
@@ -88,70 +94,76 @@ public class EffectsTests : GameTest
 
         pieces[2].GetComponent<Button>().onClick.Invoke();
         Host.Run(0.6f);
-        Assert.Same(blocks[1].block, chosen);
+        Assert.Equal((0, 1, 0, true), (marks[0].Runs, marks[1].Runs, after.Runs, Done));
         Assert.Equal((0, 0f), (parent.childCount, dialog.GetComponent<CanvasGroup>().alpha));
     }
 
     [Fact]
-    public void DamageClosesEyesRunsTheDemonBlocksSavesTheRestAndGivesTheAllClosedBlockAtZero()
+    public void DamageClosesEyesRunsTheDemonBlocksSavesTheRestAndRunsTheAllClosedBlockAtZero()
     {
-        Scenes.Start(Scenes.Game);
+        StartGame();
         DryDemonEyes demon = Find<DryDemonEyes>();
         Flowchart chart = demon.GetComponent<Flowchart>();
         var damage = GameScene.Add<Mark>(chart.FindBlock("Damage"));
         var toNormal = GameScene.Add<Mark>(chart.FindBlock("ToNormal"));
-        Block allClosed = GameScene.Block(DryState.ActiveChart, "All Closed");
-        var given = new List<Block>();
+        Block allClosed = Marked("All Closed", out Mark closed);
         System.Func<string> eyes = () => string.Concat(demon.Eyes.Select(e => e.Closed.activeSelf && !e.Opened.activeSelf ? "-" : "o"));
+        System.Func<int, Mark> hit = amount =>
+        {
+            Block block = GameScene.Block(Chart, "Hit");
+            Command<DemonEyesDamage>(block, ("damage", amount), ("allClosedBlock", allClosed));
+            Mark after = Command<Mark>(block);
+            Execute(block);
+            Host.Frame();
+            return after;
+        };
 
-        demon.StartCoroutine(demon.Damage(allClosed, 1, given.Add));
-        Host.Frame();
-        Assert.Equal((1, 1, "-oo", "2"), (damage.Runs, toNormal.Runs, eyes(), Saved("DemonEyes.Remaining").values[0]));
-        Assert.Equal(new Block[] { null }, given);
+        Assert.Equal(1, hit(1).Runs);
+        Assert.Equal((1, 1, "-oo", "2", 0), (damage.Runs, toNormal.Runs, eyes(), Saved("DemonEyes.Remaining").values[0], closed.Runs));
         DrySaveData save = DryData.Instance.SaveFromAppToData();
+        Assert.Equal(0, hit(5).Runs);
+        Assert.Equal(("---", "0", 1, true), (eyes(), Saved("DemonEyes.Remaining").values[0], closed.Runs, Done));
+        Assert.Equal(1, hit(-5).Runs);
+        Assert.Equal(("ooo", 3, 1), (eyes(), demon.EyesOpened, closed.Runs));
+
         bool loaded = false;
         DryData.Instance.StartCoroutine(DryData.Instance.Load(save, null, () => loaded = true));
         RunUntil(() => loaded);
         demon = DryDemonEyes.Instance;
         Assert.Equal("-oo", eyes());
-        demon.StartCoroutine(demon.Damage(allClosed, 5, given.Add));
-        Host.Frame();
-        Assert.Equal(("---", "0"), (eyes(), Saved("DemonEyes.Remaining").values[0]));
-        Assert.Same(allClosed, given[1]);
-        demon.StartCoroutine(demon.Damage(allClosed, -5, given.Add));
-        Host.Frame();
-        Assert.Equal(("ooo", 3), (eyes(), demon.EyesOpened));
-        Assert.Null(given[2]);
     }
 
     [Fact]
     public void EyelidsOpenAndCloseWhenTheirAnimationEndsAndFadeInAndOut()
     {
-        Scenes.Start(Scenes.Game);
+        StartGame();
         FirstPersonEye eye = FirstPersonEye.Instance;
         Assert.False(eye.gameObject.activeSelf);
-        eye.gameObject.SetActive(true);
-        Host.Frame();
+        System.Action<FirstPersonEyeOptions.Action> run = action =>
+        {
+            Block block = GameScene.Block(Chart, action.ToString());
+            Command<FirstPersonEyeOptions>(block, ("action", action), ("duration", 0.5f));
+            Execute(block);
+        };
+
+        run(FirstPersonEyeOptions.Action.Close);
+        Host.Run(1f);
         Assert.Same(DryCamera.Instance.GetComponent<Camera>(), eye.GetComponent<Canvas>().worldCamera);
-        var events = new List<string>();
-
-        eye.StartCoroutine(eye.Close(() => events.Add("closed")));
-        Host.Run(1f);
-        Assert.Equal("Close", Screens.Get<string>(eye.GetComponent<Animator>(), "lastTrigger"));
-        Assert.Empty(events);
+        Assert.Equal(("Close", false), (Screens.Get<string>(eye.GetComponent<Animator>(), "lastTrigger"), Done));
+        // The animation's closing event, as Unity's animator sends it.
         eye.AnimationFinished();
-        Host.Frame();
-        eye.StartCoroutine(eye.Open(() => events.Add("opened")));
+        RunUntil(() => Done);
+        run(FirstPersonEyeOptions.Action.Open);
         Host.Run(1f);
+        Assert.Equal(("Open", false), (Screens.Get<string>(eye.GetComponent<Animator>(), "lastTrigger"), Done));
         eye.AnimationFinished();
-        Host.Frame();
-        Assert.Equal(new[] { "closed", "opened" }, events);
+        RunUntil(() => Done);
 
-        eye.StartCoroutine(eye.Show(0.5f, () => events.Add("shown")));
+        run(FirstPersonEyeOptions.Action.Show);
         Host.Run(0.6f);
-        Assert.Equal(1, eye.GetComponent<CanvasGroup>().alpha);
-        eye.StartCoroutine(eye.Hide(0.5f, () => events.Add("hidden")));
+        Assert.Equal((1f, true), (eye.GetComponent<CanvasGroup>().alpha, Done));
+        run(FirstPersonEyeOptions.Action.Hide);
         Host.Run(0.6f);
-        Assert.Equal((0f, 4), (eye.GetComponent<CanvasGroup>().alpha, events.Count));
+        Assert.Equal((0f, true), (eye.GetComponent<CanvasGroup>().alpha, Done));
     }
 }
