@@ -73,13 +73,22 @@ public static partial class Screens
     }
 
     /// <summary>
-    /// The eyelids overlay, on its own canvas with its animator; it hides itself when it wakes.
+    /// The eyelids overlay, on its own canvas with its animator and its Open and Close clips (blank, a
+    /// second long, ending in AnimationFinished); it hides itself when it wakes.
     /// </summary>
     public static FirstPersonEye Eyelids(Transform canvas)
     {
         FirstPersonEye eye = Build.Make<FirstPersonEye>("First Person Eye", canvas);
         eye.gameObject.AddComponent<Canvas>();
-        eye.gameObject.AddComponent<Animator>();
+        var clips = new List<AnimationClip>();
+        foreach (string name in new[] { "Open", "Close" })
+        {
+            var clip = new AnimationClip { name = name };
+            Host.Set(clip, "m_Length", 1f);
+            clip.AddEvent(new AnimationEvent { functionName = "AnimationFinished" });
+            clips.Add(clip);
+        }
+        Host.Set(eye.gameObject.AddComponent<Animator>(), "clips", clips);
         eye.GetComponent<CanvasGroup>().alpha = 0;
         return eye;
     }

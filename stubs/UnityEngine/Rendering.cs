@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's rendering-side types (Camera, Canvas, CanvasGroup, Material, Shader, Texture,
-// Texture2D, RenderTexture, Graphics, Sprite, Animator, Collider2D, PolygonCollider2D, ICanvasRaycastFilter)
+// Texture2D, RenderTexture, Graphics, Sprite, Animator, AnimationClip, AnimationEvent, Collider2D, PolygonCollider2D, ICanvasRaycastFilter)
 // and uGUI's text layout types (TextGenerator, TextGenerationSettings, UICharInfo, UILineInfo, UIVertex).
 // Nothing is drawn: components keep their values, textures hold real pixels (PNG encode/decode, nearest-
 // neighbour blits), and text is laid out with a fixed glyph width and line height.
@@ -463,14 +463,51 @@ namespace UnityEngine
         }
     }
 
+    // A trigger plays the clip of its name, if the animator holds one; when the clip has run its length,
+    // each of its events calls its function on the object's components, as Unity's animation events do.
     public class Animator : Behaviour
     {
         [NonSerialized] internal string lastTrigger;
+        [SerializeField] private List<AnimationClip> clips = new List<AnimationClip>();
+        [NonSerialized] private AnimationClip playing;
+        [NonSerialized] private double playStart;
 
         public void SetTrigger(string name)
         {
             lastTrigger = name;
+            playing = clips.Find(clip => clip.name == name);
+            playStart = Engine.Now;
         }
+
+        void Update()
+        {
+            if (playing == null || Engine.Now - playStart < playing.length) return;
+            AnimationClip ended = playing;
+            playing = null;
+            foreach (AnimationEvent e in ended.events)
+                foreach (Component c in gameObject.GetComponents<Component>()) Engine.Send(c, e.functionName);
+        }
+    }
+
+    // A blank placeholder clip: no curves, only its length and the events it sends at its end.
+    public class AnimationClip : Object
+    {
+        [SerializeField] private float m_Length;
+        [SerializeField] private List<AnimationEvent> m_Events = new List<AnimationEvent>();
+
+        public float length { get { return m_Length; } }
+
+        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            m_Events.Add(evt);
+        }
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName;
     }
 
     public class Collider2D : Behaviour

@@ -134,7 +134,7 @@ public class EffectsTests : CommandTest
     }
 
     [Fact]
-    public void EyelidsOpenAndCloseWhenTheirAnimationEndsAndFadeInAndOut()
+    public void EyelidsOpenAndCloseWhenTheirClipEndsAndFadeInAndOut()
     {
         StartGame();
         FirstPersonEye eye = FirstPersonEye.Instance;
@@ -146,18 +146,18 @@ public class EffectsTests : CommandTest
             Execute(block);
         };
 
+        // Each clip is a second long; its closing event lets the block go on.
         run(FirstPersonEyeOptions.Action.Close);
-        Host.Run(1f);
+        Host.Run(0.9f);
         Assert.Same(DryCamera.Instance.GetComponent<Camera>(), eye.GetComponent<Canvas>().worldCamera);
         Assert.Equal(("Close", false), (Screens.Get<string>(eye.GetComponent<Animator>(), "lastTrigger"), Done));
-        // The animation's closing event, as Unity's animator sends it.
-        eye.AnimationFinished();
-        RunUntil(() => Done);
+        Host.Run(0.2f);
+        Assert.True(Done);
         run(FirstPersonEyeOptions.Action.Open);
-        Host.Run(1f);
+        Host.Run(0.9f);
         Assert.Equal(("Open", false), (Screens.Get<string>(eye.GetComponent<Animator>(), "lastTrigger"), Done));
-        eye.AnimationFinished();
-        RunUntil(() => Done);
+        Host.Run(0.2f);
+        Assert.True(Done);
 
         run(FirstPersonEyeOptions.Action.Show);
         Host.Run(0.6f);
