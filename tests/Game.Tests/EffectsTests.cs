@@ -8,9 +8,9 @@ using Xunit;
 
 public class EffectsTests : CommandTest
 {
-    static AnimatedCharacter Staged()
+    AnimatedCharacter Staged()
     {
-        Scenes.Start(Scenes.Game);
+        StartGame();
         AnimatedCharacter julie = new GameObject("Julie").AddComponent<AnimatedCharacter>();
         GameObject portrait = Build.Prefab<StageCharacter>("Julie Portrait").gameObject;
         Build.Child("Skeleton", portrait.transform).AddComponent<SkeletonAnimation>();
@@ -34,11 +34,18 @@ public class EffectsTests : CommandTest
         DryGlitchDialog dialog = Find<DryGlitchDialog>();
         GlitchEffect glitch = DryCamera.Instance.GetComponent<GlitchEffect>();
         Transform camera = DryCamera.Instance.transform;
-        dialog.SpeakingCharacter = julie;
-        dialog.SetGlitchedPortraits(new List<string> { "glitch1", "glitch2" });
-        bool said = false;
-        dialog.StartCoroutine(dialog.DoSay(new string('a', 240), true, false, false, "TITLE.NEW.GAME", () => said = true));
+        Host.Set(Chart, "defaultDryDialog", dialog);
+        // The log shows each spoken line again from the localization.
+        Host.Set(Find<Localization>(), "localizationFile", new TextAsset("Key,Description,Standard\nSAY.Chart.70,,a\n"));
+        System.Action<string, (string, object)[]> say = (line, options) =>
+        {
+            Block block = GameScene.Block(Chart, "Glitch");
+            Command<GlitchDialogOptions>(block, options);
+            Command<DrySay>(block, ("character", julie), ("storyText", line), ("waitForClick", false)).ItemId = 70;
+            Execute(block);
+        };
 
+        say(new string('a', 240), new (string, object)[] { ("dialog", dialog), ("glitchedAnimations", new List<string> { "glitch1", "glitch2" }) });
         Host.Run(0.7f);
         Assert.True(glitch.enabled && camera.localPosition.x > 10);
         Assert.Equal("glitch1", portrait.AnimationName);
@@ -46,18 +53,27 @@ public class EffectsTests : CommandTest
         Assert.Equal((false, "idle"), (glitch.enabled, portrait.AnimationName));
         Host.Run(0.65f);
         Assert.Equal("glitch2", portrait.AnimationName);
-        RunUntil(() => said);
+        RunUntil(() => Done);
         Host.Frame();
         Assert.Equal((false, "idle"), (glitch.enabled, portrait.AnimationName));
         Assert.Equal(new string('a', 240), Screens.Get<Text>(dialog, "storyText").text);
 
         Host.Run(1f);
-        dialog.SetRestorePortrait(false);
-        said = false;
-        dialog.StartCoroutine(dialog.DoSay("a short line that ends after the first glitch", true, false, false, "TITLE.NEW.GAME", () => said = true));
-        RunUntil(() => said);
+        say(new string('a', 240), new (string, object)[] { ("dialog", dialog), ("glitchedAnimations", new List<string> { "glitch1" }),
+            ("glitchLength", 0.3f), ("restorePortrait", false) });
+        Host.Run(0.7f);
+        Assert.Equal((true, "glitch1"), (glitch.enabled, portrait.AnimationName));
+        Host.Run(0.3f);
+        Assert.Equal((false, "glitch1"), (glitch.enabled, portrait.AnimationName));
+        RunUntil(() => Done);
         Host.Run(1f);
         Assert.Equal(("glitch1", 0f), (portrait.AnimationName, camera.localPosition.x));
+
+        // No names: the next line glitches the screen but not the portrait, and nothing fails.
+        say(new string('a', 60), new (string, object)[] { ("dialog", dialog) });
+        Host.Run(0.7f);
+        Assert.Equal((true, "glitch1"), (glitch.enabled, portrait.AnimationName));
+        Assert.DoesNotContain(Host.Log, line => line.StartsWith("Exception"));
     }
 
     [Fact]
