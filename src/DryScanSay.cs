@@ -10,7 +10,7 @@ using Fungus;
 [CommandInfo("Narrative",
              "Dry Scan Say",
              "Says a line whose spans lead to blocks.")]
-public class DryScanSay : Command
+public class DryScanSay : Command, ILocalizable
 {
     [SerializeField] [Multiline] private string storyText;
     [SerializeField] private List<DryScanDialog.SentenceBlock> blocks = new List<DryScanDialog.SentenceBlock>();
@@ -19,7 +19,7 @@ public class DryScanSay : Command
     public override void OnEnter()
     {
         DryScanDialog dialog = (DryScanDialog)DryProxy.Instance.DefaultFor<DryScanDialog>().entry;
-        StartCoroutine(dialog.Execute(storyText, blocks, colors, true, false, "SCAN." + GetFlowchartLocalizationId() + "." + ItemId, block =>
+        StartCoroutine(dialog.Execute(storyText, blocks, colors, true, false, GetStringId(), block =>
         {
             // The block of the clicked span takes over from this one; without a click it goes on.
             if (block == null)
@@ -30,5 +30,25 @@ public class DryScanSay : Command
             block.GetFlowchart().ExecuteBlock(block);
             StopParentBlock();
         }));
+    }
+
+    public string GetStandardText()
+    {
+        return storyText.Replace("\r\n", "\n").Replace("\r", string.Empty);
+    }
+
+    public void SetStandardText(string standardText)
+    {
+        storyText = standardText;
+    }
+
+    public string GetDescription()
+    {
+        return string.Empty;
+    }
+
+    public string GetStringId()
+    {
+        return "SCAN." + GetFlowchartLocalizationId() + "." + ItemId;
     }
 }

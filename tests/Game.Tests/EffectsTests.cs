@@ -77,7 +77,7 @@ public class EffectsTests : CommandTest
     }
 
     [Fact]
-    public void ScanDialogHighlightsEachSpanAndRunsTheBlockOfTheClickedOne()
+    public void ScanDialogSaysTheTranslatedLineHighlightsEachSpanAndRunsTheBlockOfTheClickedOne()
     {
         StartGame();
         DryScanDialog dialog = Find<DryScanDialog>();
@@ -88,15 +88,18 @@ public class EffectsTests : CommandTest
             blocks.Add(new DryScanDialog.SentenceBlock { id = id, block = Marked(id, out Mark mark) });
             marks.Add(mark);
         }
-        string words = string.Concat(Enumerable.Repeat("aaaaaaa ", 9));
+        string line = string.Concat(Enumerable.Repeat("aaaaaaa ", 9)) + "{dd=door}red doors{/dd} and {dd=bell}bell{/dd}.";
         Block scan = GameScene.Block(Chart, "Scan");
-        Command<DryScanSay>(scan, ("storyText", "Hi\n" + words + "{dd=door}red doors{/dd} and {dd=bell}bell{/dd}."), ("blocks", blocks),
-            ("colors", new List<Color32> { new Color32(255, 0, 0, 255) }));
+        Command<DryScanSay>(scan, ("storyText", "Hi\n" + line), ("blocks", blocks),
+            ("colors", new List<Color32> { new Color32(255, 0, 0, 255) })).ItemId = 71;
         Mark after = Command<Mark>(scan);
+        Host.Set(Find<Localization>(), "localizationFile", new TextAsset("Key,Description,Standard,it,en\nSCAN.Chart.71,,Hi,\"Ci\n" + line + "\",\n"));
+        Find<DryLocalization>().ActiveLanguage = DryLocalization.Language.Italian;
         Execute(scan);
 
         Transform parent = Screens.Get<GameObject>(dialog, "highlightsParent").transform;
         RunUntil(() => parent.childCount == 2);
+        Assert.StartsWith("Ci\n", Screens.Get<Text>(dialog, "storyText").text);
         Assert.Equal(1, dialog.GetComponent<CanvasGroup>().alpha);
         var pieces = new List<RectTransform>();
         foreach (Image image in parent.GetComponentsInChildren<Image>())
