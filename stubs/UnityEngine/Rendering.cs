@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's rendering-side types (Camera, Canvas, CanvasGroup, Material, Shader, Texture,
-// Texture2D, RenderTexture, Graphics, Sprite, Animator, AnimationClip, AnimationEvent, Collider2D, PolygonCollider2D, ICanvasRaycastFilter)
+// Texture2D, RenderTexture, Graphics, Sprite, Animator, AnimationClip, AnimationEvent, Collider2D, PolygonCollider2D,
+// ICanvasRaycastFilter)
 // and uGUI's text layout types (TextGenerator, TextGenerationSettings, UICharInfo, UILineInfo, UIVertex).
 // Nothing is drawn: components keep their values, textures hold real pixels (PNG encode/decode, nearest-
 // neighbour blits), and text is laid out with a fixed glyph width and line height.
@@ -481,10 +482,10 @@ namespace UnityEngine
 
         void Update()
         {
-            if (playing == null || Engine.Now - playStart < playing.length) return;
+            if (playing == null || Engine.Now - playStart < playing.m_Length) return;
             AnimationClip ended = playing;
             playing = null;
-            foreach (AnimationEvent e in ended.events)
+            foreach (AnimationEvent e in ended.m_Events)
                 foreach (Component c in gameObject.GetComponents<Component>()) Engine.Send(c, e.functionName);
         }
     }
@@ -492,12 +493,9 @@ namespace UnityEngine
     // A blank placeholder clip: no curves, only its length and the events it sends at its end.
     public class AnimationClip : Object
     {
-        [SerializeField] private float m_Length;
-        [SerializeField] private List<AnimationEvent> m_Events = new List<AnimationEvent>();
-
-        public float length { get { return m_Length; } }
-
-        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
+        // Seconds; the host sets it with Host.Set(clip, "m_Length", seconds).
+        [SerializeField] internal float m_Length;
+        [SerializeField] internal List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
         public void AddEvent(AnimationEvent evt)
         {
