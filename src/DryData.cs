@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using UnityEngine;
@@ -10,6 +12,37 @@ using UnityEngine.SceneManagement;
 public class DryData : MonoBehaviour, ISaveLoadable {
 
     private static DryData instance;
+
+    /// <summary>
+    /// Lets a save file name only the types that a DrySaveData is made of, so reading a file builds
+    /// no other object.
+    /// </summary>
+    class SaveBinder : SerializationBinder {
+        static readonly HashSet<Type> allowed = new HashSet<Type>();
+
+        static SaveBinder() {
+            Allow(typeof(DrySaveData));
+        }
+
+        static void Allow(Type type) {
+            if( type.IsArray ) {
+                Allow(type.GetElementType());
+            }
+            else if( allowed.Add(type) ) {
+                foreach( var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ) {
+                    Allow(field.FieldType);
+                }
+            }
+        }
+
+        public override Type BindToType(string assemblyName, string typeName) {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if( type == null || !allowed.Contains(type) ) {
+                throw new SerializationException("A save file cannot hold " + typeName);
+            }
+            return type;
+        }
+    }
 
     [System.Serializable]
     public class SaveState {
@@ -263,9 +296,18 @@ public class DryData : MonoBehaviour, ISaveLoadable {
         DrySaveData dataToLoad = null;
         Thread t = new Thread(() => {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(path, FileMode.Open);
-            dataToLoad = (DrySaveData)bf.Deserialize(file);
-            file.Close();
+            bf.Binder = new SaveBinder();
+            FileStream file = null;
+            try {
+                file = File.Open(path, FileMode.Open);
+                dataToLoad = (DrySaveData)bf.Deserialize(file);
+            }
+            catch( Exception e ) {
+                Debug.LogWarning(e.Message);
+            }
+            if( file != null ) {
+                file.Close();
+            }
         });
         t.Start();
         while( t.IsAlive ) {
@@ -281,9 +323,11 @@ public class DryData : MonoBehaviour, ISaveLoadable {
         int scenesLoaded = SceneManager.sceneCountInBuildSettings;
         Thread t = new Thread(() => {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveBinder();
             foreach( var impath in files ) {
+                FileStream file = null;
                 try {
-                    FileStream file = File.Open(impath, FileMode.Open);
+                    file = File.Open(impath, FileMode.Open);
                     var save = (DrySaveData)bf.Deserialize(file);
                     if( save.activeScene >= scenesLoaded ) {
                         file.Close();
@@ -294,6 +338,9 @@ public class DryData : MonoBehaviour, ISaveLoadable {
                 }
                 catch( Exception e ) {
                     Debug.LogWarning(e.Message);
+                }
+                if( file != null ) {
+                    file.Close();
                 }
             }
         });

@@ -50,7 +50,7 @@ public class OptionSetter : MonoBehaviour
         }
 
         SettableOption option = settableOptions[selecting];
-        RectTransform nameRect = option.GetComponent<RectTransform>();
+        RectTransform nameRect = option.OptionName.GetComponent<RectTransform>();
         option.OnSettingCallback.Invoke();
 
         reachingOption = selecting;

@@ -68,7 +68,11 @@ public class TextTranslator : MonoBehaviour, ILocalizable
 
     public void Translate()
     {
-        SetStandardText(Localization.GetLocalizedString(GetStringId()));
+        string localized = Localization.GetLocalizedString(GetStringId());
+        if (!string.IsNullOrEmpty(localized))
+        {
+            SetStandardText(localized);
+        }
     }
 
     #endregion

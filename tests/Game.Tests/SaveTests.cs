@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Fungus;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -166,6 +168,7 @@ public class SaveTests : GameTest
         DryData.Instance.StartCoroutine(DryData.Instance.Save(data, DataPath + "/Far.dd", () => written = true));
         RunUntil(() => written);
         File.WriteAllText(DataPath + "/Broken.dd", "not a save");
+        Plant();
 
         Host.Reset();
         Start(Scenes.Title);
@@ -174,6 +177,42 @@ public class SaveTests : GameTest
         Host.Frame();
         Assert.StartsWith(DataPath + "/Save", Slots().Single().SaveName);
         Assert.Contains(Host.Log, line => line.Contains("inexistend scene"));
+        Assert.Equal(0, Planted.Built);
+    }
+
+    /// <summary>
+    /// An object of another kind than a save, which counts the times it is built from a file.
+    /// </summary>
+    [System.Serializable]
+    public class Planted
+    {
+        public static int Built;
+
+        [OnDeserialized]
+        void Read(StreamingContext context) { Built++; }
+    }
+
+    void Plant()
+    {
+        Planted.Built = 0;
+        using (FileStream file = File.Create(DataPath + "/Planted.dd")) new BinaryFormatter().Serialize(file, new Planted());
+    }
+
+    [Fact]
+    public void ABrokenFileOrOneOfOtherObjectsLoadsAsNoSave()
+    {
+        Start(Scenes.Game);
+        File.WriteAllText(DataPath + "/Broken.dd", "not a save");
+        Plant();
+        foreach (string name in new[] { "Broken", "Planted" })
+        {
+            bool read = false;
+            DrySaveData data = new DrySaveData();
+            DryData.Instance.StartCoroutine(DryData.Instance.LoadFromFileToData(DataPath + "/" + name + ".dd", d => (data, read) = (d, true)));
+            RunUntil(() => read);
+            Assert.Null(data);
+        }
+        Assert.Equal(0, Planted.Built);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -154,5 +155,49 @@ public class SettingsTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("language"));
         Assert.Equal("Music volume", Named<Text>("Music Volume Label").text);
         Assert.Equal(1, Screens.Get<int>(Find<OptionSetter>(), "selected"));
+    }
+
+    [Fact]
+    public void TheHighlightMovesOntoThePickedOptionsLabel()
+    {
+        OpenSettings();
+        GameObject chooser = new GameObject("Chooser");
+        chooser.SetActive(false);
+        OptionSetter setter = chooser.AddComponent<OptionSetter>();
+        var options = new List<SettableOption>();
+        for (int i = 0; i < 2; i++)
+        {
+            SettableOption option = Build.Child("Option " + i, chooser.transform).AddComponent<SettableOption>();
+            Text label = Build.Child("Label", option.transform).AddComponent<Text>();
+            label.transform.localPosition = new Vector3(100 * i, 40, 0);
+            Host.Set(option, "optionName", label);
+            options.Add(option);
+        }
+        RectTransform highlight = (RectTransform)Build.Child("Highlight", chooser.transform).transform;
+        Host.Set(setter, "settableOptions", options);
+        Host.Set(setter, "highlightImage", highlight);
+        chooser.SetActive(true);
+        Host.Frame();
+        Assert.Equal(new Vector3(0, 40, 0), highlight.localPosition);
+
+        setter.OnOptionSelected(options[1]);
+        Host.Run(1f);
+        Assert.Equal(new Vector3(100, 40, 0), highlight.localPosition);
+    }
+
+    [Fact]
+    public void ATextWithNoStringForItsIdKeepsItsText()
+    {
+        OpenSettings();
+        GameObject go = new GameObject("Caption");
+        go.SetActive(false);
+        Text text = go.AddComponent<Text>();
+        text.text = "Original";
+        TextTranslator translator = go.AddComponent<TextTranslator>();
+        Host.Set(translator, "id", "OPTIONS.NO.SUCH.STRING");
+        Host.Set(translator, "localizableText", text);
+        go.SetActive(true);
+        Host.Frame();
+        Assert.Equal("Original", text.text);
     }
 }
