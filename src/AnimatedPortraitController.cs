@@ -374,7 +374,11 @@ public class AnimatedPortraitController : PortraitController
         // Characters never displayed have display None and are left untouched.
         if (options.character.State.display != DisplayType.None)
         {
-            SetupPortrait(options);
+            // A replacement sharing the prefab keeps the object as the new character set it up.
+            if (options.replacedCharacter == null || options.display != DisplayType.Replace || options.replacedCharacter.CharacterPrefab != options.character.CharacterPrefab)
+            {
+                SetupPortrait(options);
+            }
             this.DoMoveTween(options);
             // Removed from the on-stage list at once, before the move finishes.
             this.dryStage.AnimatedCharactersOnStage.Remove(options.character);

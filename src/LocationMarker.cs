@@ -36,9 +36,11 @@ public class LocationMarker : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
             );
         // Offset 0.3 s behind the outer ring gives a ripple effect. Because seq3 loops, this
-        // callback may run again on every loop.
+        // callback runs again on every loop, and the ring's previous sequence is killed first.
         seq3.InsertCallback(0.3f, () =>
         {
+            if (seq2 != null)
+                seq2.Kill();
             seq2 = DOTween.Sequence();
             seq2.SetAutoKill(true);
             seq2.Insert(0,
@@ -53,6 +55,8 @@ public class LocationMarker : MonoBehaviour, IPointerEnterHandler, IPointerExitH
         });
         seq3.InsertCallback(0.6f, () =>
         {
+            if (seq1 != null)
+                seq1.Kill();
             seq1 = DOTween.Sequence();
             seq1.SetAutoKill(true);
             seq1.Insert(0,

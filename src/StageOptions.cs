@@ -141,7 +141,7 @@ public class StageOptions : Command
                         // Change uses the background's own version, while Image uses the version
                         // field set on this command.
                         BackgroundOptions options = new BackgroundOptions(background,
-                                                                          background.Version,
+                                                                          background != null ? background.Version : null,
                                                                           duration,
                                                                           waitUntilFinished);
 

@@ -134,4 +134,22 @@ public class ChartTests : GameTest
         Host.Run(0.6f);
         Assert.Equal((1f, 0.5f, 0f), (ben.State.character.Dim, ben.State.character.Skeleton.skeleton.R, ada.State.character.Dim));
     }
+
+    [Fact]
+    public void AReplacementSharingThePrefabKeepsItsOwnFacing()
+    {
+        Scenes.Start(Scenes.Game);
+        AnimatedCharacter julie = GameScene.Character("Julie", "idle"), ada = GameScene.Character("Ada", "idle");
+        Host.Set(ada, "characterPrefab", julie.CharacterPrefab);
+        julie.State.facing = FacingDirection.Right;
+        Portrait(julie, DisplayType.Show, "Left");
+        Host.Run(0.6f);
+        StageCharacter shared = julie.State.character;
+        Assert.Equal(-1f, shared.transform.localScale.x);
+
+        Portrait(ada, DisplayType.Replace, replaced: julie);
+        Host.Run(1.1f);
+        Assert.Same(shared, ada.State.character);
+        Assert.Equal(1f, shared.transform.localScale.x);
+    }
 }

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -52,5 +53,21 @@ public class CityMapTests : GameTest
         Assert.Equal(0f, caption.transform.parent.GetComponent<CanvasGroup>().alpha);
         Assert.Same(there, DryState.ActiveChart);
         Assert.InRange(Host.Time - left, 8f, 12f);
+    }
+
+    [Fact]
+    public void EachLoopOfAMarkersRingsReplacesTheirSequences()
+    {
+        Scenes.Start(Scenes.Game);
+        CanvasGroup menu = Find<DryMenu>().GetComponent<CanvasGroup>();
+        RunUntil(() => menu.interactable);
+        Locations.Instance.CanTravel = true;
+        Click("mapButton");
+        LocationMarker marker = Marker(Find<CityMap>(), "Square").GetComponent<LocationMarker>();
+        Host.Run(1f);
+        Sequence first = Screens.Get<Sequence>(marker, "seq2");
+        Host.Run(1.8f);
+        Assert.NotSame(first, Screens.Get<Sequence>(marker, "seq2"));
+        Assert.False(first.IsActive());
     }
 }

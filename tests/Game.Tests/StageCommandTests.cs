@@ -174,6 +174,13 @@ public class StageCommandTests : StartedCommandTest
         Host.Run(1f);
         Assert.Equal("rain", Chart.BackgroundObject.AnimationName);
         Assert.Equal("rain", night.Version);
+
+        Block none = NewBlock();
+        Command<StageOptions>(none, ("type", StageOptions.Type.Background), ("duration", 1f), ("waitUntilFinished", true));
+        ended = Run(none);
+        Host.Run(1.1f);
+        Assert.True(ended());
+        Assert.True(Chart.Background == null && Chart.BackgroundObject == null);
     }
 
     [Fact]
