@@ -214,6 +214,8 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 	{
 		this.exitButton.interactable = false;
 		this.exitButton.alpha = 0;
+		// An exited game loop leaves the grid locked.
+		this.cellsContainer.GetComponent<CanvasGroup>().interactable = true;
 
 		// Calculate size
 		var size = new Vector2Int(3, 4);

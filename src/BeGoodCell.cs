@@ -185,7 +185,9 @@ public class BeGoodCell : MonoBehaviour
         }
 
         // Rotations per direction are fixed against the prefab's own orientation: 0 for Down,
-        // steps of 60 degrees, 180 for Up.
+        // steps of 60 degrees, 180 for Up. The links already hold any turns, so the container is
+        // set straight again.
+        linksContainer.localRotation = Quaternion.identity;
         if (links[0])
         {
             CreateLinkImage(120);

@@ -55,11 +55,11 @@ public class HackBitsPuzzle : Command
 	}
 	private IEnumerator Execute(System.Action immediate, System.Action after, System.Action callback)
 	{
-		// Volumes are stored in list order, so they can be restored by index after the puzzle.
-		List<float> volumes = new List<float>();
+		// Volumes are stored by clip, so they can be restored after the puzzle.
+		Dictionary<AudioClip, float> volumes = new Dictionary<AudioClip, float>();
 		foreach (DryAudio.PlayingAudio pli in DryAudio.Instance.PlayingAudioList)
 		{
-			volumes.Add(pli.Source.volume);
+			volumes.Add(pli.Clip, pli.Source.volume);
 			DryAudio.Instance.SetVolume(pli.Clip, 0, 1f);
 		}
 		// This waits slightly longer than the 1 second fade-out before the puzzle music starts.
@@ -84,13 +84,14 @@ public class HackBitsPuzzle : Command
 		DryAudio.Instance.SetVolume(music, 0, 0.8f);
 		yield return new WaitForSeconds(0.8f);
 		DryAudio.Instance.Stop(music);
-		int i = 0;
-		// This restores volumes by position, which assumes PlayingAudioList keeps the same order
-		// and count as it had before the puzzle.
+		// Only the clips that played before the puzzle get their volume back; audio started since
+		// keeps its own.
 		foreach (DryAudio.PlayingAudio pli in DryAudio.Instance.PlayingAudioList)
 		{
-			DryAudio.Instance.SetVolume(pli.Clip, volumes[i], 1f);
-			i++;
+			if (volumes.ContainsKey(pli.Clip))
+			{
+				DryAudio.Instance.SetVolume(pli.Clip, volumes[pli.Clip], 1f);
+			}
 		}
 		yield return new WaitForSeconds(1f);
 	}

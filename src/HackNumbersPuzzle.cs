@@ -44,13 +44,12 @@ public class HackNumbersPuzzle : Command
     /// </summary>
     IEnumerator Execute(Action immediate, Action after, Action callback)
     {
-        // Volumes are stored by position in PlayingAudioList and restored by the same position, so
-        // the list must keep the same order and count across the puzzle or the wrong volumes are
-        // restored.
-        List<float> volumes = new List<float>();
+        // Volumes are stored by clip and restored to the same clips, so audio started during the
+        // puzzle keeps its own.
+        Dictionary<AudioClip, float> volumes = new Dictionary<AudioClip, float>();
         foreach(DryAudio.PlayingAudio audio in DryAudio.Instance.PlayingAudioList)
         {
-            volumes.Add(audio.Source.volume);
+            volumes.Add(audio.Clip, audio.Source.volume);
             DryAudio.Instance.SetVolume(audio.Clip, 0, 1);
         }
         yield return new WaitForSeconds(1.1f);
@@ -80,11 +79,12 @@ public class HackNumbersPuzzle : Command
         DryAudio.Instance.SetVolume(music, 0, 0.8f);
         yield return new WaitForSeconds(0.8f);
         DryAudio.Instance.Stop(music);
-        int i = 0;
         foreach(DryAudio.PlayingAudio audio in DryAudio.Instance.PlayingAudioList)
         {
-            DryAudio.Instance.SetVolume(audio.Clip, volumes[i], 1);
-            i++;
+            if (volumes.ContainsKey(audio.Clip))
+            {
+                DryAudio.Instance.SetVolume(audio.Clip, volumes[audio.Clip], 1);
+            }
         }
         yield return new WaitForSeconds(1f);
     }

@@ -126,4 +126,32 @@ public class GoodCitizenTests : PuzzleTest
         WaitLevel(31);
         Assert.Contains("ACH_NOVA_POLEMOS", Achievements);
     }
+
+    [Fact]
+    public void AReconstructionAfterAnExitedLoopHasItsGridOpen()
+    {
+        Open(1);
+        Exit();
+        bool done = false;
+        game.StartCoroutine(game.StartReconstruction(2, 7, () => done = true));
+        WaitShown(game);
+        Assert.True(Screens.Get<RectTransform>(game, "cellsContainer").GetComponent<CanvasGroup>().interactable);
+        SolveHexes(game);
+        RunUntil(() => done);
+    }
+
+    [Fact]
+    public void LinksRebuiltAfterATurnPointTheirOwnWay()
+    {
+        Open(1);
+        BeGoodCell cell = Screens.Get<BeGoodCell[,]>(game, "downCells")[0, 0];
+        Transform links = Screens.Get<RectTransform>(cell, "linksContainer");
+        do Press(cell); while (Mathf.RoundToInt(links.eulerAngles.z) % 360 == 0);
+        cell.SetLink(BeGoodCell.HexaDir.Down, true);
+        Host.Frame();
+        int[] angles = { 120, 60, 0, -60, -120, 180 };
+        var expected = Enumerable.Range(0, 6).Where(d => cell.HasLink(d)).Select(d => (angles[d] + 360) % 360).OrderBy(a => a);
+        var shown = Enumerable.Range(0, links.childCount).Select(i => (Mathf.RoundToInt(links.GetChild(i).eulerAngles.z) + 360) % 360).OrderBy(a => a);
+        Assert.Equal(expected, shown);
+    }
 }

@@ -34,12 +34,18 @@ public class HackTests : PuzzleTest
         for (int i = 0; i < System.Math.Abs(times); i++) Click(times > 0 ? "Hack Plus" : "Hack Minus");
     }
 
+    /// <summary>
+    /// With music started as the puzzle ends, which keeps its own volume.
+    /// </summary>
     void ClearsAndRestoresTheMusic()
     {
+        var rain = new AudioClip { name = "Rain" };
+        DryAudio.Instance.PlayMusic(rain, 0, 0.3f, true);
         RunUntil(() => Done);
         Assert.Equal(1, Runs(clear));
         RunUntil(() => Volume(theme) == 0.8f);
-        Assert.Equal(-1f, Volume(hackMusic));
+        Assert.Equal((-1f, 0.3f), (Volume(hackMusic), Volume(rain)));
+        Assert.DoesNotContain(Host.Log, line => line.StartsWith("Exception"));
     }
 
     /// <summary>
