@@ -136,10 +136,9 @@ public class Biography : ScriptableObject, ILocalizable
     /// </summary>
     /// <param name="standardText">Standard text.</param>
     public virtual void SetStandardText(string standardText) {
-        // A '/' inside any field adds a part, so the split no longer yields six pieces.
-        string[] textContents = standardText.Split('/');
-        // Any other part count is ignored and every field keeps its previous value. For example, a
-        // quote containing "and/or" gives seven parts.
+        // The split stops at six parts, so a '/' in the biography, the last field, stays in it.
+        string[] textContents = standardText.Split(new[] { '/' }, 6);
+        // Fewer parts are ignored and every field keeps its previous value.
         if (textContents.Length == 6) {
             ID = textContents[0];
             characterName = textContents[1];

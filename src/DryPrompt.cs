@@ -42,9 +42,10 @@ public class DryPrompt : MonoBehaviour
         container.interactable = false;
 
         // Both sequences are kept alive (no auto-kill) so that each prompt can Restart them
-        // instead of rebuilding them.
+        // instead of rebuilding them, and paused so that neither plays when the prompt wakes.
         showActivation = DOTween.Sequence();
         showActivation.SetAutoKill(false);
+        showActivation.Pause();
 
         CanvasGroup promptCanvasGroup = activationText.GetComponent<CanvasGroup>();
         CanvasGroup yesButtonCanvasGroup = yesButton.GetComponent<CanvasGroup>();
@@ -87,6 +88,7 @@ public class DryPrompt : MonoBehaviour
 
         hideActivation = DOTween.Sequence();
         hideActivation.SetAutoKill(false);
+        hideActivation.Pause();
 
         hideActivation.AppendCallback(() => { container.interactable = false; });
 

@@ -89,8 +89,8 @@ public class DryWindow : MonoBehaviour, IShowable
 	}
 
 	/// <summary>
-	/// With notWindow, showWindow stays empty, or keeps any earlier one, so Show can always restart
-	/// it without a null check.
+	/// With notWindow or no window, showWindow stays empty, or keeps any earlier one, so Show can
+	/// always restart it without a null check.
 	/// </summary>
 	protected void CreateShowAnimation(bool notWindow = false)
 	{
@@ -126,9 +126,9 @@ public class DryWindow : MonoBehaviour, IShowable
 			showWindow.Insert(0.0001f, window.DOLocalMoveX(window.localPosition.x, tweenDuration));
 			showWindow.Insert(0.0001f, windowGroup.DOFade(1, tweenDuration));
 		}
-		else if(window != null)
+		else
 		{
-			if(notWindow && showWindow == null)
+			if(showWindow == null)
 			{
 				showWindow = DOTween.Sequence();
 				showWindow.SetAutoKill(false);
@@ -171,9 +171,9 @@ public class DryWindow : MonoBehaviour, IShowable
 			hideWindow.Insert(startTime, window.DOLocalMoveX(offset, tweenDuration).SetRelative());
 			hideWindow.Insert(startTime, window.GetComponent<CanvasGroup>().DOFade(0, tweenDuration));
 		}
-		else if(window != null)
+		else
 		{
-			if(notWindow && hideWindow == null)
+			if(hideWindow == null)
 			{
 				hideWindow = DOTween.Sequence();
 				hideWindow.SetAutoKill(false);

@@ -181,4 +181,31 @@ public class InventoryTests : GameTest
         Assert.True(inventory.NotInteractableOnCategory.interactable);
         Assert.False(inventory.Biographies.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void ABiographysTranslationKeepsASlashInItsLastField()
+    {
+        Biography anna = Asset<Biography>("Anna");
+        anna.SetStandardText("ANNA/Anna/Ciao/1990/Infermiera/Nata a Torino/Milano");
+        Assert.Equal(("Anna", "Infermiera", "Nata a Torino/Milano"), (anna.GetCharacterName(), anna.getProfile(), anna.getBiography()));
+        anna.SetStandardText("ANNA/Anna");
+        Assert.Equal("Nata a Torino/Milano", anna.getBiography());
+    }
+
+    [Fact]
+    public void AWindowWithoutItsMainWindowShowsAndHides()
+    {
+        GameObject go = new GameObject("Plain Window");
+        go.SetActive(false);
+        DryWindow window = go.AddComponent<DryWindow>();
+        Host.Set(window, "toAnimate", new List<RectTransform> { (RectTransform)Build.Child("Entry", go.transform).transform });
+        go.SetActive(true);
+        int done = 0;
+        window.StartCoroutine(window.Show(() => done++));
+        Host.Run(1f);
+        Assert.Equal((1, true), (done, go.GetComponent<CanvasGroup>().interactable));
+        window.StartCoroutine(window.Hide(() => done++));
+        Host.Run(1f);
+        Assert.Equal((2, false), (done, go.GetComponent<CanvasGroup>().interactable));
+    }
 }
