@@ -189,14 +189,8 @@ public class SettingsTests : GameTest
     public void ATextWithNoStringForItsIdKeepsItsText()
     {
         OpenSettings();
-        GameObject go = new GameObject("Caption");
-        go.SetActive(false);
-        Text text = go.AddComponent<Text>();
+        Text text = Screens.Caption(Build.Child("Caption", null).transform, "OPTIONS.NO.SUCH.STRING");
         text.text = "Original";
-        TextTranslator translator = go.AddComponent<TextTranslator>();
-        Host.Set(translator, "id", "OPTIONS.NO.SUCH.STRING");
-        Host.Set(translator, "localizableText", text);
-        go.SetActive(true);
         Host.Frame();
         Assert.Equal("Original", text.text);
     }
