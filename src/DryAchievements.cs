@@ -126,9 +126,8 @@ public class DryAchievements : MonoBehaviour, ISaveLoadable {
 
     public void Load(DataBag data) {
 
-        // An empty saved string splits into one empty ID, which is then added and reported like
-        // any other. A bag without "unlocked" gives index -1 and throws.
-        string[] unlocked = data.values[data.keys.IndexOf("unlocked")].Split('/');
+        // An empty saved string gives no ID. A bag without "unlocked" gives index -1 and throws.
+        string[] unlocked = data.values[data.keys.IndexOf("unlocked")].Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         unlockedAchievements.Clear();
 

@@ -203,15 +203,18 @@ public class DryData : MonoBehaviour, ISaveLoadable {
         string path = currentSave.Name;
         if( string.IsNullOrEmpty(path) ) {
             var now = DateTime.Now;
-            path = Application.persistentDataPath + "/Autosave" + now.Year + now.Month + now.Day + now.Hour + now.Minute + now.Second
+            path = Application.persistentDataPath + "/Autosave" + now.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture)
                 + ".dd";
         }
         var newSave = SaveFromAppToData();
 
         // Create file
-        yield return StartCoroutine(SaveFromDataToFile(newSave, path));
+        FileStream written = null;
+        yield return StartCoroutine(SaveFromDataToFile(newSave, path, file => written = file));
 
-        currentSave = new SaveState(path, newSave);
+        if( written != null ) {
+            currentSave = new SaveState(path, newSave);
+        }
         StartCoroutine(DryLoading.Instance.HideAnimation(onComplete));
     }
 
@@ -269,12 +272,14 @@ public class DryData : MonoBehaviour, ISaveLoadable {
     
     public IEnumerator SaveFromDataToFile(DrySaveData save, string path, Action<FileStream> onComplete = null) {
         FileStream file = null;
+        bool written = false;
         Thread t = new Thread(() => {
             BinaryFormatter bf = new BinaryFormatter();
             
             try {
                 file = File.Create(path);
                 bf.Serialize(file, save);
+                written = true;
             }
             catch( Exception e ) {
                 Debug.LogWarning(e.Message);
@@ -288,7 +293,8 @@ public class DryData : MonoBehaviour, ISaveLoadable {
             yield return null;
         }
         if( onComplete != null ) {
-            onComplete(file);
+            // A file that could not be written is handed on as null.
+            onComplete(written ? file : null);
         }
     }
 
@@ -371,6 +377,7 @@ public class DryData : MonoBehaviour, ISaveLoadable {
             if( nameGetter != null ) {
                 if( curObject == null ) {
                     Debug.LogWarning("Getting an object named " + objectName + " that is null!");
+                    continue;
                 }
                 if(nameGetter(curObject).Equals(objectName)) {
                         return curObject; // Break
@@ -382,6 +389,9 @@ public class DryData : MonoBehaviour, ISaveLoadable {
         }
         string possibleOptions = "List of possible objects was:";
         foreach( var curObject in objects ) {
+            if( curObject == null ) {
+                continue;
+            }
             if( nameGetter != null ) {
                 possibleOptions += "\n- " + nameGetter(curObject);
             }
@@ -389,6 +399,7 @@ public class DryData : MonoBehaviour, ISaveLoadable {
                 possibleOptions += "\n- " + curObject.name;
             }
         }
+        Debug.LogWarning("Found no object named " + objectName + "! " + possibleOptions);
         return null;
     }
 

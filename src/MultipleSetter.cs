@@ -60,7 +60,7 @@ public class MultipleSetter : MonoBehaviour {
 
         // The highlight is 64 units wider than the text.
         highlightImage.sizeDelta = new Vector2(text.preferredWidth + 64, highlightImage.sizeDelta.y);
-        highlightImage.localPosition = new Vector3(text.rectTransform.localPosition.x - text.preferredWidth / 2, text.rectTransform.localPosition.y);
+        highlightImage.localPosition = new Vector3(text.rectTransform.localPosition.x + text.preferredWidth / 2, text.rectTransform.localPosition.y);
 
         // The shift is forced so the highlight animates into place and the starting event fires
         // even when the value is already selected.

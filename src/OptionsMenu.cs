@@ -209,8 +209,9 @@ public class OptionsMenu : DryWindow, IOptionsMenuHandler, IOpenable, ILocalizab
                     Selected = saveButton;
                 }
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                Debug.LogWarning("Error Listing " + save.Key + ": " + exception.Message);
             }
 
             index++;
@@ -237,9 +238,9 @@ public class OptionsMenu : DryWindow, IOptionsMenuHandler, IOpenable, ILocalizab
         if (Selected == null)
         {
             DateTime today = DateTime.Now;
-            // New file name from the current time without padding, so 2024-01-15 09:05:03 gives
-            // Save2024115953; different times can produce the same name.
-            saveName = Application.persistentDataPath + "/" + "Save" + today.Year + today.Month + today.Day + today.Hour + today.Minute + today.Second + ".dd";
+            // New file name from the current time, padded, so 2024-01-15 09:05:03 gives
+            // Save20240115090503.
+            saveName = Application.persistentDataPath + "/" + "Save" + today.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture) + ".dd";
         }
         else
         {

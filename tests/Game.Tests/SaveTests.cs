@@ -123,7 +123,7 @@ public class SaveTests : GameTest
             display = DisplayType.Show, animationName = "talk", toPosition = chart.Stage.Positions[0], fadeDuration = 0, moveDuration = 0 }, () => { });
         Host.Frame();
         SaveNew();
-        Assert.Single(Directory.GetFiles(DataPath, "Save*.dd"));
+        Assert.Matches(@"/Save\d{14}\.dd$", Directory.GetFiles(DataPath, "Save*.dd").Single());
 
         Host.Reset();
         Start(Scenes.Title);
@@ -245,7 +245,25 @@ public class SaveTests : GameTest
         block.GetFlowchart().ExecuteBlock(block, 0, () => whenDone = Directory.GetFiles(DataPath, "Autosave*.dd"));
         RunUntil(() => whenDone != null);
         Assert.Single(whenDone);
+        Assert.Matches(@"/Autosave\d{14}\.dd$", whenDone[0]);
         Assert.True(new FileInfo(whenDone[0]).Length > 0);
+    }
+
+    [Fact]
+    public void AnAutosaveThatCannotBeWrittenKeepsTheLastSaveAndGoesOn()
+    {
+        Start(Scenes.Game, true);
+        RunUntil(() => DryData.Instance.CurrentSave.Name != "");
+        string autosave = Directory.GetFiles(DataPath, "Autosave*.dd").Single();
+        DryData.SaveState saved = DryData.Instance.CurrentSave;
+        File.Delete(autosave);
+        Directory.CreateDirectory(autosave);
+        Block block = SaveBlock(false);
+        bool done = false;
+        block.GetFlowchart().ExecuteBlock(block, 0, () => done = true);
+        RunUntil(() => done);
+        Assert.Same(saved, DryData.Instance.CurrentSave);
+        Assert.Contains(Host.Log, line => line.StartsWith("Warning: ") && line.Contains(autosave));
     }
 
     [Fact]
