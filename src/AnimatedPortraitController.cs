@@ -280,6 +280,11 @@ public class AnimatedPortraitController : PortraitController
             }
         }
         SetupPortrait(options);
+        // The copy only places the portrait, so it goes once the portrait is set up.
+        if (options.shiftIntoPlace)
+        {
+            UnityEngine.Object.Destroy(options.fromPosition.gameObject);
+        }
         
         float time = (options.fadeDuration <= 0f) ? float.Epsilon : options.fadeDuration;
         options.character.State.character.AnimationName = options.animationName; 
@@ -390,6 +395,12 @@ public class AnimatedPortraitController : PortraitController
                 // Captured before the state reference is cleared below, so the queued destroy
                 // still reaches this object.
                 StageCharacter character = options.character.State.character;
+                LeanTween.value(character.gameObject, 1f, 0f, num)
+                    .setEase(DryState.Stage.FadeEaseType)
+                    .setOnUpdate(delegate (float value)
+                    {
+                        character.Skeleton.skeleton.A = value;
+                    });
                 options.onComplete += delegate
                 {
                     UnityEngine.Object.Destroy(character.gameObject);

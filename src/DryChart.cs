@@ -504,9 +504,6 @@ public class DryChart : Flowchart {
 	}
 
 	protected override void OnEnable () {
-		// Cleared before base OnEnable so entries added in Awake are not kept when the chart is
-		// enabled again.
-		hideCommands.Clear ();
 		base.OnEnable ();
 
 		// The static list is shared by all charts, and the check keeps a chart from appearing

@@ -52,6 +52,7 @@ public class DryScanDialog : DryDialog
             if (!mEnd.Success)
             {
                 Debug.LogError("Debatable sentence tag not closed!");
+                break;
             }
 
             // Indices come from matches on the original text, so the sentence is cut from text and

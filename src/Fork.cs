@@ -546,7 +546,6 @@ public class Fork : Command, ISaveLoadable
 		}
 		Block toExecute = null;
 		InspectableArea area = handler.SelectedArea;
-		// The match uses areasReactions, while GetConnectedBlocks lists AreaReactions.
 		foreach (InspectableAreaBlock aux in areasReactions)
 		{
 			if (aux.area == area)
@@ -701,7 +700,7 @@ public class Fork : Command, ISaveLoadable
 				}
 				break;
 			case Type.InterestAreas:
-				foreach (AreaBlock area in AreaReactions)
+				foreach (InspectableAreaBlock area in areasReactions)
 				{
 					if (area.block != null)
 					{

@@ -333,11 +333,10 @@ public class ImageOptions : Command
                 result += id;
 
                 // Only arguments 0 to 5 appear in the format string, so the trailing position
-                // values are not printed. Argument 1 and 2 show the target position, not
-                // startPosition.
+                // values are not printed. Argument 1 and 2 show startPosition.
                 if(newImage)
                     result = string.Format("New image {0} ({1},{2}) {3}° [{4}] @{5}", result,
-                        position.x, position.y, startRotation, startScale, startAlpha, position.x, position.y);
+                        startPosition.x, startPosition.y, startRotation, startScale, startAlpha, position.x, position.y);
                 if(move)
                     result += $" move to ({position.x},{position.y})";
                 if(rotate)

@@ -105,7 +105,7 @@ public class TextOptions : Command, ILocalizable
         string c = string.Empty + id;
         if (newText)
         {
-            c = "New text " + c + " (" + position.x + "," + position.y + ")";
+            c = "New text " + c + " (" + startPosition.x + "," + startPosition.y + ")";
         }
         if (move)
         {
