@@ -73,6 +73,13 @@ public class HackNumbersCell : MonoBehaviour
         });
         // Loops forever; only the pause in the callback stops it.
         rotation.SetLoops(-1);
+        // Built paused, so the cell only spins once it is selected.
+        rotation.Pause();
+    }
+
+    private void OnDestroy()
+    {
+        rotation.Kill();
     }
 
     public void OnSelect()

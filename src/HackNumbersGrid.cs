@@ -429,7 +429,8 @@ public class HackNumbersGrid : MonoBehaviour
         yield return hide.WaitForCompletion();
 
         // Destroy all puzzle elements
-        foreach (var childTransform in gridCellsContainer.GetComponentsInChildren<RectTransform>()) {
+        // Inactive ones too: the hidden sequence cells are puzzle elements.
+        foreach (var childTransform in gridCellsContainer.GetComponentsInChildren<RectTransform>(true)) {
             if (gridCellsContainer != childTransform) {
                 Destroy(childTransform.gameObject);
             }

@@ -32,6 +32,8 @@ public class HackNumbersHandle : MonoBehaviour
         this.selection = selection;
         
         //anim
+        if (anim != null)
+            anim.Kill();
         anim = DOTween.Sequence();
         // Keeping the sequence alive after pausing lets OnSelect resume it with Play.
         anim.SetAutoKill(false);
@@ -96,6 +98,14 @@ public class HackNumbersHandle : MonoBehaviour
                 anim.Pause();
         });
         anim.SetLoops(-1);
+        // Built paused, so the handle only swings once it is selected.
+        anim.Pause();
+    }
+
+    private void OnDestroy()
+    {
+        if (anim != null)
+            anim.Kill();
     }
 
     public void OnSelect()

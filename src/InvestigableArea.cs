@@ -50,6 +50,11 @@ public class InvestigableArea : MonoBehaviour {
         fade.Insert(0, canvasGroup.DOFade(1f, fadeDuration));
     }
 
+    private void OnDestroy() {
+        fade.Kill();
+        animate.Kill();
+    }
+
     public void SetScaler(CanvasScaler scaler) {
         this.scaler = scaler;
     }

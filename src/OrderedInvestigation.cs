@@ -66,6 +66,11 @@ public class OrderedInvestigation : Command
 
         public override void OnAreaSelected(Investigation obj, InspectableArea area)
         {
+            // Once the sequence is completed, clicks until the handler is put back do nothing.
+            if (result == Result.Completed)
+            {
+                return;
+            }
             // An empty order list makes this index out of range on the first selection.
             if (area == orderOfAreasToInvestigate[currentIndex])
             {          
