@@ -69,9 +69,9 @@ public class Document : ScriptableObject, ILocalizable {
     /// <param name="standardText">Standard text.</param>
     public virtual void SetStandardText(string standardText)
     {
-        string[] textContents = standardText.Split('/');
-        // Only exactly two parts are accepted. A '/' in either field makes three or more parts,
-        // and then nothing is changed.
+        // The split stops at two parts, so a '/' in the contents, the last field, stays in it.
+        string[] textContents = standardText.Split(new[] { '/' }, 2);
+        // Fewer parts are ignored, and then nothing is changed.
         if (textContents.Length == 2)
         {
             documentName = textContents[0];

@@ -29,12 +29,12 @@ public class DryChoice : MonoBehaviour, IChoiceHandler
     protected Sequence show;
     protected Sequence hide;
 
-    public float Offset { get; set; }
+    public float Offset { get { return offset; } set { offset = value; } }
 
     [SerializeField]
     private float offset = 200f;
 
-    public float TweenDuration { get; set; }
+    public float TweenDuration { get { return tweenDuration; } set { tweenDuration = value; } }
 
     [SerializeField]
     private float tweenDuration = 0.5f;

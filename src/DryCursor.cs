@@ -69,6 +69,13 @@ public class DryCursor : MonoBehaviour
         rotateSmall.Play();
     }
 
+    private void OnDestroy()
+    {
+        rotateLarge.Kill();
+        rotateMedium.Kill();
+        rotateSmall.Kill();
+    }
+
     public void SetPosition(Vector3 position)
     {
         corePointer.transform.position = position;

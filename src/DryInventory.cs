@@ -135,6 +135,8 @@ public class DryInventory : DryWindow, IInventoryHandler, IOpenable {
     {
         DryAudio.Instance.PlaySound(buttonSound, 1);
         yield return StartCoroutine(ItemPreview.Show(item));
+        if (onComplete != null)
+            onComplete();
     }
 
     public enum Category

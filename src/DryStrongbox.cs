@@ -61,8 +61,8 @@ public class DryStrongbox : MonoBehaviour
 	protected Fungus.Block result;
 	#endregion
 
-	public float Offset { get; set;}
-	public float TweenDuration { get; set;}
+	public float Offset { get { return offset; } set { offset = value; } }
+	public float TweenDuration { get { return tweenDuration; } set { tweenDuration = value; } }
 	public static DryStrongbox Instance {
 		get{
 			return instance;

@@ -34,8 +34,8 @@ public class DryWindow : MonoBehaviour, IShowable
 	protected Sequence hideWindow;
 	#endregion
 
-	public float Offset { get; set;}
-	public float TweenDuration { get; set;}
+	public float Offset { get { return offset; } set { offset = value; } }
+	public float TweenDuration { get { return tweenDuration; } set { tweenDuration = value; } }
 
 	#region Public Methods
 	public virtual void Awake()

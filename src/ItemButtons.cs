@@ -94,6 +94,10 @@ public class ItemButtons : MonoBehaviour {
         buttons.gameObject.SetActive(false);
     }
 
+    void OnDestroy() {
+        fade.Kill();
+    }
+
     void Update() {
         soundTimeout = Mathf.Max(0, soundTimeout - Time.deltaTime);
 

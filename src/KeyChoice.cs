@@ -82,8 +82,12 @@ public class KeyChoice : Command
         yield return new WaitForSeconds(0.4f);
 
         // toExecute is set only by the decision callback. The block's completion triggers
-        // onComplete, which is Continue in WaitUntilFinished mode.
-        toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onComplete);
+        // onComplete, which is Continue in WaitUntilFinished mode; a choice with no block
+        // completes at once.
+        if (toExecute != null)
+            toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onComplete);
+        else
+            onComplete?.Invoke();
 
         // onStarted fires once the chosen block has been launched, which means Continue or Stop
         // happens without waiting for that block to finish.

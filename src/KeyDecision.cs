@@ -12,7 +12,7 @@ public class KeyDecision : MonoBehaviour
     /// Как далеко будут убегать кнопки.
     /// </summary>
     [SerializeField] private float offset = 200;
-    public float Offset { get; set; }
+    public float Offset { get { return offset; } set { offset = value; } }
     /// <summary>
     /// Префаб кнопки.
     /// </summary>
@@ -21,7 +21,7 @@ public class KeyDecision : MonoBehaviour
     /// Длительность растворения/появления окрашенной белым области.
     /// </summary>
     [SerializeField] private float tweenDuration = 0.5f;
-    public float TweenDuration { get; set; }
+    public float TweenDuration { get { return tweenDuration; } set { tweenDuration = value; } }
 
     private Sequence heartBeat;
     private List<Sequence> labelAnimations;
@@ -35,6 +35,8 @@ public class KeyDecision : MonoBehaviour
 
     // Блок, выбранный игроком.
     private Fungus.Block selected;
+    // Set once the player picks a choice, whether or not the choice has a block.
+    private bool chosen;
 
     protected CanvasGroup canvasGroup;
 
@@ -76,7 +78,7 @@ public class KeyDecision : MonoBehaviour
         {
             // Pausing here, after the yoyo has returned, leaves the camera at its original size
             // instead of mid-zoom.
-            if (selected != null)
+            if (chosen)
                 heartBeat.Pause();
         });
         heartBeat.AppendInterval(0.42f);
@@ -174,7 +176,7 @@ public class KeyDecision : MonoBehaviour
     }
 
     /// <summary>
-    /// Called from a button click; setting selected ends the wait loop in Execute.
+    /// Called from a button click; setting chosen ends the wait loop in Execute.
     /// </summary>
     private void ChoiceSelected(RectTransform rect, KeyChoice.ChoiceBlock block)
     {
@@ -185,6 +187,7 @@ public class KeyDecision : MonoBehaviour
         canvasGroup.interactable = false;
         block.decision.Made = true;
         selected = block.block;
+        chosen = true;
 
         foreach (var item in toAnimate)
         {
@@ -220,9 +223,10 @@ public class KeyDecision : MonoBehaviour
 
         // Reset before showing so the wait loop below only ends on a new click.
         selected = null;
+        chosen = false;
 
         yield return StartCoroutine(Show());
-        while (selected == null)
+        while (!chosen)
         {
             yield return null;
         }
@@ -275,12 +279,18 @@ public class KeyDecision : MonoBehaviour
         hide.Restart();
         yield return hide.WaitForCompletion();
 
-        // Уничтожить все кнопки.
-        foreach (var item in toAnimate)
+        // Уничтожить все кнопки: the labels, the last entries of toAnimate. The inspector's
+        // entries stay, moved back to where the next show slides them to.
+        int first = toAnimate.Count - labelAnimations.Count;
+        foreach (var item in toAnimate.GetRange(first, labelAnimations.Count))
         {
             Destroy(item.gameObject);
         }
-        toAnimate.Clear();
+        toAnimate.RemoveRange(first, labelAnimations.Count);
+        foreach (var item in toAnimate)
+        {
+            item.localPosition += new Vector3(offset, 0);
+        }
 
         // Исчезнули.
         if (onComplete != null)

@@ -208,11 +208,11 @@ public class ObjectPreview : DryWindow, ILocalizable
         }
 
         // Saves each playing volume and drops it to a tenth over 0.4s, for example 0.8 becomes
-        // 0.08. The list is restored by position afterwards.
-        List<float> volumes = new List<float>();
+        // 0.08. The volumes are restored by clip afterwards.
+        Dictionary<AudioClip, float> volumes = new Dictionary<AudioClip, float>();
         foreach (DryAudio.PlayingAudio playing in DryAudio.Instance.PlayingAudioList)
         {
-            volumes.Add(playing.Source.volume);
+            volumes[playing.Clip] = playing.Source.volume;
             DryAudio.Instance.SetVolume(playing.Clip, playing.Source.volume / 10, 0.4f);
         }
 
@@ -249,13 +249,14 @@ public class ObjectPreview : DryWindow, ILocalizable
                 break;
         }
 
-        // Volumes are restored by index, which assumes PlayingAudioList has the same order and
-        // count as before. A clip that started meanwhile would shift or overrun the saved list.
-        int index = 0;
+        // Only the clips that played before the popup get their volume back; audio started since
+        // keeps its own.
         foreach (DryAudio.PlayingAudio playing in DryAudio.Instance.PlayingAudioList)
         {
-            DryAudio.Instance.SetVolume(playing.Clip, volumes[index], 0.4f);
-            index++;
+            if (volumes.ContainsKey(playing.Clip))
+            {
+                DryAudio.Instance.SetVolume(playing.Clip, volumes[playing.Clip], 0.4f);
+            }
         }
 
         // Matches the 0.4s volume fade before onComplete runs.

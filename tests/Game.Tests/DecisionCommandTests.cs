@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Fungus;
 using UnityEngine;
@@ -39,6 +40,28 @@ public class DecisionCommandTests : CommandTest
         Assert.Equal((1, 0), (left.Runs, stayed.Runs));
         Assert.Null(Label("Leave"));
         Assert.Equal(size, camera.orthographicSize, 3);
+    }
+
+    [Fact]
+    public void AChoiceWithNoBlockGoesOnAndThePanelsOwnEntriesStayForTheNextDecision()
+    {
+        StartGame();
+        KeyDecision panel = KeyDecision.Instance;
+        RectTransform title = (RectTransform)Build.Child("Title", panel.transform).transform;
+        Screens.Get<List<RectTransform>>(panel, "toAnimate").Add(title);
+        var alone = new Decision { DecisionName = "Alone" };
+        Block block = GameScene.Block(Chart, "Key");
+        Command<KeyChoice>(block, ("mode", CallMode.WaitUntilFinished), ("choiceMusic", new AudioClip { name = "Choice" }),
+            ("decisions", new[] { new KeyChoice.ChoiceBlock { decision = alone } }));
+        for (int round = 0; round < 2; round++)
+        {
+            Execute(block);
+            RunUntil(() => Label("Alone") != null && Tap(Label("Alone")));
+            RunUntil(() => Done);
+            Assert.True(alone.Made);
+            Assert.True(title != null);
+            Assert.Equal(Vector3.zero, title.localPosition);
+        }
     }
 
     [Fact]

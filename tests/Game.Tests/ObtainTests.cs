@@ -38,11 +38,14 @@ public class ObtainTests : GameTest
         Assert.Equal(("You obtained:", "Key"), (preview.Message, preview.ObjectName));
         Assert.Equal(0.08f, DryAudio.Instance.PlayingAudioList[0].Source.volume, 3);
         Assert.Equal(0, after.Runs);
+        // Music started while the popup is shown keeps its own volume.
+        DryAudio.Instance.PlayMusic(new AudioClip { name = "Rain" }, 0f, 0.3f, true);
         Click("Preview Continue");
         Host.Run(1.5f);
         Assert.Equal(1, after.Runs);
         Assert.False(Shown(preview));
         Assert.Equal(0.8f, DryAudio.Instance.PlayingAudioList[0].Source.volume, 3);
+        Assert.Equal(0.3f, DryAudio.Instance.PlayingAudioList[1].Source.volume, 3);
 
         Mark again = Obtain(ObtainObject.Type.Item, "item", key);
 
