@@ -64,21 +64,21 @@ public class BooleanSetter : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        Text component = this.leftText.GetComponent<Text>();
-        Text component2 = this.rightText.GetComponent<Text>();
+        Text leftLabel = this.leftText.GetComponent<Text>();
+        Text rightLabel = this.rightText.GetComponent<Text>();
         // Half a second for each slide between sides.
-        float num = 0.5f;
+        float duration = 0.5f;
         this.shift = DOTween.Sequence();
         // Kept alive after playing so the same sequence can run forward and back on every toggle.
         this.shift.SetAutoKill(false);
         // The start state frames the left text, 64 units wider than its preferred width. A text
         // 100 wide gives a 164-wide highlight.
-        this.highlightImage.sizeDelta = new Vector2(component.preferredWidth + 64f, this.highlightImage.sizeDelta.y);
-        this.highlightImage.localPosition = new Vector3(this.leftText.localPosition.x - component.preferredWidth / 2f, this.leftText.localPosition.y);
+        this.highlightImage.sizeDelta = new Vector2(leftLabel.preferredWidth + 64f, this.highlightImage.sizeDelta.y);
+        this.highlightImage.localPosition = new Vector3(this.leftText.localPosition.x - leftLabel.preferredWidth / 2f, this.leftText.localPosition.y);
         // Both tweens are inserted at time 0, so resizing and moving run together. The sequence's
         // end state frames the right text.
-        this.shift.Insert(0f, this.highlightImage.DOSizeDelta(new Vector2(component2.preferredWidth + 64f, this.highlightImage.sizeDelta.y), num, false));
-        this.shift.Insert(0f, this.highlightImage.DOLocalMove(new Vector3(this.rightText.localPosition.x + component2.preferredWidth / 2f, this.rightText.localPosition.y), num, false));
+        this.shift.Insert(0f, this.highlightImage.DOSizeDelta(new Vector2(rightLabel.preferredWidth + 64f, this.highlightImage.sizeDelta.y), duration, false));
+        this.shift.Insert(0f, this.highlightImage.DOLocalMove(new Vector3(this.rightText.localPosition.x + rightLabel.preferredWidth / 2f, this.rightText.localPosition.y), duration, false));
         // Playing backwards from position 0 leaves the highlight on the left.
         this.shift.PlayBackwards();
         if (this.selected == BooleanSetter.Side.Right)

@@ -27,23 +27,23 @@ public class MultipleSetter : MonoBehaviour {
 
     private void Awake() {
         for (int i = 0; i < transform.childCount; i++) {
-            Transform button = transform.GetChild(i);
+            Transform child = transform.GetChild(i);
 
-            Button b = button.GetComponent<Button>();
+            Button button = child.GetComponent<Button>();
 
             // The index is taken before the Add below, so it matches this button's place in
             // options even when children without a Button are skipped.
             int idx = options.Count;
 
 
-            if (b != null) {
-                b.onClick.AddListener(() => { SelectOption(idx); });
-                if (b.GetComponent<TextTranslator>() != null) {
+            if (button != null) {
+                button.onClick.AddListener(() => { SelectOption(idx); });
+                if (button.GetComponent<TextTranslator>() != null) {
                     // Translation runs before the highlight is measured in Start, so the width
                     // fits the translated text.
-                    b.GetComponent<TextTranslator>().Translate();
+                    button.GetComponent<TextTranslator>().Translate();
                 }
-                options.Add(b.GetComponent<Text>());
+                options.Add(button.GetComponent<Text>());
             }
         }
     }
