@@ -113,19 +113,19 @@ public class DryLog : DryWindow, ILogHandler, IOpenable, ISaveLoadable
         // Requires a "logs" key. Without one, IndexOf gives -1 and the indexer throws.
         var entries = data.values[data.keys.IndexOf("logs")].Split('/');
 
-        foreach (var _entry in entries)
+        foreach (var savedEntry in entries)
         {
             // An empty saved value splits into a single empty string, which is skipped here.
-            if (string.IsNullOrEmpty(_entry))
+            if (string.IsNullOrEmpty(savedEntry))
                 continue;
 
-            string[] entry = _entry.Split(':');
-            if (entry != null)
+            string[] parts = savedEntry.Split(':');
+            if (parts != null)
             {
                 LogEntry newEntry = CreateEntry();
-                newEntry.CharacterName = entry[0];
-                // Requires a ':' in each piece, otherwise entry[1] is out of range.
-                newEntry.StringID = entry[1];
+                newEntry.CharacterName = parts[0];
+                // Requires a ':' in each piece, otherwise parts[1] is out of range.
+                newEntry.StringID = parts[1];
 
                 // Log: "NAME" : "STRINGID"
                 newEntry.Generate();

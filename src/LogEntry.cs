@@ -35,25 +35,25 @@ public class LogEntry : MonoBehaviour
     /// </summary>
     public void Generate()
     {
-        AnimatedCharacter c = DryData.GetObject(CharacterName, AnimatedCharacter.ActiveAnimatedCharacters);
+        AnimatedCharacter character = DryData.GetObject(CharacterName, AnimatedCharacter.ActiveAnimatedCharacters);
         string localized = Localization.GetLocalizedString(StringID);
         // The lazy (.*?) stops at the first closing brace, so two tags on one line are removed
         // separately.
-        string pattern2_1 = "\\{color=(.*?)\\}";
-        Regex regex = new Regex(pattern2_1);
-        pattern2_1 = "\\{/color\\}";
-        Regex regex2 = new Regex(pattern2_1);
-        localized = regex.Replace(localized, colorOpenEvaluator);
-        localized = regex2.Replace(localized, colorCloseEvaluator);
-        pattern2_1 = "\\{dd=(.*?)\\}";
-        regex = new Regex(pattern2_1);
-        pattern2_1 = "\\{/dd\\}";
-        regex2 = new Regex(pattern2_1);
-        localized = regex.Replace(localized, ddOpenEvaluator);
-        localized = regex2.Replace(localized, ddCloseEvaluator);
+        string pattern = "\\{color=(.*?)\\}";
+        Regex openRegex = new Regex(pattern);
+        pattern = "\\{/color\\}";
+        Regex closeRegex = new Regex(pattern);
+        localized = openRegex.Replace(localized, colorOpenEvaluator);
+        localized = closeRegex.Replace(localized, colorCloseEvaluator);
+        pattern = "\\{dd=(.*?)\\}";
+        openRegex = new Regex(pattern);
+        pattern = "\\{/dd\\}";
+        closeRegex = new Regex(pattern);
+        localized = openRegex.Replace(localized, ddOpenEvaluator);
+        localized = closeRegex.Replace(localized, ddCloseEvaluator);
 
-        header.color = c.NameColor;
-        header.text = c.NameText;
+        header.color = character.NameColor;
+        header.text = character.NameText;
         contents.text = localized;
     }
 
