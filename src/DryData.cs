@@ -234,8 +234,6 @@ public class DryData : MonoBehaviour, ISaveLoadable {
     }
 
     public IEnumerator Load(DrySaveData save, string saveName = null, Action onComplete = null) {
-        var ss = save;
-        var ssName = saveName;
         DryAudio.Instance.SetVolume(0, 1);
         yield return StartCoroutine(
             DryLoading.Instance.LoadScene(save.activeScene, () => {
@@ -245,8 +243,8 @@ public class DryData : MonoBehaviour, ISaveLoadable {
             })
         );
 
-        if( ssName != null && ssName.StartsWith("Autosave") ) {
-            currentSave = new SaveState(ssName, ss);
+        if( saveName != null && saveName.StartsWith("Autosave") ) {
+            currentSave = new SaveState(saveName, save);
         }
 
         if( onComplete != null ) {
@@ -326,20 +324,20 @@ public class DryData : MonoBehaviour, ISaveLoadable {
 
     public IEnumerator LoadAllToData(string[] files, Action<Dictionary<string, DrySaveData>> onComplete = null) {
         var dataToLoad = new Dictionary<string, DrySaveData>();
-        int scenesLoaded = SceneManager.sceneCountInBuildSettings;
+        int sceneCount = SceneManager.sceneCountInBuildSettings;
         Thread t = new Thread(() => {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveBinder();
-            foreach( var impath in files ) {
+            foreach( var path in files ) {
                 FileStream file = null;
                 try {
-                    file = File.Open(impath, FileMode.Open);
+                    file = File.Open(path, FileMode.Open);
                     var save = (DrySaveData)bf.Deserialize(file);
-                    if( save.activeScene >= scenesLoaded ) {
+                    if( save.activeScene >= sceneCount ) {
                         file.Close();
                         throw new Exception("Save file " + file.Name + " loads an inexistend scene!");
                     }
-                    dataToLoad.Add(impath, save);
+                    dataToLoad.Add(path, save);
                     file.Close();
                 }
                 catch( Exception e ) {
@@ -505,8 +503,7 @@ public class DrySaveData {
     public Sprite GetSaveImage() {
         var newBitmap = new Texture2D(2, 2);
         newBitmap.LoadImage(imageBytes);
-        Sprite sprite = Sprite.Create(newBitmap, new Rect(0, 0, 128, 72), new Vector2(.5f, .5f));
-        return sprite;
+        return Sprite.Create(newBitmap, new Rect(0, 0, 128, 72), new Vector2(.5f, .5f));
     }
 
     public void Load() {
@@ -702,11 +699,11 @@ public class DryChartData : ISaveable<DryChart> {
             boolVariables = new BoolVariable[0];
         }
 
-        foreach( var var in intVariables ) {
-            chart.SetIntegerVariable(var.name, var.value);
+        foreach( var variable in intVariables ) {
+            chart.SetIntegerVariable(variable.name, variable.value);
         }
-        foreach( var var in boolVariables ) {
-            chart.SetBooleanVariable(var.name, var.value);
+        foreach( var variable in boolVariables ) {
+            chart.SetBooleanVariable(variable.name, variable.value);
         }
     }
 }
