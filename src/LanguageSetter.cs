@@ -42,8 +42,8 @@ public class LanguageSetter : MonoBehaviour {
         }
     }
 
-    public void PushLanguage(LanguageContainer lang) {
-        toSet = lang.Language;
+    public void PushLanguage(LanguageContainer container) {
+        toSet = container.Language;
 
         if (toSet != this.lang) {
             onLanguageSelected.GetFlowchart().ExecuteBlock(onLanguageSelected);

@@ -77,8 +77,7 @@ public class Playground : Command
 
     public override string GetSummary()
     {
-        string description = string.Empty;
-        return description;
+        return string.Empty;
     }
 
     public override void GetConnectedBlocks(ref System.Collections.Generic.List<Block> connectedBlocks)

@@ -47,17 +47,17 @@ public class TutorialsOptions : Command, ILocalizable
     }
     public override string GetSummary()
     {
-        string c = string.Empty;
+        string description = string.Empty;
         switch (type)
         {
             case Type.ActivationPrompt:
-                c = "Show the tutorials activation prompt";
+                description = "Show the tutorials activation prompt";
                 break;
             case Type.Tutorial:
-                c = "Show the tutorial: " + tutorialText;
+                description = "Show the tutorial: " + tutorialText;
                 break;
         }
-        return c;
+        return description;
     }
     public override Color GetButtonColor()
     {
@@ -89,7 +89,6 @@ public class TutorialsOptions : Command, ILocalizable
      */
 	public string GetStringId()
     {
-		string stringId = "TUTORIAL." + GetFlowchartLocalizationId() + "." + this.itemId;
-		return stringId;
+		return "TUTORIAL." + GetFlowchartLocalizationId() + "." + this.itemId;
 	}
 }
