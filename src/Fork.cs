@@ -415,11 +415,11 @@ public class Fork : Command, ISaveLoadable
 		}
 	}
 	/// <summary>
-	/// The caller passes onStarted third and onComplete fourth, so inside this method the parameter
-	/// named onComplete goes to ExecuteBlock and onStarted runs right after. The same order holds
+	/// The caller passes onStarted third and onComplete fourth. Inside this method onStarted goes
+	/// to ExecuteBlock and onComplete runs right after. The same order holds
 	/// for the other Wait methods.
 	/// </summary>
-	private IEnumerator WaitSelectedItem(InventoryHandler oldHandler, ForkInventoryHandler handler, System.Action onComplete, System.Action onStarted)
+	private IEnumerator WaitSelectedItem(InventoryHandler oldHandler, ForkInventoryHandler handler, System.Action onStarted, System.Action onComplete)
 	{
 		// This polls each frame until the Hide callback sets an item or the exit flag.
 		while (handler.SelectedItem == null && !handler.Exited)
@@ -434,10 +434,10 @@ public class Fork : Command, ISaveLoadable
 		}
 		else
 		{
-			Item itui = handler.SelectedItem;
+			Item selectedItem = handler.SelectedItem;
 			foreach (ItemBlock itb in itemReactions)
 			{
-				if (itb.item == itui)
+				if (itb.item == selectedItem)
 				{
 					toExecute = itb.block;
 					break;
@@ -450,10 +450,10 @@ public class Fork : Command, ISaveLoadable
 		{
 			toExecute = defaultBlock;
 		}
-		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onComplete);
-		onStarted();
+		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onStarted);
+		onComplete();
 	}
-	private IEnumerator WaitSelectedBiography(InventoryHandler oldHandler, ForkInventoryHandler handler, System.Action onComplete, System.Action onStarted)
+	private IEnumerator WaitSelectedBiography(InventoryHandler oldHandler, ForkInventoryHandler handler, System.Action onStarted, System.Action onComplete)
 	{
 		// The loop also ends on a selected item. That case finds no biography match and falls back
 		// to defaultBlock.
@@ -473,10 +473,10 @@ public class Fork : Command, ISaveLoadable
 		}
 		else if (handler.SelectedBiography != null)
 		{
-			Biography biui = handler.SelectedBiography;
+			Biography selectedBiography = handler.SelectedBiography;
 			foreach (BiographyBlock bib in biosReactions)
 			{
-				if (bib.biography == biui)
+				if (bib.biography == selectedBiography)
 				{
 					toExecute = bib.block;
 					break;
@@ -487,21 +487,21 @@ public class Fork : Command, ISaveLoadable
 		{
 			toExecute = defaultBlock;
 		}
-		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onComplete);
-		onStarted();
+		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onStarted);
+		onComplete();
 	}
-	private IEnumerator WaitSelectedChoice(DryChoice dryChoice, ChoiceHandler oldHandler, ForkChoiceHandler handler, System.Action onComplete, System.Action onStarted)
+	private IEnumerator WaitSelectedChoice(DryChoice dryChoice, ChoiceHandler oldHandler, ForkChoiceHandler handler, System.Action onStarted, System.Action onComplete)
 	{
 		while (handler.SelectedChoice == null)
 		{
 			yield return null;
 		}
 		Block toExecute = null;
-		Choice choi = handler.SelectedChoice;
+		Choice selectedChoice = handler.SelectedChoice;
 		dryChoice.Handler = oldHandler;
 		foreach (ChoiceBlock chb in choices)
 		{
-			if (chb.choice == choi)
+			if (chb.choice == selectedChoice)
 			{
 				toExecute = chb.block;
 				break;
@@ -509,14 +509,14 @@ public class Fork : Command, ISaveLoadable
 		}
 		// There is no fallback to defaultBlock here. The selected choice has to be in choices with
 		// a block set.
-		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onComplete);
-		onStarted();
+		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onStarted);
+		onComplete();
 	}
 	/// <summary>
 	/// The order is hide the stage, swap to the investigation background, show the investigation,
 	/// wait for an area, then undo these steps in reverse before running the chosen block.
 	/// </summary>
-	private IEnumerator WaitSelectedArea(InvestigationHandler oldHandler, ForkInvestigationHandler handler, System.Action onComplete, System.Action onStarted)
+	private IEnumerator WaitSelectedArea(InvestigationHandler oldHandler, ForkInvestigationHandler handler, System.Action onStarted, System.Action onComplete)
 	{
 		bool done = false;
 		DryState.ActiveChart.Stage.HideAll(delegate { done = true; });
@@ -576,8 +576,8 @@ public class Fork : Command, ISaveLoadable
 		{
 			yield return null;
 		}
-		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onComplete);
-		onStarted();
+		toExecute.GetFlowchart().ExecuteBlock(toExecute, 0, onStarted);
+		onComplete();
 	}
 	/// <summary>
 	/// Builds the editor summary from the type and mode names. For example: "Choice fork in wait
