@@ -34,10 +34,10 @@ public class AnimatedPortraitController : PortraitController
     {
         // The wait is the fade duration, or the longer of move and fade when moving. For example,
         // fade 0.5 and move 1.2 wait 1.2 seconds.
-        float num = options.fadeDuration;
+        float duration = options.fadeDuration;
         if (options.move)
         {
-            num = Mathf.Max(options.moveDuration, options.fadeDuration);
+            duration = Mathf.Max(options.moveDuration, options.fadeDuration);
         }
         // Without waiting, completion fires at once. That also runs any handlers added before this
         // call, such as the destroy queued by Hide.
@@ -46,7 +46,7 @@ public class AnimatedPortraitController : PortraitController
             options.Complete();
             return;
         }
-        base.StartCoroutine(base.WaitUntilFinished(num, delegate
+        base.StartCoroutine(base.WaitUntilFinished(duration, delegate
         {
             options.Complete();
         }));
@@ -228,23 +228,23 @@ public class AnimatedPortraitController : PortraitController
         // In that case the existing object is reused, with no fade.
         if (replacedCharacter == null || display != DisplayType.Replace || newCharacter.CharacterPrefab != replacedCharacter.CharacterPrefab)
         {
-            GameObject gameObject = Instantiate(newCharacter.CharacterPrefab, this.stage.PortraitCanvas.transform, true);
-            StageCharacter component = gameObject.GetComponent<StageCharacter>();
-            SkeletonAnimation skeleton = component.Skeleton; 
+            GameObject portraitObject = Instantiate(newCharacter.CharacterPrefab, this.stage.PortraitCanvas.transform, true);
+            StageCharacter stageCharacter = portraitObject.GetComponent<StageCharacter>();
+            SkeletonAnimation skeleton = stageCharacter.Skeleton; 
             skeleton.AnimationName = newCharacter.DefaultAnimation;
             // New portraits start fully transparent and fade to opaque.
             skeleton.skeleton.A = 0f;
 
             // A zero or negative duration becomes float.Epsilon, so the tween still runs and ends
             // at full alpha.
-            float num = (fadeDuration <= 0f) ? float.Epsilon : fadeDuration;
-            LeanTween.value(skeleton.gameObject, 0f, 1f, num)
+            float time = (fadeDuration <= 0f) ? float.Epsilon : fadeDuration;
+            LeanTween.value(skeleton.gameObject, 0f, 1f, time)
                 .setEase(DryState.Stage.FadeEaseType)
                 .setOnUpdate(delegate (float value) 
                 {
                     skeleton.skeleton.A = value;
                 });
-            newCharacter.State.character = component;
+            newCharacter.State.character = stageCharacter;
             return;
         }
         newCharacter.State.character = replacedCharacter.State.character;
@@ -286,7 +286,6 @@ public class AnimatedPortraitController : PortraitController
             UnityEngine.Object.Destroy(options.fromPosition.gameObject);
         }
         
-        float time = (options.fadeDuration <= 0f) ? float.Epsilon : options.fadeDuration;
         options.character.State.character.AnimationName = options.animationName; 
         DoMoveTween(options);
         this.FinishCommand(options);
@@ -391,11 +390,11 @@ public class AnimatedPortraitController : PortraitController
             // already holds it.
             if (options.replacedCharacter == null || options.display != DisplayType.Replace || options.replacedCharacter.CharacterPrefab != options.character.CharacterPrefab)
             {
-                float num = (options.fadeDuration <= 0f) ? float.Epsilon : options.fadeDuration;
+                float time = (options.fadeDuration <= 0f) ? float.Epsilon : options.fadeDuration;
                 // Captured before the state reference is cleared below, so the queued destroy
                 // still reaches this object.
                 StageCharacter character = options.character.State.character;
-                LeanTween.value(character.gameObject, 1f, 0f, num)
+                LeanTween.value(character.gameObject, 1f, 0f, time)
                     .setEase(DryState.Stage.FadeEaseType)
                     .setOnUpdate(delegate (float value)
                     {
@@ -440,7 +439,7 @@ public class AnimatedPortraitController : PortraitController
         // Dim runs from its current value to 1 when dimming and to 0 when clearing.
         float to = (!dimmedState) ? 0f : 1f;
         float time = (DryState.Stage.FadeDuration <= 0f) ? float.Epsilon : DryState.Stage.FadeDuration;
-        LTDescr lt = LeanTween.value(character.State.character.gameObject, character.State.character.Dim, to, time)
+        LeanTween.value(character.State.character.gameObject, character.State.character.Dim, to, time)
             .setEase(DryState.Stage.FadeEaseType).setOnUpdate(delegate (float value)
             {
                 // The portrait may be hidden mid-tween, which clears State.character, so each step
