@@ -36,8 +36,7 @@ public class GameOver : Command
 	}
 	public override string GetSummary ()
 	{
-		string toRet = "You've met with a terrible fate, haven't you?";
-		return toRet;
+		return "You've met with a terrible fate, haven't you?";
 	}
 	public override void GetConnectedBlocks (ref List<Block> connectedBlocks)
 	{

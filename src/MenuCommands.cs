@@ -66,8 +66,7 @@ public class HandlersOptions : Command
     }
     public override string GetSummary()
     {
-        string result = "Change handlers" + (chart == null ? string.Empty : " to different chart");
-        return result;
+        return "Change handlers" + (chart == null ? string.Empty : " to different chart");
     }
 
     public override Color GetButtonColor()
@@ -549,9 +548,7 @@ public class InventoryControl : Command
 
     public override string GetSummary()
     {
-        string result = "Add or remove items from inventory";
-
-        return result;
+        return "Add or remove items from inventory";
     }
 
     public override Color GetButtonColor()
@@ -578,10 +575,10 @@ public class InventoryOptions : Command
     /// </summary>
     public override void OnEnter()
     {
-        DryInventory inventoryC = inventoryEntry == null ? DryProxy.Instance.DefaultFor<DryInventory>().entry as DryInventory :
+        DryInventory inventory = inventoryEntry == null ? DryProxy.Instance.DefaultFor<DryInventory>().entry as DryInventory :
                 inventoryEntry.entry as DryInventory;
 
-        StartCoroutine(Execute(inventoryC));
+        StartCoroutine(Execute(inventory));
     }
 
     public IEnumerator Execute(DryInventory inventory)
@@ -816,9 +813,7 @@ public class LocationsControl : Command
 
     public override string GetSummary()
     {
-        string result = "Control locations";
-
-        return result;
+        return "Control locations";
     }
 
     public override Color GetButtonColor()

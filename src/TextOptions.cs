@@ -45,17 +45,17 @@ public class TextOptions : Command, ILocalizable
 
     public override void OnEnter()
     {
-        Action write = () => { };
+        Action onComplete = () => { };
         // Exactly one of these is Continue: either the command waits for the text work, or it
         // continues at once and the work runs on.
-        Action @continue = () => { };
+        Action onStartExecuting = () => { };
         if (waitUntilFinished)
         {
-            write = Continue;
+            onComplete = Continue;
         }
         else
         {
-            @continue = Continue;
+            onStartExecuting = Continue;
         }
         List<Coroutine> coroutines = new List<Coroutine>();
         // With no new text there is nothing to wait for, so the wait loop sees the text as already
@@ -76,8 +76,8 @@ public class TextOptions : Command, ILocalizable
         }
         // Started even when nothing animates, so destroy and the completion callback still run
         // once the text is written.
-        StartCoroutine(WaitCoroutines(coroutines, write));
-        @continue();
+        StartCoroutine(WaitCoroutines(coroutines, onComplete));
+        onStartExecuting();
     }
     private IEnumerator WaitCoroutines(List<Coroutine> coroutines, Action onComplete = null)
     {
@@ -102,28 +102,28 @@ public class TextOptions : Command, ILocalizable
     }
     public override string GetSummary()
     {
-        string c = string.Empty + id;
+        string summary = string.Empty + id;
         if (newText)
         {
-            c = "New text " + c + " (" + startPosition.x + "," + startPosition.y + ")";
+            summary = "New text " + summary + " (" + startPosition.x + "," + startPosition.y + ")";
         }
         if (move)
         {
-            c = c + " move to (" + position.x + "," + position.y + ")";
+            summary = summary + " move to (" + position.x + "," + position.y + ")";
         }
         if (changeAlpha)
         {
-            c = c + " change alpha to " + alpha;
+            summary = summary + " change alpha to " + alpha;
         }
         if (move || changeAlpha)
         {
-            c = c + " in " + duration + " seconds";
+            summary = summary + " in " + duration + " seconds";
         }
         if (destroy)
         {
-            c = c + " -> destroy";
+            summary = summary + " -> destroy";
         }
-        return c;
+        return summary;
     }
     public override Color GetButtonColor()
     {

@@ -69,14 +69,14 @@ public class TimelineControl : Command
     public override string GetSummary()
     {
         // Manual mode has no summary, so its button shows empty text.
-        string c = string.Empty;
+        string summary = string.Empty;
         switch (type)
         {
             case Type.Toggle:
-                c = "Toggle timeline";
+                summary = "Toggle timeline";
                 break;
         }
-        return c;
+        return summary;
     }
     public override Color GetButtonColor()
     {
