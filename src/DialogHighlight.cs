@@ -34,16 +34,16 @@ public class DialogHighlight : MonoBehaviour
     }
     public void CreateHighlightPiece(Color color, Vector3 start, Vector3 end)
     {
-        RectTransform treatedSentence = Instantiate(highlightPiecePrefab, transform, false).GetComponent<RectTransform>();
-        treatedSentence.GetComponent<Image>().color = color;
+        RectTransform piece = Instantiate(highlightPiecePrefab, transform, false).GetComponent<RectTransform>();
+        piece.GetComponent<Image>().color = color;
         // Centred between start and end at the start height; a piece from x=100 to x=300 sits at
         // x=200.
-        treatedSentence.localPosition = new Vector3((start.x + end.x) / 2f, start.y);
+        piece.localPosition = new Vector3((start.x + end.x) / 2f, start.y);
         // The piece is 24 units wider than the text span and always 42 tall; 100 to 300 gives a
         // width of 224.
-        treatedSentence.sizeDelta = new Vector2(end.x - start.x + 24, 42f);
+        piece.sizeDelta = new Vector2(end.x - start.x + 24, 42f);
         // The prefab must have an EventTrigger, an Image and a Button, or these lookups fail.
-        EventTrigger trigger = treatedSentence.GetComponent<EventTrigger>();
+        EventTrigger trigger = piece.GetComponent<EventTrigger>();
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.PointerEnter;
         // Hovering any piece fades in the whole highlight group, not just that piece.
@@ -53,7 +53,7 @@ public class DialogHighlight : MonoBehaviour
         entry.eventID = EventTriggerType.PointerExit;
         entry.callback.AddListener((eventData) => { OnDeselect(); });
         trigger.triggers.Add(entry);
-        treatedSentence.GetComponent<Button>().onClick.AddListener(() =>
+        piece.GetComponent<Button>().onClick.AddListener(() =>
         {
             OnSentenceSelected();
         });

@@ -177,11 +177,11 @@ public class DryCamera : MonoBehaviour {
 
 		// The list is copied and cleared before the waits, so effects begun while Stop is waiting
 		// are kept for a later Stop and not waited on here.
-		List<NotificableSequence> temp = new List<NotificableSequence> (effects);
+		List<NotificableSequence> stoppedEffects = new List<NotificableSequence> (effects);
 
 		effects.Clear ();
 
-		foreach (NotificableSequence effect in temp) {
+		foreach (NotificableSequence effect in stoppedEffects) {
 			// Waiting on WaitForKill relies on the sequence killing itself; the empty HeartBeat
 			// and Glitch continuous ones have nothing to play, so they complete and are
 			// auto-killed at their first update.

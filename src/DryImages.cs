@@ -226,17 +226,17 @@ public class DryImages : MonoBehaviour
 	/// <param name="onComplete">On complete.</param>
 	public IEnumerator FadeBlack(Layer layer, float duration, float toAlpha, Action onComplete = null)
 	{
-		Canvas l = null;
+		Canvas canvas = null;
 
 		switch (layer)
 		{
-			case Layer.Layer0: l = layer0; break;
-			case Layer.Layer3: l = layer3; break;
+			case Layer.Layer0: canvas = layer0; break;
+			case Layer.Layer3: canvas = layer3; break;
 		}
 
 		// Let's see if a black screen already exists
 		GameObject go = null;
-		blackScreens.TryGetValue(l, out go);
+		blackScreens.TryGetValue(canvas, out go);
 		CanvasGroup group = null;
 
 		// Created at alpha 0, so the first fade always starts from transparent.
@@ -244,7 +244,7 @@ public class DryImages : MonoBehaviour
 		{
 			go = new GameObject("Black Screen");
 			RectTransform rt = go.AddComponent<RectTransform>();
-			go.transform.SetParent(l.transform, false);
+			go.transform.SetParent(canvas.transform, false);
 			rt.anchorMax = new Vector2(1.0f, 1.0f);
 			rt.anchorMin = new Vector2(0.0f, 0.0f);
 			rt.sizeDelta = new Vector2(0f, 0f);
@@ -252,7 +252,7 @@ public class DryImages : MonoBehaviour
 			img.sprite = Sprite.Create(blackTexture, new Rect(0f, 0f, 32f, 32f), new Vector2(0.5f, 0.5f));
 			group = go.AddComponent<CanvasGroup>();
 			group.alpha = 0f;
-			blackScreens.Add(l, go);
+			blackScreens.Add(canvas, go);
 		}
 
 		// Read again so a screen reused from the dictionary has its group too.
@@ -268,7 +268,7 @@ public class DryImages : MonoBehaviour
 		// If we have completed a fade-out, destroy the black screen
 		if (toAlpha == 0)
 		{
-			blackScreens.Remove(l);
+			blackScreens.Remove(canvas);
 			GameObject.Destroy(go);
 		}
 
@@ -285,10 +285,10 @@ public class DryImages : MonoBehaviour
 	/// <param name="type">Type.</param>
 	public void Interference(Layer layer, InterferenceType type)
 	{
-		Canvas l = GetLayer(layer);
+		Canvas canvas = GetLayer(layer);
 		GameObject imgObj = new GameObject();
 		imgObj.AddComponent<RectTransform>();
-		imgObj.transform.SetParent(l.transform, false);
+		imgObj.transform.SetParent(canvas.transform, false);
 		CanvasGroup group = imgObj.AddComponent<CanvasGroup>();
 		group.alpha = 1f;
 		Image img = imgObj.AddComponent<Image>();

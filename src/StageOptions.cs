@@ -44,12 +44,12 @@ public class StageOptions : Command
         public float duration;
         public bool waitUntilFinished;
 
-        public BackgroundOptions(Background b, string v, float d, bool w)
+        public BackgroundOptions(Background background, string version, float duration, bool waitUntilFinished)
         {
-            background = b;
-            version = v;
-            duration = d;
-            waitUntilFinished = w;
+            this.background = background;
+            this.version = version;
+            this.duration = duration;
+            this.waitUntilFinished = waitUntilFinished;
         }
     }
 

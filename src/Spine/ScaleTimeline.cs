@@ -87,22 +87,22 @@ namespace Spine
                     switch (blend)
                     {
                         case MixBlend.Setup:
-                            float s = bone.data.scaleX;
+                            float x = bone.data.scaleX;
                             float y = bone.data.scaleY;
-                            bone.scaleX = s + (Math.Abs(scaleX) * Math.Sign(s) - s) * alpha;
+                            bone.scaleX = x + (Math.Abs(scaleX) * Math.Sign(x) - x) * alpha;
                             bone.scaleY = y + (Math.Abs(scaleY) * Math.Sign(y) - y) * alpha;
                             break;
                         case MixBlend.First:
                         case MixBlend.Replace:
-                            s = bone.scaleX;
+                            x = bone.scaleX;
                             y = bone.scaleY;
-                            bone.scaleX = s + (Math.Abs(scaleX) * Math.Sign(s) - s) * alpha;
+                            bone.scaleX = x + (Math.Abs(scaleX) * Math.Sign(x) - x) * alpha;
                             bone.scaleY = y + (Math.Abs(scaleY) * Math.Sign(y) - y) * alpha;
                             break;
                         case MixBlend.Add:
-                            s = bone.scaleX;
+                            x = bone.scaleX;
                             y = bone.scaleY;
-                            bone.scaleX = s + (Math.Abs(scaleX) * Math.Sign(s) - bone.data.scaleX) * alpha;
+                            bone.scaleX = x + (Math.Abs(scaleX) * Math.Sign(x) - bone.data.scaleX) * alpha;
                             bone.scaleY = y + (Math.Abs(scaleY) * Math.Sign(y) - bone.data.scaleY) * alpha;
                             break;
                     }
@@ -114,24 +114,24 @@ namespace Spine
                     switch (blend)
                     {
                         case MixBlend.Setup:
-                            float s = Math.Abs(bone.data.scaleX) * Math.Sign(scaleX);
+                            float x = Math.Abs(bone.data.scaleX) * Math.Sign(scaleX);
                             float y = Math.Abs(bone.data.scaleY) * Math.Sign(scaleY);
-                            bone.scaleX = s + (scaleX - s) * alpha;
+                            bone.scaleX = x + (scaleX - x) * alpha;
                             bone.scaleY = y + (scaleY - y) * alpha;
                             break;
                         case MixBlend.First:
                         case MixBlend.Replace:
-                            s = Math.Abs(bone.scaleX) * Math.Sign(scaleX);
+                            x = Math.Abs(bone.scaleX) * Math.Sign(scaleX);
                             y = Math.Abs(bone.scaleY) * Math.Sign(scaleY);
-                            bone.scaleX = s + (scaleX - s) * alpha;
+                            bone.scaleX = x + (scaleX - x) * alpha;
                             bone.scaleY = y + (scaleY - y) * alpha;
                             break;
                         case MixBlend.Add:
                             // Keeps the current magnitude with the key's sign, then adds the
                             // weighted difference from the setup magnitude.
-                            s = Math.Sign(scaleX);
+                            x = Math.Sign(scaleX);
                             y = Math.Sign(scaleY);
-                            bone.scaleX = Math.Abs(bone.scaleX) * s + (scaleX - Math.Abs(bone.data.scaleX) * s) * alpha;
+                            bone.scaleX = Math.Abs(bone.scaleX) * x + (scaleX - Math.Abs(bone.data.scaleX) * x) * alpha;
                             bone.scaleY = Math.Abs(bone.scaleY) * y + (scaleY - Math.Abs(bone.data.scaleY) * y) * alpha;
                             break;
                     }
