@@ -131,8 +131,7 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 		{
 			for (var j = 0; j < downCells.GetLength(1); j++)
 			{
-				var cell = downCells[i, j];
-				cell.Active = false;
+				downCells[i, j].Active = false;
 			}
 		}
 
@@ -140,8 +139,7 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 		{
 			for (var j = 0; j < upCells.GetLength(1); j++)
 			{
-				var cell = upCells[i, j];
-				cell.Active = false;
+				upCells[i, j].Active = false;
 			}
 		}
 
@@ -164,15 +162,15 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 		var connectedNeighbors = cell.GetConnectedNeighbors();
 		while (connectedNeighbors.Count > 0)
 		{
-			var link = connectedNeighbors[0];
+			var neighbor = connectedNeighbors[0];
 			connectedNeighbors.RemoveAt(0);
 			// Edge tiles have null slots for directions that leave the grid.
-			if (link == null || closedCells.Contains(link))
+			if (neighbor == null || closedCells.Contains(neighbor))
 			{
 				continue;
 			}
 
-			ActivateCell(link, closedCells);
+			ActivateCell(neighbor, closedCells);
 		}
 	}
 
@@ -269,14 +267,14 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 			for (int j = 0; j < this.downCells.GetLength(1); j++)
 			{
 				var cell = this.downCells[i, j];
-				var links = new BeGoodCell[6];
-				links[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.downCells[i, j - 1];
-				links[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.downCells.GetLength(1) - 1 ? null : this.downCells[i, j + 1];
-				links[(int)BeGoodCell.HexaDir.RightTop] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j];
-				links[(int)BeGoodCell.HexaDir.RightBottom] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j + 1];
-				links[(int)BeGoodCell.HexaDir.Middle] = i <= 0 ? null : this.upCells[i - 1, j];
-				links[(int)BeGoodCell.HexaDir.RightMiddle] = i <= 0 ? null : this.upCells[i - 1, j + 1];
-				cell.SetNeightbors(links);
+				var neighbors = new BeGoodCell[6];
+				neighbors[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.downCells[i, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.downCells.GetLength(1) - 1 ? null : this.downCells[i, j + 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightTop] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j];
+				neighbors[(int)BeGoodCell.HexaDir.RightBottom] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j + 1];
+				neighbors[(int)BeGoodCell.HexaDir.Middle] = i <= 0 ? null : this.upCells[i - 1, j];
+				neighbors[(int)BeGoodCell.HexaDir.RightMiddle] = i <= 0 ? null : this.upCells[i - 1, j + 1];
+				cell.SetNeighbors(neighbors);
 			}
 		}
 
@@ -285,14 +283,14 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 			for (int j = 0; j < this.upCells.GetLength(1); j++)
 			{
 				var cell = this.upCells[i, j];
-				var links = new BeGoodCell[6];
-				links[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.upCells[i, j - 1];
-				links[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.upCells[i, j + 1];
-				links[(int)BeGoodCell.HexaDir.RightTop] = j <= 0 ? null : this.downCells[i + 1, j - 1];
-				links[(int)BeGoodCell.HexaDir.RightBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i + 1, j];
-				links[(int)BeGoodCell.HexaDir.Middle] = j <= 0 ? null : this.downCells[i, j - 1];
-				links[(int)BeGoodCell.HexaDir.RightMiddle] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i, j];
-				cell.SetNeightbors(links);
+				var neighbors = new BeGoodCell[6];
+				neighbors[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.upCells[i, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.upCells[i, j + 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightTop] = j <= 0 ? null : this.downCells[i + 1, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i + 1, j];
+				neighbors[(int)BeGoodCell.HexaDir.Middle] = j <= 0 ? null : this.downCells[i, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightMiddle] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i, j];
+				cell.SetNeighbors(neighbors);
 			}
 		}
 
@@ -549,14 +547,14 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 			for (int j = 0; j < this.downCells.GetLength(1); j++)
 			{
 				var cell = this.downCells[i, j];
-				var links = new BeGoodCell[6];
-				links[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.downCells[i, j - 1];
-				links[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.downCells.GetLength(1) - 1 ? null : this.downCells[i, j + 1];
-				links[(int)BeGoodCell.HexaDir.RightTop] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j];
-				links[(int)BeGoodCell.HexaDir.RightBottom] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j + 1];
-				links[(int)BeGoodCell.HexaDir.Middle] = i <= 0 ? null : this.upCells[i - 1, j];
-				links[(int)BeGoodCell.HexaDir.RightMiddle] = i <= 0 ? null : this.upCells[i - 1, j + 1];
-				cell.SetNeightbors(links);
+				var neighbors = new BeGoodCell[6];
+				neighbors[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.downCells[i, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.downCells.GetLength(1) - 1 ? null : this.downCells[i, j + 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightTop] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j];
+				neighbors[(int)BeGoodCell.HexaDir.RightBottom] = i >= this.upCells.GetLength(0) ? null : this.upCells[i, j + 1];
+				neighbors[(int)BeGoodCell.HexaDir.Middle] = i <= 0 ? null : this.upCells[i - 1, j];
+				neighbors[(int)BeGoodCell.HexaDir.RightMiddle] = i <= 0 ? null : this.upCells[i - 1, j + 1];
+				cell.SetNeighbors(neighbors);
 			}
 		}
 
@@ -565,14 +563,14 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 			for (int j = 0; j < this.upCells.GetLength(1); j++)
 			{
 				var cell = this.upCells[i, j];
-				var links = new BeGoodCell[6];
-				links[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.upCells[i, j - 1];
-				links[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.upCells[i, j + 1];
-				links[(int)BeGoodCell.HexaDir.RightTop] = j <= 0 ? null : this.downCells[i + 1, j - 1];
-				links[(int)BeGoodCell.HexaDir.RightBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i + 1, j];
-				links[(int)BeGoodCell.HexaDir.Middle] = j <= 0 ? null : this.downCells[i, j - 1];
-				links[(int)BeGoodCell.HexaDir.RightMiddle] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i, j];
-				cell.SetNeightbors(links);
+				var neighbors = new BeGoodCell[6];
+				neighbors[(int)BeGoodCell.HexaDir.LeftTop] = j <= 0 ? null : this.upCells[i, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.LeftBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.upCells[i, j + 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightTop] = j <= 0 ? null : this.downCells[i + 1, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightBottom] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i + 1, j];
+				neighbors[(int)BeGoodCell.HexaDir.Middle] = j <= 0 ? null : this.downCells[i, j - 1];
+				neighbors[(int)BeGoodCell.HexaDir.RightMiddle] = j >= this.upCells.GetLength(1) - 1 ? null : this.downCells[i, j];
+				cell.SetNeighbors(neighbors);
 			}
 		}
 
@@ -617,8 +615,8 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 	/// </summary>
 	private void BuildSpreadGraph(System.Random rnd, BeGoodCell sourceCell, BeGoodCell[,] upCells, BeGoodCell[,] downCells)
 	{
-		var biggerDimension = rnd.Next() % 2 != 0 ? upCells : downCells;
-		sourceCell = biggerDimension[rnd.Next() % biggerDimension.GetLength(0), rnd.Next() % biggerDimension.GetLength(1)];
+		var sourceGrid = rnd.Next() % 2 != 0 ? upCells : downCells;
+		sourceCell = sourceGrid[rnd.Next() % sourceGrid.GetLength(0), rnd.Next() % sourceGrid.GetLength(1)];
 		sourceCell.AlwaysActive = true;
 		var inspectingCells = new List<BeGoodCell>();
 		var closedCells = new List<BeGoodCell>();
@@ -655,8 +653,8 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 	{
 		// The source is picked from the down or up set with equal odds, then at a random position
 		// within it.
-		var biggerDimension = rnd.Next() % 2 != 0 ? upCells : downCells;
-		sourceCell = biggerDimension[rnd.Next() % biggerDimension.GetLength(0), rnd.Next() % biggerDimension.GetLength(1)];
+		var sourceGrid = rnd.Next() % 2 != 0 ? upCells : downCells;
+		sourceCell = sourceGrid[rnd.Next() % sourceGrid.GetLength(0), rnd.Next() % sourceGrid.GetLength(1)];
 		
 		ColorUtility.TryParseHtmlString("#FF8E8EFF", out var sourceColor);
 		sourceCell.GetComponent<Image>().color = sourceColor;
@@ -680,22 +678,22 @@ public class BeAGoodCitizen : MonoBehaviour, ILocalizable
 	/// Visits neighbours in random order and links each unvisited one before recursing, so each
 	/// tile is linked once, giving a tree with no cycles.
 	/// </summary>
-	private void ProcessCell(BeGoodCell cell, int num, System.Random rnd, List<BeGoodCell> inspectingCells, List<BeGoodCell> closedCells)
+	private void ProcessCell(BeGoodCell cell, int depth, System.Random rnd, List<BeGoodCell> inspectingCells, List<BeGoodCell> closedCells)
 	{
 		closedCells.Add(cell);
 		var neighbors = cell.GetNeighbors().OrderBy(x => rnd.Next()).ToList();
 		while (neighbors.Count > 0)
 		{
-			var link = neighbors[0];
+			var neighbor = neighbors[0];
 			neighbors.RemoveAt(0);
-			if (link == null || closedCells.Contains(link))
+			if (neighbor == null || closedCells.Contains(neighbor))
 			{
 				continue;
 			}
 
-			cell.ConnectEachOtherIfNeighbors(link);
+			cell.ConnectEachOtherIfNeighbors(neighbor);
 
-			ProcessCell(link, num + 1, rnd, inspectingCells, closedCells);
+			ProcessCell(neighbor, depth + 1, rnd, inspectingCells, closedCells);
 		}
 	}
 

@@ -156,14 +156,14 @@ public class BeGoodCell : MonoBehaviour
     public HexaDir GetFirstNeighborFrom(int index)
     {
         int i = index % links.Length;
-        bool search = false;
+        bool found = false;
         HexaDir currentDir = HexaDir.RightUp;
 
-        while (!search)
+        while (!found)
         {
             if (neighbors[i] != null)
             {
-                search = true;
+                found = true;
                 currentDir = (HexaDir)i;
             }
 
@@ -239,7 +239,7 @@ public class BeGoodCell : MonoBehaviour
         return links[dir];
     }
 
-    public void SetNeightbors(BeGoodCell[] neighbors)
+    public void SetNeighbors(BeGoodCell[] neighbors)
     {
         // Stores the caller's array without copying; GetNeighbors returns a copy.
         this.neighbors = neighbors;
