@@ -32,35 +32,35 @@ public class HackBitsPuzzle : Command
 	/// </summary>
 	public override void OnEnter()
 	{
-		System.Action onStarted = () => { };
-		System.Action onComplete = () => { };
-		System.Action OnImmediate = () => { };
+		System.Action callback = () => { };
+		System.Action after = () => { };
+		System.Action immediate = () => { };
 		if (mode == Mode.Wait)
 		{
-			onStarted = Continue;
+			callback = Continue;
 		}
 		if (mode == Mode.Stop)
 		{
-			onComplete = () => { StopParentBlock(); };
+			after = () => { StopParentBlock(); };
 		}
 		if (mode == Mode.Continue)
 		{
-			onComplete = Continue;
+			after = Continue;
 		}
 		if (mode == Mode.ImmediateContinue)
 		{
-			OnImmediate = Continue;
+			immediate = Continue;
 		}
-		StartCoroutine(Execute(OnImmediate, onComplete, onStarted));
+		StartCoroutine(Execute(immediate, after, callback));
 	}
 	private IEnumerator Execute(System.Action immediate, System.Action after, System.Action callback)
 	{
 		// Volumes are stored by clip, so they can be restored after the puzzle.
 		Dictionary<AudioClip, float> volumes = new Dictionary<AudioClip, float>();
-		foreach (DryAudio.PlayingAudio pli in DryAudio.Instance.PlayingAudioList)
+		foreach (DryAudio.PlayingAudio audio in DryAudio.Instance.PlayingAudioList)
 		{
-			volumes.Add(pli.Clip, pli.Source.volume);
-			DryAudio.Instance.SetVolume(pli.Clip, 0, 1f);
+			volumes.Add(audio.Clip, audio.Source.volume);
+			DryAudio.Instance.SetVolume(audio.Clip, 0, 1f);
 		}
 		// This waits slightly longer than the 1 second fade-out before the puzzle music starts.
 		yield return new WaitForSeconds(1.1f);
@@ -86,32 +86,32 @@ public class HackBitsPuzzle : Command
 		DryAudio.Instance.Stop(music);
 		// Only the clips that played before the puzzle get their volume back; audio started since
 		// keeps its own.
-		foreach (DryAudio.PlayingAudio pli in DryAudio.Instance.PlayingAudioList)
+		foreach (DryAudio.PlayingAudio audio in DryAudio.Instance.PlayingAudioList)
 		{
-			if (volumes.ContainsKey(pli.Clip))
+			if (volumes.ContainsKey(audio.Clip))
 			{
-				DryAudio.Instance.SetVolume(pli.Clip, volumes[pli.Clip], 1f);
+				DryAudio.Instance.SetVolume(audio.Clip, volumes[audio.Clip], 1f);
 			}
 		}
 		yield return new WaitForSeconds(1f);
 	}
 	public override string GetSummary()
 	{
-		string toRet = "Hack bits puzzle";
+		string summary = "Hack bits puzzle";
 		// ImmediateContinue adds no mode text to the summary.
 		switch (mode)
 		{
 			case Mode.Wait:
-				toRet += " in wait mode";
+				summary += " in wait mode";
 				break;
 			case Mode.Continue:
-				toRet += " in continue mode";
+				summary += " in continue mode";
 				break;
 			case Mode.Stop:
-				toRet += " in stop mode";
+				summary += " in stop mode";
 				break;
 		}
-		return toRet;
+		return summary;
 	}
 	public override void GetConnectedBlocks(ref List<Block> connectedBlocks)
 	{

@@ -22,19 +22,19 @@ public class HackNumbersPuzzle : Command
 
     public override void OnEnter()
     {
-        Action waitCallback = () => { };
-        Action callbackCallback = () => { };
-        Action callbackImmediateCallback = () => { };
+        Action callback = () => { };
+        Action after = () => { };
+        Action immediate = () => { };
 
-        if(mode == Mode.Wait) waitCallback = Continue;
+        if(mode == Mode.Wait) callback = Continue;
 
-        if(mode == Mode.Stop) callbackCallback = () => { StopParentBlock(); };
+        if(mode == Mode.Stop) after = () => { StopParentBlock(); };
 
-        if(mode == Mode.Continue) callbackCallback = Continue;
+        if(mode == Mode.Continue) after = Continue;
 
-        if(mode == Mode.ImmediateContinue) callbackImmediateCallback = Continue;
+        if(mode == Mode.ImmediateContinue) immediate = Continue;
 
-        StartCoroutine(Execute(callbackImmediateCallback, callbackCallback, waitCallback));
+        StartCoroutine(Execute(immediate, after, callback));
     }
 
     /// <summary>

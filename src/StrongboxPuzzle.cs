@@ -59,20 +59,20 @@ public class StrongboxPuzzle : Command
     }
     public override string GetSummary()
     {
-        string c = "Strongbox puzzle";
+        string summary = "Strongbox puzzle";
         switch (mode)
         {
             case Mode.Wait:
-                c += " in wait mode";
+                summary += " in wait mode";
                 break;
             case Mode.Continue:
-                c += " in continue mode";
+                summary += " in continue mode";
                 break;
             case Mode.Stop:
-                c += " in stop mode";
+                summary += " in stop mode";
                 break;
         }
-        return c;
+        return summary;
     }
     /// <summary>
     /// Both blocks are listed so the flowchart editor draws their connections; unset blocks are
