@@ -107,20 +107,20 @@ public class Investigation : MonoBehaviour, IShowable, IInvestigationHandler, IO
 			if (!area.Active)
 				continue;
 
-			GameObject instance = Instantiate(areaPrefab, areasContainer, false) as GameObject;
-			InvestigableArea areaComponent = instance.GetComponent<InvestigableArea>();
+			GameObject areaObject = Instantiate(areaPrefab, areasContainer, false);
+			InvestigableArea areaComponent = areaObject.GetComponent<InvestigableArea>();
 			areaComponent.SetScaler(GetComponent<CanvasScaler>());
 
-			RectTransform rect = instance.GetComponent<RectTransform>();
+			RectTransform rect = areaObject.GetComponent<RectTransform>();
 			RectTransform positionRect = area.Position;
 
-			instance.transform.localPosition = area.Position.transform.localPosition;
-			instance.transform.localScale = area.Position.transform.localScale;
+			areaObject.transform.localPosition = area.Position.transform.localPosition;
+			areaObject.transform.localScale = area.Position.transform.localScale;
 			rect.sizeDelta = positionRect.sizeDelta;
 
 			areas.Add(areaComponent);
 
-			EventTrigger trigger = instance.GetComponent<EventTrigger>();
+			EventTrigger trigger = areaObject.GetComponent<EventTrigger>();
 
 			EventTrigger.Entry entry = new EventTrigger.Entry();
 			entry.eventID = EventTriggerType.PointerClick;

@@ -57,20 +57,20 @@ public class InvestigationHandler : Handler
     /// Callbacks go through DryState.ActiveChart.InvestigationHandler rather than this instance, so
     /// the active chart's handler decides what counts as complete.
     /// </summary>
-    public virtual void OnAreaSelected(Investigation obj, InspectableArea area)
+    public virtual void OnAreaSelected(Investigation investigation, InspectableArea area)
     {
-        obj.StartCoroutine(obj.HideCloseButton(() =>
+        investigation.StartCoroutine(investigation.HideCloseButton(() =>
         {
             area.Investigated = true;
             Flowchart chart = area.Block.GetFlowchart();
             chart.ExecuteBlock(area.Block, 0, () =>
             {
-                DryState.ActiveChart.InvestigationHandler.OnAreaFinished(obj, area);
+                DryState.ActiveChart.InvestigationHandler.OnAreaFinished(investigation, area);
             });
         }));
     }
 
-    public virtual void OnAreaFinished(Investigation obj, InspectableArea area)
+    public virtual void OnAreaFinished(Investigation investigation, InspectableArea area)
     {
         bool completed = true;
         foreach (InspectableArea a in areasToInvestigate)
@@ -85,18 +85,18 @@ public class InvestigationHandler : Handler
         // reappears. An empty area list counts as complete.
         if (completed && completeBlock != null)
         {
-            obj.StartCoroutine(obj.Hide(completeShowHiding, () =>
+            investigation.StartCoroutine(investigation.Hide(completeShowHiding, () =>
             {
                 completeBlock.GetFlowchart().ExecuteBlock(completeBlock);
             }));
         }
         else
         {
-            obj.StartCoroutine(obj.ShowCloseButton());
+            investigation.StartCoroutine(investigation.ShowCloseButton());
         }
     }
 
-    public virtual void OnExitButton(Investigation obj)
+    public virtual void OnExitButton(Investigation investigation)
     {
         bool completed = true;
         foreach (InspectableArea a in areasToInvestigate)
@@ -111,16 +111,16 @@ public class InvestigationHandler : Handler
         // the notCompleteBlock runs first and the menu opens when it finishes.
         if (completed || notCompleteBlock == null)
         {
-            obj.StartCoroutine(obj.Hide(true));
-            obj.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
+            investigation.StartCoroutine(investigation.Hide(true));
+            investigation.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
         }
         else
         {
-            obj.StartCoroutine(obj.Hide(notCompleteShowHiding, () =>
+            investigation.StartCoroutine(investigation.Hide(notCompleteShowHiding, () =>
             {
                 notCompleteBlock.GetFlowchart().ExecuteBlock(notCompleteBlock, 0, () =>
                 {
-                    obj.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
+                    investigation.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
                 });
             }));
         }
