@@ -36,15 +36,15 @@ public class KeyChoice : Command
     public override void OnEnter()
     {
         Action waitCallback = () => { };
-        Action callbackCallback = () => { };
+        Action startedCallback = () => { };
 
         if (mode == CallMode.WaitUntilFinished) waitCallback = Continue;
 
-        if (mode == CallMode.Stop) callbackCallback = () => { StopParentBlock(); };
+        if (mode == CallMode.Stop) startedCallback = () => { StopParentBlock(); };
 
-        if (mode == CallMode.Continue) callbackCallback = Continue;
+        if (mode == CallMode.Continue) startedCallback = Continue;
 
-        StartCoroutine(Choose(callbackCallback, waitCallback));
+        StartCoroutine(Choose(startedCallback, waitCallback));
     }
 
     /// <summary>

@@ -106,11 +106,11 @@ public class KeyDecision : MonoBehaviour
 
             Button button = choiceObj.GetComponent<Button>();
 
-            float height = 48;
+            float spacing = 48;
             // Stacks labels around the centre: the start is shifted down by half the count, then
             // each label is 88 units above the last. With 2 labels 40 high at scale 1 the first
             // sits at -88, the second at 0.
-            choiceObj.transform.localPosition = new Vector3(0, -choices.Count / 2f * (rect.rect.height * rect.localScale.x + height) + i * (40 + height));
+            choiceObj.transform.localPosition = new Vector3(0, -choices.Count / 2f * (rect.rect.height * rect.localScale.x + spacing) + i * (40 + spacing));
 
             // The lambda captures this iteration's rect and cb, so each button reports its own
             // choice.
