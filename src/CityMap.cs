@@ -70,29 +70,29 @@ public class CityMap : DryWindow, ICityMapHandler, IOpenable
         toAnimate.Clear();
 
         // Create new location markers from the locations data
-        foreach (var l in Locations.Instance.LocationsList)
+        foreach (var info in Locations.Instance.LocationsList)
         {
-            if (!l.visitable)
+            if (!info.visitable)
             {
                 continue;
             }
 
             var marker = Instantiate(locationPrefab, locationsContainer.transform, false);
 
-            marker.transform.localPosition = l.position.localPosition;
+            marker.transform.localPosition = info.position.localPosition;
 
             var label = marker.GetComponent<HoverLabel>();
-            label.ID = l.location.GetStringId();
+            label.ID = info.location.GetStringId();
 
             // Hook up button.
             var button = marker.GetComponent<Button>();
-            button.onClick.AddListener( delegate { OnLocationSelected(l.location); } );
+            button.onClick.AddListener( delegate { OnLocationSelected(info.location); } );
 
             // If the location is the current location, highlight it
-            if (l.location == DryState.ActiveChart.Location)
+            if (info.location == DryState.ActiveChart.Location)
             {
-                var rect = marker.GetComponent<LocationMarker>();
-                rect.SetCurrent(true);
+                var locationMarker = marker.GetComponent<LocationMarker>();
+                locationMarker.SetCurrent(true);
             }
 
             toAnimate.Add(marker.GetComponent<RectTransform>());

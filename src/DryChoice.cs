@@ -95,11 +95,11 @@ public class DryChoice : MonoBehaviour, IChoiceHandler
         show = DOTween.Sequence().SetAutoKill(true);
 
         var animationIndex = 0;
-        foreach (var cb in choices)
+        foreach (var choice in choices)
         {
             GameObject labelObject = Instantiate(choiceLabelPrefab, transform, false);
             RectTransform rect = labelObject.GetComponent<RectTransform>();
-            labelObject.GetComponentInChildren<Text>().text = cb.ChoiceName;
+            labelObject.GetComponentInChildren<Text>().text = choice.ChoiceName;
 
             // Hook up button.
             Button button = labelObject.GetComponent<Button>();
@@ -109,7 +109,7 @@ public class DryChoice : MonoBehaviour, IChoiceHandler
             // 50.
             labelObject.transform.localPosition = new Vector3(0, -choices.Count / 2.0f * (rect.rect.height * rect.localScale.y + spacing) + animationIndex * (rect.rect.height * rect.localScale.y + spacing));
 
-            button.onClick.AddListener(delegate { ChoiceSelected(rect, cb); });
+            button.onClick.AddListener(delegate { ChoiceSelected(rect, choice); });
             toAnimate.Add(rect);
             ++animationIndex;
         }

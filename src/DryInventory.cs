@@ -246,10 +246,10 @@ public class DryInventory : DryWindow, IInventoryHandler, IOpenable {
 
         // Categories close alongside the window's hide, and both are awaited before the root is
         // deactivated.
-        var c = StartCoroutine(categories.Close());
+        var closing = StartCoroutine(categories.Close());
 
         yield return StartCoroutine(base.Hide(onComplete));
-        yield return c;
+        yield return closing;
 
         position.gameObject.SetActive(false);
     }

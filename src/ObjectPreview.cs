@@ -284,13 +284,13 @@ public class ObjectPreview : DryWindow, ILocalizable
         {
             return;
         }
-        string[] t = standardText.Split('/');
-        if (t.Length == 4)
+        string[] parts = standardText.Split('/');
+        if (parts.Length == 4)
         {
-            messageStrings[0] = t[0];
-            messageStrings[1] = t[1];
-            messageStrings[2] = t[2];
-            messageStrings[3] = t[3];
+            messageStrings[0] = parts[0];
+            messageStrings[1] = parts[1];
+            messageStrings[2] = parts[2];
+            messageStrings[3] = parts[3];
         }
         Message = standardText;
     }
