@@ -26,9 +26,7 @@ public class DiaryContentsInstance : MonoBehaviour {
 
 		// Objectives are shown whether or not the text was empty.
 		foreach (DiaryObjective objective in entry.Objectives) {
-			GameObject obj = Instantiate(objectivePrefab, transform);
-			DiaryObjectiveInstance temp = obj.GetComponent<DiaryObjectiveInstance>();
-			temp.Init(objective);
+			Instantiate(objectivePrefab, transform).GetComponent<DiaryObjectiveInstance>().Init(objective);
 		}
 	}
 }

@@ -17,9 +17,7 @@ public class DiaryEntryInstance: MonoBehaviour {
 		foreach (DiaryContentsEntry contents in entry.ContentsEntries) {
 			// Only active contents are drawn, so a document can show its title with no body.
 			if (contents.Active) {
-				GameObject obj = Instantiate(contentPrefab, transform);
-				DiaryContentsInstance temp = obj.GetComponent<DiaryContentsInstance>();
-				temp.Init(contents);
+				Instantiate(contentPrefab, transform).GetComponent<DiaryContentsInstance>().Init(contents);
 			}
 		}
 	}

@@ -27,9 +27,7 @@ public class DiaryViewer : DryWindow, ILogHandler, IOpenable {
 		foreach (DiaryEntry entry in entries) {
 			// Null entries in the list are skipped, not drawn.
 			if (entry != null) {
-				GameObject obj = Instantiate(diaryEntryPrefab, entriesContainer.transform);
-				DiaryEntryInstance temp = obj.GetComponent<DiaryEntryInstance>();
-				temp.Init(entry);
+				Instantiate(diaryEntryPrefab, entriesContainer.transform).GetComponent<DiaryEntryInstance>().Init(entry);
 			}
 		}
 	}
