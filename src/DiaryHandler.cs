@@ -36,9 +36,9 @@ public class DiaryHandler : Handler
 
     #region Public Methods
 
-    public virtual void OnExitButton(DiaryViewer obj)
+    public virtual void OnExitButton(DiaryViewer viewer)
     {
-        StartCoroutine(obj.Hide());
+        StartCoroutine(viewer.Hide());
         StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
     }
 

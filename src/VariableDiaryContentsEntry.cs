@@ -25,11 +25,11 @@ public class VariableDiaryContentsEntry: DiaryContentsEntry {
 		return "DIARY.CONTENTS.VARIABLE.ENTRY." + name + "." + ID;
 	}
 	public override void SetStandardText(string standardText) {
-		string[] test = standardText.Split(new char[] { '/' });
+		string[] textContents = standardText.Split(new char[] { '/' });
 		// Any other number of parts leaves both texts unchanged.
-		if (test.Length == 2) {
-			contents = test[0];
-			alternativeContents = test[1];
+		if (textContents.Length == 2) {
+			contents = textContents[0];
+			alternativeContents = textContents[1];
 		}
 	}
 }

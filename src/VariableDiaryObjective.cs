@@ -23,11 +23,11 @@ public class VariableDiaryObjective : DiaryObjective{
 		return "DIARY.OBJECTIVE.VARIABLE." + name + "." + identifier;
 	}
 	public override void SetStandardText(string standardText) {
-		string[] test = standardText.Split(new char[] { '/' });
+		string[] textContents = standardText.Split(new char[] { '/' });
 		// A translation without exactly one slash is ignored and the existing texts are kept.
-		if (test.Length == 2) {
-			description = test[0];
-			alternativeDescription = test[1];
+		if (textContents.Length == 2) {
+			description = textContents[0];
+			alternativeDescription = textContents[1];
 		}
 	}
 }
