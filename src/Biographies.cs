@@ -54,15 +54,15 @@ public class Biographies : DryWindow
         gameObject.SetActive(true);
         // GetComponentsInChildren skips inactive children by default, so only active thumbnail
         // buttons are counted.
-        TumbnailButton[] biographies = biographiesContainer.GetComponentsInChildren<TumbnailButton>();
-        foreach(TumbnailButton button in biographies)
+        TumbnailButton[] thumbnails = biographiesContainer.GetComponentsInChildren<TumbnailButton>();
+        foreach(TumbnailButton button in thumbnails)
             button.Biography = null;
         
         var owned = Inventory.Instance.Biographies;
 
         for (int i = 0; i < owned.Count; i++)
         {
-            biographies[i].Biography = owned[i];
+            thumbnails[i].Biography = owned[i];
         }
 
         yield return StartCoroutine(base.Show(onComplete));
@@ -80,15 +80,15 @@ public class Biographies : DryWindow
         gameObject.SetActive(true);
         if (refresh)
         {
-            TumbnailButton[] biographies = biographiesContainer.GetComponentsInChildren<TumbnailButton>();
-            foreach (TumbnailButton button in biographies)
+            TumbnailButton[] thumbnails = biographiesContainer.GetComponentsInChildren<TumbnailButton>();
+            foreach (TumbnailButton button in thumbnails)
                 button.Biography = null;
 
             var owned = Inventory.Instance.Biographies;
 
             for (int i = 0; i < owned.Count; i++)
             {
-                biographies[i].Biography = owned[i];
+                thumbnails[i].Biography = owned[i];
             }
         }
 

@@ -56,11 +56,11 @@ public class Documents : DryWindow
     public override IEnumerator Show(Action onComplete)
     {
         // Every button is cleared first so that slots beyond the owned count end up empty.
-        var documents = documentsContainer.GetComponentsInChildren<DocumentButton>();
+        var buttons = documentsContainer.GetComponentsInChildren<DocumentButton>();
 
-        for (int i = 0; i < documents.Length; i++)
+        for (int i = 0; i < buttons.Length; i++)
         {
-            documents[i].Document = null;
+            buttons[i].Document = null;
         }
 
         var owned = Inventory.Instance.Documents;
@@ -69,7 +69,7 @@ public class Documents : DryWindow
         // documents than buttons this indexes past the array.
         for (int i = 0; i < owned.Count; i++)
         {
-            documents[i].Document = owned[i];
+            buttons[i].Document = owned[i];
         }
 
         yield return StartCoroutine(base.Show(onComplete));
@@ -89,18 +89,18 @@ public class Documents : DryWindow
     {
         if (refresh)
         {
-            var documents = documentsContainer.GetComponentsInChildren<DocumentButton>();
+            var buttons = documentsContainer.GetComponentsInChildren<DocumentButton>();
 
-            for (int i = 0; i < documents.Length; i++)
+            for (int i = 0; i < buttons.Length; i++)
             {
-                documents[i].Document = null;
+                buttons[i].Document = null;
             }
 
             var owned = Inventory.Instance.Documents;
 
             for (int i = 0; i < owned.Count; i++)
             {
-                documents[i].Document = owned[i];
+                buttons[i].Document = owned[i];
             }
         }
 
