@@ -36,9 +36,9 @@ public class DiaryHandler : Handler
 
     #region Public Methods
 
-    public virtual void OnExitButton(DiaryViewer viewer)
+    public virtual void OnExitButton(DiaryViewer obj)
     {
-        StartCoroutine(viewer.Hide());
+        StartCoroutine(obj.Hide());
         StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
     }
 

@@ -57,20 +57,20 @@ public class InvestigationHandler : Handler
     /// Callbacks go through DryState.ActiveChart.InvestigationHandler rather than this instance, so
     /// the active chart's handler decides what counts as complete.
     /// </summary>
-    public virtual void OnAreaSelected(Investigation investigation, InspectableArea area)
+    public virtual void OnAreaSelected(Investigation obj, InspectableArea area)
     {
-        investigation.StartCoroutine(investigation.HideCloseButton(() =>
+        obj.StartCoroutine(obj.HideCloseButton(() =>
         {
             area.Investigated = true;
             Flowchart chart = area.Block.GetFlowchart();
             chart.ExecuteBlock(area.Block, 0, () =>
             {
-                DryState.ActiveChart.InvestigationHandler.OnAreaFinished(investigation, area);
+                DryState.ActiveChart.InvestigationHandler.OnAreaFinished(obj, area);
             });
         }));
     }
 
-    public virtual void OnAreaFinished(Investigation investigation, InspectableArea area)
+    public virtual void OnAreaFinished(Investigation obj, InspectableArea area)
     {
         bool completed = true;
         foreach (InspectableArea a in areasToInvestigate)
@@ -85,18 +85,18 @@ public class InvestigationHandler : Handler
         // reappears. An empty area list counts as complete.
         if (completed && completeBlock != null)
         {
-            investigation.StartCoroutine(investigation.Hide(completeShowHiding, () =>
+            obj.StartCoroutine(obj.Hide(completeShowHiding, () =>
             {
                 completeBlock.GetFlowchart().ExecuteBlock(completeBlock);
             }));
         }
         else
         {
-            investigation.StartCoroutine(investigation.ShowCloseButton());
+            obj.StartCoroutine(obj.ShowCloseButton());
         }
     }
 
-    public virtual void OnExitButton(Investigation investigation)
+    public virtual void OnExitButton(Investigation obj)
     {
         bool completed = true;
         foreach (InspectableArea a in areasToInvestigate)
@@ -111,16 +111,16 @@ public class InvestigationHandler : Handler
         // the notCompleteBlock runs first and the menu opens when it finishes.
         if (completed || notCompleteBlock == null)
         {
-            investigation.StartCoroutine(investigation.Hide(true));
-            investigation.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
+            obj.StartCoroutine(obj.Hide(true));
+            obj.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
         }
         else
         {
-            investigation.StartCoroutine(investigation.Hide(notCompleteShowHiding, () =>
+            obj.StartCoroutine(obj.Hide(notCompleteShowHiding, () =>
             {
                 notCompleteBlock.GetFlowchart().ExecuteBlock(notCompleteBlock, 0, () =>
                 {
-                    investigation.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
+                    obj.StartCoroutine((DryProxy.Instance.DefaultFor<DryMenu>().entry as DryMenu).Show());
                 });
             }));
         }

@@ -64,7 +64,7 @@ public class OrderedInvestigation : Command
             this.currentIndex = 0;
         }
 
-        public override void OnAreaSelected(Investigation investigation, InspectableArea area)
+        public override void OnAreaSelected(Investigation obj, InspectableArea area)
         {
             // Once the sequence is completed, clicks until the handler is put back do nothing.
             if (result == Result.Completed)
@@ -89,11 +89,11 @@ public class OrderedInvestigation : Command
             }
         }
 
-        public override void OnAreaFinished(Investigation investigation, InspectableArea area)
+        public override void OnAreaFinished(Investigation obj, InspectableArea area)
         {
         }
 
-        public override void OnExitButton(Investigation investigation)
+        public override void OnExitButton(Investigation obj)
         {
             result = Result.Exited;
         }
