@@ -114,7 +114,7 @@ public class KeyDecision : MonoBehaviour
 
             // The lambda captures this iteration's rect and cb, so each button reports its own
             // choice.
-            button.onClick.AddListener(() => ChoiceSelected(rect, cb)); ;
+            button.onClick.AddListener(() => ChoiceSelected(rect, cb));
 
             // A random period per label keeps the idle drift out of step between buttons.
             float tweenerDuration = Random.Range(0.5f, 0.8f);
